@@ -1,0 +1,104 @@
+using BraviLio.Common.WPF.Core;
+
+namespace BraviLio.Tool.UI.ViewModel
+{
+    public class Create3dCylinderToolResultInfoViewModel : ObservableObject
+    {
+        public double EulerX
+        {
+            get
+            {
+                return GetProperty<double>();
+            }
+            set
+            {
+                SetProperty<double>(value);
+            }
+        }
+
+        public double EulerY
+        {
+            get
+            {
+                return GetProperty<double>();
+            }
+            set
+            {
+                SetProperty<double>(value);
+            }
+        }
+
+        public double EulerZ
+        {
+            get
+            {
+                return GetProperty<double>();
+            }
+            set
+            {
+                SetProperty<double>(value);
+            }
+        }
+
+        public double TranslationX
+        {
+            get
+            {
+                return GetProperty<double>();
+            }
+            set
+            {
+                SetProperty<double>(value);
+            }
+        }
+
+        public double TranslationY
+        {
+            get
+            {
+                return GetProperty<double>();
+            }
+            set
+            {
+                SetProperty<double>(value);
+            }
+        }
+
+        public double TranslationZ
+        {
+            get
+            {
+                return GetProperty<double>();
+            }
+            set
+            {
+                SetProperty<double>(value);
+            }
+        }
+
+        public double Radius
+        {
+            get
+            {
+                return GetProperty<double>();
+            }
+            set
+            {
+                SetProperty<double>(value);
+            }
+        }
+
+        public double Height
+        {
+            get
+            {
+                return GetProperty<double>();
+            }
+            set
+            {
+                SetProperty<double>(value);
+            }
+        }
+    }
+
+}

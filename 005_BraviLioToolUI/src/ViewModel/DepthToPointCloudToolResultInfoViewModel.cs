@@ -1,0 +1,9 @@
+using BraviLio.Common.WPF.Core;
+
+namespace BraviLio.Tool.UI.ViewModel
+{
+    public class DepthToPointCloudToolResultInfoViewModel: ObservableObject
+    {
+
+    }
+}

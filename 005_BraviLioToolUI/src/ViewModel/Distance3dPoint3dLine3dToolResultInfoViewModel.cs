@@ -1,0 +1,13 @@
+using BraviLio.Common.WPF.Core;
+
+namespace BraviLio.Tool.UI.ViewModel
+{
+	public class Distance3dPoint3dLine3dToolResultInfoViewModel : ObservableObject
+	{
+		public double Distance
+		{
+			get => GetProperty<double>();
+			set => SetProperty(value);
+		}
+	}
+}

@@ -1,0 +1,14 @@
+using BraviLio.Common.WPF.Core;
+
+namespace BraviLio.Tool.UI.ViewModel
+{
+    public class Distance3dPoint3dOrientedBoundingBox3dToolResultInfoViewModel: ObservableObject
+    {
+      
+        public double Distance
+        {
+            get => GetProperty<double>();
+            set => SetProperty(value);
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using BraviLio.Common.WPF.Core;
+
+namespace BraviLio.Tool.UI.ViewModel
+{
+    public class DistanceLineCircleToolResultInfoViewModel : ObservableObject
+    {
+        public double LineX
+        {
+            get => GetProperty<double>();
+            set => SetProperty(value);
+        }
+
+        public double LineY
+        {
+            get => GetProperty<double>();
+            set => SetProperty(value);
+        }
+
+        public double CircleX
+        {
+            get => GetProperty<double>();
+            set => SetProperty(value);
+        }
+
+        public double CircleY
+        {
+            get => GetProperty<double>();
+            set => SetProperty(value);
+        }
+
+        public double Distance
+        {
+            get => GetProperty<double>();
+            set => SetProperty(value);
+        }
+    }
+}

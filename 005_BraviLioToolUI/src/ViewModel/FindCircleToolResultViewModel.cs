@@ -1,0 +1,39 @@
+using BraviLio.Common.WPF.Core;
+
+namespace BraviLio.Tool.UI.ViewModel
+{
+    public class FindCircleToolResultViewModel : ObservableObject
+    {
+        #region 成员变量
+        FindCircleTool Tool;
+        #endregion
+
+        #region 构造函数
+
+        public FindCircleToolResultViewModel(FindCircleTool tool)
+        {
+            Tool = tool;
+        }
+        #endregion
+
+        #region public方法
+
+        #endregion
+
+        #region private方法
+
+        #endregion
+
+        #region 绑定属性
+
+        /// <summary>
+        /// 显示图像
+        /// </summary>
+        public System.Windows.Media.ImageSource MainImage
+        {
+            get { return GetProperty<System.Windows.Media.ImageSource>(); }
+            set { SetProperty<System.Windows.Media.ImageSource>(value); }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,35 @@
+using Evrinex;
+using BraviLio.Core;
+using BraviLio.Common.WPF.Core;
+
+namespace BraviLio.Tool.UI.ViewModel
+{
+    public class Intersect3dLine3dLine3dToolResultInfoViewModel : ObservableObject
+    {
+        public double X
+        {
+            get => GetProperty<double>();
+            set => SetProperty(value);
+        }
+        public double Y
+        {
+            get => GetProperty<double>();
+            set => SetProperty(value);
+        }
+        public double Z
+        {
+            get => GetProperty<double>();
+            set => SetProperty(value);
+        }
+        public int NumPionts
+        {
+            get => GetProperty<int>();
+            set => SetProperty(value);
+        }
+        public string Intersects
+        {
+            get => GetProperty<string>();
+            set => SetProperty(value);
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace BraviLio.Tool.UI.ViewModel
+{
+    internal class PointCloudDownSampleToolResultInfoViewModel : Common.WPF.Core.ObservableObject
+    {
+    }
+}
