@@ -162,7 +162,10 @@ namespace BraviLio.Core
 
             var dllpath = Path.Join(outPutPath, assemblyName + ".dll");
             var pdbpath = Path.Join(outPutPath, assemblyName + ".pdb");
-            var compilationResult = compilation.Emit(dllpath, pdbpath);
+            EmitResult compilationResult;
+            using (var dllStream = File.Create(dllpath))
+            using (var pdbStream = File.Create(pdbpath))
+                compilationResult = compilation.Emit(dllStream, pdbStream, options: new EmitOptions(debugInformationFormat: DebugInformationFormat.PortablePdb));
 
             issues = new List<ScriptDiagnostic>();
             foreach (var diagnostic in compilationResult.Diagnostics)

@@ -1,0 +1,25 @@
+using BraviLio.Core;
+
+namespace BraviLio.Tests;
+
+public class LogTests
+{
+    [Fact]
+    public void LogShowWritesThroughNLogAndReachesTheUiHookOnlyWhenAsked()
+    {
+        var seen = new List<(string, LogLevel)>();
+        Log.LogUpdateAction = (msg, level, _) => seen.Add((msg, level));
+        try
+        {
+            Log.LogShow("shown", LogLevel.Warning);
+            Log.LogShow("hidden", LogLevel.Error, IsShowInUi: false);
+        }
+        finally
+        {
+            Log.LogUpdateAction = null;
+        }
+
+        Assert.Equal(new[] { ("shown", LogLevel.Warn) }, seen);
+        Assert.NotNull(NLog.LogManager.Configuration?.Variables["cuspath"]);
+    }
+}
