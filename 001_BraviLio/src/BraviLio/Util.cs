@@ -1,7 +1,7 @@
-namespace BraviLio.Tool
+namespace BraviLio
 {
     /// <summary>
-    /// 工具公用定义
+    /// 公用定义
     /// </summary>
     public static class Util
     {
