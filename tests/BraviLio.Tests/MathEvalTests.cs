@@ -1,0 +1,53 @@
+using Evrinex.MathEval;
+
+namespace BraviLio.Tests;
+
+public class MathEvalTests
+{
+    [Fact]
+    public void BoundVariablesAndAFunctionGiveTheResult()
+    {
+        var exp = new Expression("a*2+max(b,3)");
+        Assert.Empty(exp.GetError());
+        Assert.Equal(new[] { "a", "b" }, exp.getVariables());
+        exp.Bind("a", 4);
+        exp.Bind("b", 1.0);
+
+        Assert.Equal(11, exp.Eval<int>());
+    }
+
+    [Fact]
+    public void PrecedenceAssociativityAndParentheses()
+    {
+        Assert.Equal(50, new Expression("2+3*4^2").Eval<double>());
+        Assert.Equal(512, new Expression("2^3^2").Eval<double>());
+        Assert.Equal(3, new Expression("10-4-3").Eval<double>());
+        Assert.Equal(-20, new Expression("(2+3)*-2^2").Eval<double>());
+    }
+
+    [Fact]
+    public void StringArgumentsAndFunctionsReturningOtherTypesConvert()
+    {
+        Assert.Equal(5, new Expression("len('hello')").Eval<int>());
+        Assert.Equal("ab12", new Expression("concat(left(\"abc\", 2), 1, 2)").Eval<string>());
+        Assert.Equal(12, new Expression("fact(3)*2").Eval<long>());
+        Assert.True(new Expression("len('abc') == 3 && !(find('c', 'abc') < 3)").Eval<bool>());
+    }
+
+    [Fact]
+    public void UnknownNamesBadCallsAndBadSyntaxAreReported()
+    {
+        foreach (var text in new[] { "nosuch(1)", "len(1, 2)", "(1+2", "1 $ 2" })
+        {
+            Assert.NotEmpty(new Expression(text).GetError());
+        }
+
+        foreach (var text in new[] { "a+1", "1+true" })
+        {
+            var exp = new Expression(text);
+            Assert.Empty(exp.GetError());
+            Assert.ThrowsAny<Exception>(() => exp.Eval<double>());
+            Assert.NotEmpty(exp.GetError());
+        }
+    }
+}
