@@ -1,5 +1,4 @@
 using BraviLio.App;
-using BraviLio.AppUi.Tools;
 using BraviLio.Core;
 using BraviLio.Tool.Common;
 

@@ -1,4 +1,3 @@
-using BraviLio.AppUi.Tools;
 using BraviLio.Core;
 
 namespace BraviLio.Tool;

@@ -1,6 +1,5 @@
 using System.Runtime.Serialization;
 using BraviLio.App;
-using BraviLio.AppUi.Tools;
 using BraviLio.Core;
 
 namespace BraviLio.Tool;

@@ -8,7 +8,7 @@ namespace BraviLio.Tool {
     public class CameraChannelInfo {
         public string CameraSN;
 
-        public Camera.En_DEVICE_COMPONENT Channel;
+        public BraviLio.Camera.En_DEVICE_COMPONENT Channel;
 
         public CameraSourceTool CameraTool;
 
@@ -17,7 +17,7 @@ namespace BraviLio.Tool {
         /// </summary>
         /// <param name="sn"></param>
         /// <param name="channel"></param>
-        public CameraChannelInfo(string sn, Camera.En_DEVICE_COMPONENT channel) {
+        public CameraChannelInfo(string sn, BraviLio.Camera.En_DEVICE_COMPONENT channel) {
             CameraSN = sn;
             Channel = channel;
         }

@@ -1,4 +1,5 @@
 using System.Runtime.Serialization;
+using BraviLio.Core;
 
 namespace BraviLio.Tool
 {

@@ -2,6 +2,7 @@ using System;
 using System.Runtime.Serialization;
 using System.Security.Cryptography;
 using System.Xml.Serialization;
+using BraviLio.Core;
 
 namespace BraviLio.Tool
 {

@@ -1,4 +1,5 @@
 using System;
+using BraviLio.Core;
 
 namespace BraviLio.Tool
 {

@@ -1,7 +1,6 @@
 using System.Security.Cryptography;
 using BraviLio.App;
 using BraviLio.Core;
-using BraviLio.UI.Common;
 
 namespace BraviLio.Tool
 {

@@ -1,7 +1,6 @@
 using BraviLio.App;
 using BraviLio.Core;
 using BraviLio.Tool.Common;
-using BraviLio.UI.Common;
 
 namespace BraviLio.Tool
 {

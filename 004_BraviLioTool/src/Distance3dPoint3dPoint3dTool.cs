@@ -1,6 +1,5 @@
 using BraviLio.App;
 using BraviLio.Core;
-using BraviLio.UI.Common;
 
 namespace BraviLio.Tool
 {

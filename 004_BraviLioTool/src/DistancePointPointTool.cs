@@ -4,8 +4,6 @@ using System.Xml.Serialization;
 using BraviLio.App;
 using BraviLio.Core;
 using BraviLio.Tool.Common;
-using BraviLio.UI.Common;
-using BraviLio.Vm.ViewModel;
 
 namespace BraviLio.Tool
 {

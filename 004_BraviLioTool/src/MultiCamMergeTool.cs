@@ -9,7 +9,6 @@ using BraviLio.Internal;
 using BraviLio.Camera;
 
 
-using BraviLio.Tool.JSONObject;
 
 namespace BraviLio.Tool
 {

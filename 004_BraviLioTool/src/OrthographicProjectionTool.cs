@@ -4,7 +4,6 @@ using BraviLio.App;
 using BraviLio.Internal;
 
 
-using BraviLio.Tool.JSONObject;
 
 namespace BraviLio.Tool
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using BraviLio.Core;
 
 namespace BraviLio.Tool
 {

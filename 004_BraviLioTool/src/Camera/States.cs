@@ -138,4 +138,52 @@ namespace BraviLio.Tool.Camera
 			return 0;
 		}
 	}
+
+	public class FetchingState : ICameraState
+	{
+		CameraContext mContext;
+
+		public FetchingState(CameraContext mContext)
+		{
+			this.mContext = mContext;
+		}
+
+		public int Open(params object[] args)
+		{
+			return 0;
+		}
+
+		public int Configure(ref CameraConfigInfo ConfigureInfo)
+		{
+			int result = mContext.Camera.configureComponent(ref ConfigureInfo);
+			if (result != 0)
+				return result;
+			mContext.setState(EnCameraState.Configured);
+			return 0;
+		}
+
+		public int Close(params object[] args)
+		{
+			mContext.Camera.stopCapture();
+			int result = mContext.Camera.close();
+			if (result != 0 && result != -1017)
+				return result;
+			mContext.setState(EnCameraState.Closed);
+			return 0;
+		}
+
+		public int StartCapture(params object[] args)
+		{
+			return 0;
+		}
+
+		public int StopCapture()
+		{
+			int result = mContext.Camera.stopCapture();
+			if (result != 0)
+				return result;
+			mContext.setState(EnCameraState.Opened);
+			return 0;
+		}
+	}
 }

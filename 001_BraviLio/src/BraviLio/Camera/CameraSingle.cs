@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using BraviLio.Core;
 using BraviLio.Internal;
@@ -287,6 +288,34 @@ namespace BraviLio.Camera
         {
             return NativeMethods.sendSoftTrigger(_devicePtr);
         }
+
+        /// <summary>
+        /// 取一帧数据(未开启的组件为 null)
+        /// </summary>
+        /// <param name="pointCloudEnable">是否输出点云</param>
+        /// <param name="timeoutMs">超时(ms)</param>
+        /// <param name="alignType">RGB与深度对齐输出方式</param>
+        /// <returns>失败或超时返回 null</returns>
+        public VisionImageFrame? FetchFrame(bool pointCloudEnable, int timeoutMs, EnRGBDepthAlignOutputType alignType)
+        {
+            IntPtr color = default, depth = default, irLeft = default, irRight = default, cloud = default;
+            int result = Camera_FetchFrame(_devicePtr, pointCloudEnable, timeoutMs, (int)alignType,
+                ref color, ref depth, ref irLeft, ref irRight, ref cloud);
+            if (result != 0)
+                return null;
+            return new VisionImageFrame
+            {
+                colorImg = color == IntPtr.Zero ? null : new VisionImage(color, false),
+                depthImg = depth == IntPtr.Zero ? null : new VisionImage(depth, false),
+                irLeftImg = irLeft == IntPtr.Zero ? null : new VisionImage(irLeft, false),
+                irRightImg = irRight == IntPtr.Zero ? null : new VisionImage(irRight, false),
+                pointCloud = cloud == IntPtr.Zero ? null : new PointCloud(cloud, false),
+            };
+        }
+
+        [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
+        private static extern int Camera_FetchFrame(IntPtr dev, [MarshalAs(UnmanagedType.U1)] bool pointCloudEnable, int timeoutMs, int alignType,
+            ref IntPtr color, ref IntPtr depth, ref IntPtr irLeft, ref IntPtr irRight, ref IntPtr pointCloud);
 
         /// <summary>
         /// 获取自适应分辨率列表
