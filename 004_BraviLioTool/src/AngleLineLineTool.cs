@@ -44,7 +44,7 @@ public class AngleLineLineTool : ToolBase
     protected override ToolRunStatus InternalRun()
     {
         //InputImage为空 返回错误
-        Log.LogShow("AngleLineLineTool InternalRunAsync Run", LogLevel.Info, logToGui: true);
+        Log.LogShow("AngleLineLineTool InternalRunAsync Run", LogLevel.Info, IsShowInUi: true);
         var result = new ToolRunStatus();
         if (InputImage == null || InputImage.Empty())
         {
