@@ -1,0 +1,46 @@
+// Stand-in for the native vision library "BasaltExtern": the native vectors behind the managed
+// VectorOfXxx classes (vector_<elem>_new1/new2/getSize/getElements/delete). A vector handle is a
+// heap std::vector of the element's interop struct.
+#include "common.h"
+
+namespace {
+
+template <class T>
+std::vector<T>* vec(void* p) { return static_cast<std::vector<T>*>(p); }
+
+}  // namespace
+
+// new1: empty vector; new2: copy of n elements; getSize: element count; getElements: copy all
+// elements into out (sized by the caller from getSize); delete: free the vector.
+#define BX_VECTOR(NAME, T)                                                                   \
+  BX_API void* vector_##NAME##_new1() { return new std::vector<T>(); }                       \
+  BX_API void* vector_##NAME##_new2(const T* data, int n) {                                  \
+    auto* v = new std::vector<T>();                                                          \
+    if (data != nullptr && n > 0) v->assign(data, data + n);                                 \
+    return v;                                                                                \
+  }                                                                                          \
+  BX_API int64_t vector_##NAME##_getSize(void* p) { return p ? int64_t(vec<T>(p)->size()) : 0; } \
+  BX_API void vector_##NAME##_getElements(void* p, T* out) {                                 \
+    if (p == nullptr || out == nullptr) return;                                              \
+    std::copy(vec<T>(p)->begin(), vec<T>(p)->end(), out);                                    \
+  }                                                                                          \
+  BX_API void vector_##NAME##_delete(void* p) { delete vec<T>(p); }
+
+BX_VECTOR(int32, int32_t)
+BX_VECTOR(byte, uint8_t)
+BX_VECTOR(float, float)
+BX_VECTOR(double, double)
+
+// Copies n bytes of the vector into dst (n must not exceed its size).
+BX_API void vector_byte_copy(void* p, uint8_t* dst, int n, PcvlError* error) {
+  if (p == nullptr || dst == nullptr || n < 0) {
+    bx::setError(error, bx::kBadArgument, "vector_byte_copy: null vector or buffer");
+    return;
+  }
+  const auto& v = *vec<uint8_t>(p);
+  if (size_t(n) > v.size()) {
+    bx::setError(error, bx::kBadArgument, "vector_byte_copy: more bytes asked for than the vector holds");
+    return;
+  }
+  std::copy(v.begin(), v.begin() + n, dst);
+}
