@@ -440,6 +440,8 @@ BX_API void* point_cloud_crop_with_oriented_boundingbox(void* cloud, VisionOrien
   cv::Matx33d rt = r.t();
   cv::Vec3d c(box.pose.translation.x, box.pose.translation.y, box.pose.translation.z);
   cv::Vec3d half(std::abs(box.size.width) / 2, std::abs(box.size.height) / 2, std::abs(box.size.depth) / 2);
+  // The points are floats: a point on the box's face may land a rounding step outside it.
+  for (int k = 0; k < 3; ++k) half[k] += 1e-6 * std::max(1.0, half[k]);
   return select(*bx::asCloud(cloud), [&](const cv::Point3f& p) {
     cv::Vec3d local = rt * (cv::Vec3d(p.x, p.y, p.z) - c);
     bool inside = std::abs(local[0]) <= half[0] && std::abs(local[1]) <= half[1] && std::abs(local[2]) <= half[2];
