@@ -28,7 +28,7 @@ public class Angle3dLine3dLine3dTool : Tool3D
     protected override ToolRunStatus InternalRun()
     {
         Angle = double.NaN;
-        if (Util.Is3DLine(LineA) || Util.Is3DLine(LineB))
+        if (!Util.Is3DLine(LineA) || !Util.Is3DLine(LineB))
         {
             return new ToolRunStatus {Message = "LineA或者LineB不能构成一条直线", Result = RunResult.Warning};
         }

@@ -40,7 +40,7 @@ public class Angle3dLine3Plane3dTool : Tool3D
     protected override ToolRunStatus InternalRun()
     {
         Angle = double.NaN;
-        if (Util.Is3DLine(Line))
+        if (!Util.Is3DLine(Line))
         {
             return new ToolRunStatus {Message = "Line不能构成一条直线", Result = RunResult.Warning};
         }

@@ -73,7 +73,7 @@ namespace BraviLio.Tool
             Point = new Point3d(double.NaN, double.NaN, double.NaN);
             IsIntersected = false;
 
-            if (Util.Is3DLine(LineA) || Util.Is3DLine(LineB))
+            if (!Util.Is3DLine(LineA) || !Util.Is3DLine(LineB))
             {
                 return new ToolRunStatus { Message = "LineA或者LineB不能构成一条直线", Result = RunResult.Error };
             }

@@ -60,7 +60,7 @@ namespace BraviLio.Tool
             Point = new Point3d(double.NaN, double.NaN, double.NaN);
             IsIntersected = false;
 
-            if (Util.Is3DLine(Line))
+            if (!Util.Is3DLine(Line))
             {
                 return new ToolRunStatus { Message = "Line不能构成一条直线", Result = RunResult.Error };
             }

@@ -68,7 +68,7 @@ namespace BraviLio.Tool
             Point2 = new Point3d(double.NaN, double.NaN, double.NaN);
             IntersectionPointNumber = 0;
 
-            if (Util.Is3DLine(Line))
+            if (!Util.Is3DLine(Line))
             {
                 return new ToolRunStatus { Message = "Line不能构成一条直线", Result = RunResult.Error };
             }
