@@ -1,7 +1,6 @@
 using BraviLio.Core;
 using BraviLio.Internal;
 using BraviLio.Internal.PInvoke;
-using BraviLio.Extensions;
 using System;
 
 namespace BraviLio.App
@@ -34,13 +33,13 @@ namespace BraviLio.App
         /// 检查授权证书。
         /// <example>
         /// <code>
-        /// pcvl_io.CheckLicense(license, out string msg);
+        /// pcvl_io.CheckLicense(license, ref msg);
         /// </code> 
         /// </example>
         /// </summary>
         /// <param name="license">授权证书</param>
         /// <param name="msg">消息</param>
-        public static int CheckLicense(string license, out string msg)
+        public static int CheckLicense(string license, ref string msg)
         {
             var error = new PcvlError();
             NativeMethods.pcvl_init_lib(ref error);

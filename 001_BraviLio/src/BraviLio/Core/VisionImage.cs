@@ -18,9 +18,9 @@ public class VisionImage : ISerializable, IDisposable
         _imagePtr = NativeMethods.image_new1();
     }
 
-    public VisionImage(IntPtr image, bool cloneData = true)
+    public VisionImage(IntPtr image, bool appendix = true)
     {
-        if (cloneData)
+        if (appendix)
         {
             _imagePtr = NativeMethods.image_new2(image);
         }

@@ -42,6 +42,20 @@ namespace BraviLio.Internal
       bgDepth = result.BgDepth?.NativeImage() ?? IntPtr.Zero;
       bgColor = result.BgColor?.NativeImage() ?? IntPtr.Zero;
     }
+
+    /// <summary>
+    /// Copies the plane and clones both images, so the result stays valid after
+    /// BgBuilder_clearBgResult frees the native ones. A zero pointer becomes a null image.
+    /// </summary>
+    public Core.EvrinexBgResult ToEvrinexBgResult()
+    {
+      return new Core.EvrinexBgResult
+      {
+        BgPlane = bgPlane.ToPlane3d(),
+        BgDepth = bgDepth == IntPtr.Zero ? null : new Core.VisionImage(bgDepth, true),
+        BgColor = bgColor == IntPtr.Zero ? null : new Core.VisionImage(bgColor, true),
+      };
+    }
   }
 
   [StructLayout(LayoutKind.Sequential)]
