@@ -103,7 +103,7 @@ namespace BraviLio.App
         public static (double, VR.Point2d) DistancePointLine(VR.Point2d point, VR.Line2d line)
         {
             VRI.VisionPoint2d stProjectionPoint = new VRI.VisionPoint2d();
-            var distance = U.DistancePointLine(new VRI.VisionPoint2d(point), new VRI.VisionLine(line), out stProjectionPoint);
+            var distance = U.DistancePointLine(new VRI.VisionPoint2d(point), new VRI.VisionLine(line), ref stProjectionPoint);
 
             VR.Point2d pjpt = stProjectionPoint.ToPoint2d();
             return (distance, pjpt);

@@ -9,7 +9,7 @@ namespace BraviLio.Internal.PInvoke
   {
     public VectorOfBlobItemResult()
     {
-      this.ptr = NativeMethods.vector_PMAlignResult_new1();
+      this.ptr = NativeMethods.vector_BlobItemResult_new1();
     }
 
     public VectorOfBlobItemResult(IntPtr rawPtr)
@@ -21,7 +21,7 @@ namespace BraviLio.Internal.PInvoke
     {
       get
       {
-        var ret = NativeMethods.vector_PMAlignResult_getSize(this.ptr);
+        var ret = NativeMethods.vector_BlobItemResult_getSize(this.ptr);
         GC.KeepAlive(this);
         return (int)ret;
       }
@@ -34,12 +34,13 @@ namespace BraviLio.Internal.PInvoke
         return Array.Empty<VisionBlobItemResult>();
 
       var result = new VisionBlobItemResult[size];
+      NativeMethods.vector_BlobItemResult_getElements(this.ptr, result);
       return result;
     }
 
     protected override void DisposeUnmanaged()
     {
-      NativeMethods.vector_PMAlignResult_delete(this.ptr);
+      NativeMethods.vector_BlobItemResult_delete(this.ptr);
       base.DisposeUnmanaged();
     }
   }

@@ -1,0 +1,47 @@
+/*
+ * Wraps a native vector of doubles in a disposable managed object. The pointer comes from a
+ * native constructor or from a caller, size and elements are read through NativeMethods, and
+ * DisposeUnmanaged deletes the native vector before the base cleanup runs.
+ */
+namespace BraviLio.Internal.PInvoke
+{
+  internal class VectorOfDouble : DisposableBasaltObject, Internal.Vectors.IStdVector<double>
+  {
+    /// <summary>
+    /// Takes over an existing native pointer. Once DisposeUnmanaged runs, it deletes that vector,
+    /// so the pointer must not be freed elsewhere.
+    /// </summary>
+    public VectorOfDouble(IntPtr rawPtr)
+    {
+      this.ptr = rawPtr;
+    }
+
+    public int Size
+    {
+      get
+      {
+        var ret = NativeMethods.vector_double_getSize(this.ptr);
+        GC.KeepAlive(this);
+        return (int)ret;
+      }
+    }
+
+    public double[] ToArray()
+    {
+      var size = Size;
+      if (size == 0)
+        return Array.Empty<double>();
+
+      var result = new double[size];
+      NativeMethods.vector_double_getElements(this.ptr, result);
+      GC.KeepAlive(this);
+      return result;
+    }
+
+    protected override void DisposeUnmanaged()
+    {
+      NativeMethods.vector_double_delete(this.ptr);
+      base.DisposeUnmanaged();
+    }
+  }
+}
