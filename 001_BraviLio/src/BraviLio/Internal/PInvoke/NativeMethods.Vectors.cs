@@ -11,7 +11,7 @@ namespace BraviLio.Internal.PInvoke
         internal static extern void vector_BlobResult_getElements(nint ptr, [In, Out] VisionBlobResult[] result);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
-        internal static extern int vector_BlobResult_getSize(nint ptr);
+        internal static extern long vector_BlobResult_getSize(nint ptr);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
         internal static extern nint vector_BlobResult_new1();
@@ -29,7 +29,7 @@ namespace BraviLio.Internal.PInvoke
         internal static extern void vector_PMAlignResult_delete(nint ptr);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
-        internal static extern int vector_PMAlignResult_getSize(nint ptr);
+        internal static extern long vector_PMAlignResult_getSize(nint ptr);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
         internal static extern nint vector_PMAlignResult_new1();
@@ -38,7 +38,7 @@ namespace BraviLio.Internal.PInvoke
         internal static extern nint vector_BlobItemResult_new1();
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
-        internal static extern int vector_BlobItemResult_getSize(nint ptr);
+        internal static extern long vector_BlobItemResult_getSize(nint ptr);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void vector_BlobItemResult_getElements(nint ptr, [In, Out] VisionBlobItemResult[] dst);
@@ -53,7 +53,7 @@ namespace BraviLio.Internal.PInvoke
         internal static extern nint vector_int32_new2(int[] data, int length);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
-        internal static extern int vector_int32_getSize(nint ptr);
+        internal static extern long vector_int32_getSize(nint ptr);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void vector_int32_getElements(nint ptr, [In, Out] int[] dst);
@@ -65,7 +65,7 @@ namespace BraviLio.Internal.PInvoke
         internal static extern nint vector_byte_new2(byte[] data, int length);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
-        internal static extern int vector_byte_getSize(nint ptr);
+        internal static extern long vector_byte_getSize(nint ptr);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void vector_byte_getElements(nint ptr, [In, Out] byte[] dst);
@@ -74,7 +74,7 @@ namespace BraviLio.Internal.PInvoke
         internal static extern nint vector_float_new1();
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
-        internal static extern int vector_float_getSize(nint ptr);
+        internal static extern long vector_float_getSize(nint ptr);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void vector_float_getElements(nint ptr, [In, Out] float[] dst);
@@ -83,7 +83,7 @@ namespace BraviLio.Internal.PInvoke
         internal static extern void vector_float_delete(nint ptr);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
-        internal static extern int vector_double_getSize(nint ptr);
+        internal static extern long vector_double_getSize(nint ptr);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void vector_double_getElements(nint ptr, [In, Out] double[] dst);
@@ -92,7 +92,7 @@ namespace BraviLio.Internal.PInvoke
         internal static extern void vector_double_delete(nint ptr);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
-        internal static extern int vector_string_getSize(nint ptr);
+        internal static extern long vector_string_getSize(nint ptr);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.LPStr)]
@@ -102,7 +102,7 @@ namespace BraviLio.Internal.PInvoke
         internal static extern void vector_string_delete(nint ptr);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
-        internal static extern int vector_Point_getSize(nint ptr);
+        internal static extern long vector_Point_getSize(nint ptr);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void vector_Point_getElements(nint ptr, [In, Out] VisionPoint2i[] dst);
@@ -111,7 +111,7 @@ namespace BraviLio.Internal.PInvoke
         internal static extern void vector_Point_delete(nint ptr);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
-        internal static extern int vector_Extrinsic_getSize(nint ptr);
+        internal static extern long vector_Extrinsic_getSize(nint ptr);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void vector_Extrinsic_getElements(nint ptr, [In, Out] VisionExtrinsic[] dst);
@@ -120,7 +120,7 @@ namespace BraviLio.Internal.PInvoke
         internal static extern void vector_Extrinsic_delete(nint ptr);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
-        internal static extern int vector_SingleResult_getSize(nint ptr);
+        internal static extern long vector_SingleResult_getSize(nint ptr);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void vector_SingleResult_getElements(nint ptr, [In, Out] VisionPackageMeasureSingleResult[] dst);
@@ -132,7 +132,7 @@ namespace BraviLio.Internal.PInvoke
         internal static extern nint vector_Point2f_new1();
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
-        internal static extern int vector_Point2f_getSize(nint ptr);
+        internal static extern long vector_Point2f_getSize(nint ptr);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void vector_Point2f_getElements(nint ptr, [In, Out] VisionPoint2f[] dst);
@@ -144,7 +144,7 @@ namespace BraviLio.Internal.PInvoke
         internal static extern nint vector_Size2f_new2(VisionSize2f[] data, int length);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
-        internal static extern int vector_Size2f_getSize(nint ptr);
+        internal static extern long vector_Size2f_getSize(nint ptr);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void vector_Size2f_getElements(nint ptr, [In, Out] VisionSize2f[] dst);
@@ -156,7 +156,7 @@ namespace BraviLio.Internal.PInvoke
         internal static extern nint vector_EdgeResult_new1();
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
-        internal static extern int vector_EdgeResult_getSize(nint ptr);
+        internal static extern long vector_EdgeResult_getSize(nint ptr);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void vector_EdgeResult_getElements(nint ptr, [In, Out] VisionCaliperToolEdgeResult[] dst);
@@ -171,7 +171,7 @@ namespace BraviLio.Internal.PInvoke
         internal static extern nint vector_FeatureInfo_new1();
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
-        internal static extern int vector_FeatureInfo_getSize(nint ptr);
+        internal static extern long vector_FeatureInfo_getSize(nint ptr);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void vector_FeatureInfo_getElements(nint ptr, [In, Out] VisionDeviceFeatureInfo[] dst);
@@ -183,7 +183,7 @@ namespace BraviLio.Internal.PInvoke
         internal static extern nint vector_DeviceBaseInfo_new1();
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
-        internal static extern int vector_DeviceBaseInfo_getSize(nint ptr);
+        internal static extern long vector_DeviceBaseInfo_getSize(nint ptr);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void vector_DeviceBaseInfo_getElements(nint ptr, [In, Out] VisionDeviceBaseInfo[] dst);
@@ -195,7 +195,7 @@ namespace BraviLio.Internal.PInvoke
         internal static extern nint vector_InterfaceInfo_new1();
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
-        internal static extern int vector_InterfaceInfo_getSize(nint ptr);
+        internal static extern long vector_InterfaceInfo_getSize(nint ptr);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void vector_InterfaceInfo_getElements(nint ptr, [In, Out] VisionDeviceInterfaceInfo[] dst);
