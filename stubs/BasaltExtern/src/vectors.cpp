@@ -3,6 +3,8 @@
 // heap std::vector of the element's interop struct.
 #include "common.h"
 
+#include <algorithm>
+
 namespace {
 
 template <class T>
@@ -44,3 +46,13 @@ BX_API void vector_byte_copy(void* p, uint8_t* dst, int n, PcvlError* error) {
   }
   std::copy(v.begin(), v.begin() + n, dst);
 }
+
+// Strings: the managed side reads them one by one; each is returned as a malloc'ed copy.
+BX_API int64_t vector_string_getSize(void* p) { return p ? int64_t(vec<std::string>(p)->size()) : 0; }
+
+BX_API char* vector_string_getElement(void* p, int index) {
+  if (p == nullptr || index < 0 || size_t(index) >= vec<std::string>(p)->size()) return nullptr;
+  return bx::dupString((*vec<std::string>(p))[size_t(index)]);
+}
+
+BX_API void vector_string_delete(void* p) { delete vec<std::string>(p); }
