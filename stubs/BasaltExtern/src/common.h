@@ -29,10 +29,13 @@ struct VisionBoundingBox3d { VisionPoint3d minBound, maxBound; };
 struct VisionPose3d { VisionVec3d euler, translation; };
 struct VisionSize3d { double width, height, depth; };
 struct VisionOrientedBoundingBox3d { VisionPose3d pose; VisionSize3d size; };
+struct VisionIntrinsicsDouble { double fx, fy, cx, cy; };
+struct VisionExtrinsic { double data[16]; };
 struct VisionPerspectiveCameraInfo {
-  long long timestamp; char* cameraId; double fx, fy, cx, cy, width, height; VisionMat44d extrinsic;
+  int64_t timestamp; char cameraID[64]; VisionIntrinsicsDouble intrinsic; int intrinsicWidth, intrinsicHeight;
+  VisionExtrinsic extrinsic;
 };
-struct LicenseInfo { bool licensed; char* message; };
+struct LicenseInfo { int status; int64_t expireTime; };
 #endif
 
 #define BX_API extern "C" __attribute__((visibility("default")))

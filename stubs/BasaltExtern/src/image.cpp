@@ -81,13 +81,15 @@ BX_API int image_get_perspective_camera_info(void* img, VisionPerspectiveCameraI
   const bx::CameraInfo& c = bx::asImage(img)->camera;
   if (c.kind != bx::CameraInfo::kPerspective) return bx::kFailed;
   info->timestamp = c.timestamp;
-  info->cameraId = bx::dupString(c.cameraId);
-  info->fx = c.fx;
-  info->fy = c.fy;
-  info->cx = c.cx;
-  info->cy = c.cy;
-  info->width = c.width;
-  info->height = c.height;
+  std::memset(info->cameraID, 0, sizeof(info->cameraID));
+  std::strncpy(info->cameraID, c.cameraId.c_str(), sizeof(info->cameraID) - 1);
+  info->intrinsic.fx = c.fx;
+  info->intrinsic.fy = c.fy;
+  info->intrinsic.cx = c.cx;
+  info->intrinsic.cy = c.cy;
+  info->intrinsicWidth = int(c.width);
+  info->intrinsicHeight = int(c.height);
+  static_assert(sizeof(info->extrinsic) == 16 * sizeof(double), "VisionExtrinsic is 16 doubles");
   std::memcpy(&info->extrinsic, c.extrinsic, sizeof(double) * 16);
   return 0;
 }

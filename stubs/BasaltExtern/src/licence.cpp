@@ -34,9 +34,10 @@ BX_API void pcvl_check_license(const char* /*licence*/, PcvlError* error) {
 }
 
 BX_API LicenseInfo get_license_info(const char* /*licence*/) {
+  // status 0 would mean a valid licence: this record says "not licensed", with no expiry time.
   LicenseInfo info{};
-  info.licensed = false;
-  info.message = bx::dupString(kRefused);
+  info.status = bx::kLicenseError;
+  info.expireTime = 0;
   return info;
 }
 
