@@ -16,7 +16,7 @@ const double kNaN = std::numeric_limits<double>::quiet_NaN();
 const double kEps = 1e-9;
 const double kR2D = 180.0 / CV_PI;
 
-P pt(const VisionPoint2d& p) { return P(p.x, p.y); }
+P pt(const VisionPoint2d& p) { return P(p.X, p.Y); }
 VisionPoint2d vp(const P& p) { return VisionPoint2d{p.x, p.y}; }
 const VisionPoint2d kNaNPoint{kNaN, kNaN};
 void put(VisionPoint2d* out, const P& p) { if (out != nullptr) *out = vp(p); }
@@ -26,13 +26,13 @@ double len(const P& a) { return std::sqrt(a.dot(a)); }
 
 struct Line { P p, d; };  // point and unit direction
 Line line(const VisionLine& l) {
-  double a = l.angle / kR2D;
-  return Line{pt(l.point), P(std::cos(a), std::sin(a))};
+  double a = l.Angle / kR2D;
+  return Line{pt(l.Point), P(std::cos(a), std::sin(a))};
 }
 struct Seg { P a, b; };
-Seg seg(const VisionLineSegment& s) { return Seg{pt(s.startPoint), pt(s.endPoint)}; }
+Seg seg(const VisionLineSegment& s) { return Seg{pt(s.StartPoint), pt(s.EndPoint)}; }
 struct Circle { P c; double r; };
-Circle circle(const VisionCircle& c) { return Circle{pt(c.center), c.radius}; }
+Circle circle(const VisionCircle& c) { return Circle{pt(c.Center), c.Radius}; }
 
 P foot(const P& q, const Line& l) { return l.p + l.d * (q - l.p).dot(l.d); }
 
@@ -262,7 +262,7 @@ BX_API int IntersectionLineCircle(VisionLine l, VisionCircle c, VisionPoint2d* p
 
 BX_API int IntersectionLineRectangle(VisionLine l, VisionRect2f r, VisionPoint2d* p1, VisionPoint2d* p2) {
   Line ln = line(l);
-  P c[4] = {P(r.x, r.y), P(r.x + r.width, r.y), P(r.x + r.width, r.y + r.height), P(r.x, r.y + r.height)};
+  P c[4] = {P(r.X, r.Y), P(r.X + r.W, r.Y), P(r.X + r.W, r.Y + r.H), P(r.X, r.Y + r.H)};
   P hits[2];
   int n = 0;
   for (int i = 0; i < 4 && n < 2; ++i) {
@@ -378,11 +378,11 @@ BX_API void FitLine(const VisionPoint2d* points, int count, int distType, double
   }
   bx::guarded(error, [&] {
     std::vector<cv::Point2f> pts;
-    for (int i = 0; i < count; ++i) pts.emplace_back((float)points[i].x, (float)points[i].y);
+    for (int i = 0; i < count; ++i) pts.emplace_back((float)points[i].X, (float)points[i].Y);
     cv::Vec4f fit;
     cv::fitLine(pts, fit, distType, param, reps > 0 ? reps : 0.01, aeps > 0 ? aeps : 0.01);
-    result->point = VisionPoint2d{fit[2], fit[3]};
-    result->angle = std::atan2(fit[1], fit[0]) * kR2D;
+    result->Point = VisionPoint2d{fit[2], fit[3]};
+    result->Angle = std::atan2(fit[1], fit[0]) * kR2D;
   });
 }
 
@@ -394,18 +394,18 @@ BX_API void FitCircle(const VisionPoint2d* points, int count, VisionCircle* resu
   }
   cv::Mat a(count, 3, CV_64F), b(count, 1, CV_64F), x;
   for (int i = 0; i < count; ++i) {
-    a.at<double>(i, 0) = points[i].x;
-    a.at<double>(i, 1) = points[i].y;
+    a.at<double>(i, 0) = points[i].X;
+    a.at<double>(i, 1) = points[i].Y;
     a.at<double>(i, 2) = 1;
-    b.at<double>(i) = -(points[i].x * points[i].x + points[i].y * points[i].y);
+    b.at<double>(i) = -(points[i].X * points[i].X + points[i].Y * points[i].Y);
   }
   if (!cv::solve(a, b, x, cv::DECOMP_SVD) || std::fabs(cv::determinant(a.t() * a)) <= kEps) {
     *result = VisionCircle{kNaNPoint, kNaN};
     return;
   }
   double cx = -x.at<double>(0) / 2, cy = -x.at<double>(1) / 2;
-  result->center = VisionPoint2d{cx, cy};
-  result->radius = std::sqrt(std::max(0.0, cx * cx + cy * cy - x.at<double>(2)));
+  result->Center = VisionPoint2d{cx, cy};
+  result->Radius = std::sqrt(std::max(0.0, cx * cx + cy * cy - x.at<double>(2)));
 }
 
 BX_API void FitEllipse(const VisionPoint2d* points, int count, VisionEllipse* result, PcvlError* error) {
@@ -415,10 +415,10 @@ BX_API void FitEllipse(const VisionPoint2d* points, int count, VisionEllipse* re
   }
   bx::guarded(error, [&] {
     std::vector<cv::Point2f> pts;
-    for (int i = 0; i < count; ++i) pts.emplace_back((float)points[i].x, (float)points[i].y);
+    for (int i = 0; i < count; ++i) pts.emplace_back((float)points[i].X, (float)points[i].Y);
     cv::RotatedRect e = cv::fitEllipse(pts);
-    result->center = VisionPoint2d{e.center.x, e.center.y};
-    result->size = VisionSize2d{e.size.width, e.size.height};
-    result->angle = e.angle;
+    result->Center = VisionPoint2d{e.center.x, e.center.y};
+    result->Size = VisionSize2d{e.size.width, e.size.height};
+    result->Angle = e.angle;
   });
 }

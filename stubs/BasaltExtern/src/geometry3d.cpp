@@ -16,8 +16,8 @@ const double kNaN = std::numeric_limits<double>::quiet_NaN();
 const double kEps = 1e-9;
 const double kR2D = 180.0 / CV_PI;
 
-V v(const VisionPoint3d& p) { return V(p.x, p.y, p.z); }
-V v(const VisionVec3d& p) { return V(p.x, p.y, p.z); }
+V v(const VisionPoint3d& p) { return V(p.X, p.Y, p.Z); }
+V v(const VisionVec3d& p) { return V(p.X, p.Y, p.Z); }
 VisionPoint3d point(const V& p) { return VisionPoint3d{p[0], p[1], p[2]}; }
 VisionVec3d vec(const V& p) { return VisionVec3d{p[0], p[1], p[2]}; }
 const V kNaNV(kNaN, kNaN, kNaN);
@@ -25,16 +25,16 @@ const V kNaNV(kNaN, kNaN, kNaN);
 double len(const V& a) { return cv::norm(a); }
 V unit(const V& a) { return a * (1.0 / len(a)); }
 
-cv::Matx33d rotation(const VisionPose3d& p) { return bx::eulerDegToRotation(p.euler.x, p.euler.y, p.euler.z); }
+cv::Matx33d rotation(const VisionPose3d& p) { return bx::eulerDegToRotation(p.euler.X, p.euler.Y, p.euler.Z); }
 
 // Point of p in a pose's own frame.
 V local(const V& p, const VisionPose3d& pose) { return rotation(pose).t() * (p - v(pose.translation)); }
 
 struct Plane { V n; double d; };  // unit normal, n.x + d = 0
 Plane plane(const VisionPlane& p) {
-  V n(p.a, p.b, p.c);
+  V n(p.A, p.B, p.C);
   double k = len(n);
-  return Plane{n * (1.0 / k), p.d / k};
+  return Plane{n * (1.0 / k), p.D / k};
 }
 double signedDist(const V& p, const Plane& pl) { return pl.n.dot(p) + pl.d; }
 
@@ -133,7 +133,7 @@ BX_API double distancePoint3dBoundingBox(VisionPoint3d p, VisionBoundingBox3d b)
 }
 
 BX_API double distancePoint3dOrientedBoundingBox(VisionPoint3d p, VisionOrientedBoundingBox3d b) {
-  return boxSurface(local(v(p), b.pose), V(b.size.width, b.size.height, b.size.depth) * 0.5);
+  return boxSurface(local(v(p), b.pose), V(b.size.Width, b.size.Height, b.size.Depth) * 0.5);
 }
 
 BX_API double angleLine3Line3(VisionLine3d a, VisionLine3d b) {
@@ -234,7 +234,7 @@ BX_API VisionVec3d rotationToEuler(VisionMat33d m) {
 }
 
 BX_API VisionMat33d eulerToRotation(VisionVec3d e) {
-  cv::Matx33d r = bx::eulerDegToRotation(e.x, e.y, e.z);
+  cv::Matx33d r = bx::eulerDegToRotation(e.X, e.Y, e.Z);
   VisionMat33d m;
   std::copy(r.val, r.val + 9, m.data);
   return m;
