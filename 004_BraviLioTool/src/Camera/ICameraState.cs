@@ -1,4 +1,4 @@
-using BraviLio.Camera;
+using BraviLio.Core;
 
 namespace BraviLio.Tool.Camera
 {
