@@ -28,7 +28,10 @@ namespace BraviLio.App
         {
             AverageImageMode,
             AutoExtractMode,
-            FixedZMode
+            FixedZMode,
+            AverageImage = AverageImageMode,
+            AutoExtract = AutoExtractMode,
+            FixedZ = FixedZMode
         };
 
         /// <summary>

@@ -44,7 +44,14 @@ namespace BraviLio.App
             HARD_DYNAMIC_THRESHOLD_MODE,
             RELATIVE_SOFT_THRESHOLD_MODE,
             PIXEL_MAPPING_THRESHOLD_MODE,
-            SUBTRACT_IMAGE_THRESHOLD_MODE
+            SUBTRACT_IMAGE_THRESHOLD_MODE,
+            FIXED_HARD = HARD_THRESHOLD_MODE,
+            FIXED_SOFT = SOFT_THRESHOLD_MODE,
+            ADAPTIVE_HARD = RELATIVE_HARD_THRESHOLD_MODE,
+            HARD_DYNAMIC = HARD_DYNAMIC_THRESHOLD_MODE,
+            ADAPTIVE_SOFT = RELATIVE_SOFT_THRESHOLD_MODE,
+            VALUE_MAPPING = PIXEL_MAPPING_THRESHOLD_MODE,
+            SUBSTRACT_IMAGE = SUBTRACT_IMAGE_THRESHOLD_MODE
         }
         /// <summary>
         /// Thrown by both the getter and the setter of every mode-specific property when the

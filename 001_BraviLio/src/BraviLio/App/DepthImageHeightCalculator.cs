@@ -22,6 +22,7 @@ namespace BraviLio.App
         public enum EnSelectRoiMode
         {
             ROI_NONE,
+            kAll = ROI_NONE,
             ROI_RECT,
             ROI_RRECT,
             ROI_POLYGON,
@@ -36,7 +37,8 @@ namespace BraviLio.App
         public enum EnRegionMode
         {
             BOUNDINGBOX_MODE = 1,
-            ROI_MODE
+            ROI_MODE,
+            kNegative
         }
 
         /// <summary>
@@ -352,7 +354,8 @@ namespace BraviLio.App
             /// <summary>
             /// نقاطی که ارتفاع آن ها خارج از محدوده مظر هستند مد نظر قرار گرفته و سایر نقاط صرف نظر می شوند
             /// </summary>
-            EXCLUDE_VALUES_IN_HEIGHT_RANGE
+            EXCLUDE_VALUES_IN_HEIGHT_RANGE,
+            kClip
         }
     }
 }

@@ -20,6 +20,7 @@ namespace BraviLio.App
         public enum EnSelectRoiMask
         {
             ROI_NONE,
+            kAll = ROI_NONE,
             ROI_RECT,
             ROI_RRECT,
             ROI_POLYGON,

@@ -5,6 +5,7 @@ namespace BraviLio.App
     {
         //  相机安装在机器人上
         kEyeInHand = 1,
+        Eye_In_Hand = kEyeInHand,
         //  相机安装在机器人外
         kEyeToHand = 2
     }
@@ -14,6 +15,7 @@ namespace BraviLio.App
     {
         //  欧拉角 ZYX 顺序
         kRotEulerZYX = 1,
+        Euler_Angle = kRotEulerZYX,
         //  欧拉角 ZYZ 顺序
         kRotEulerZYZ = 2,
         //  RPY
@@ -27,6 +29,7 @@ namespace BraviLio.App
     {
         //  角度
         kRotUnitDegree = 1,
+        Deg = kRotUnitDegree,
         //  弧度
         kRotUnitRad = 2
     }

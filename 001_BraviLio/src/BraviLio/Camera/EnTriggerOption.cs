@@ -14,9 +14,11 @@ namespace BraviLio.Camera
         /// 软连续触发
         /// </summary>
         Trigger_SoftContinue = 2,
+        ConsequenceTrigger = Trigger_SoftContinue,
         /// <summary>
         /// 软件单触发
         /// </summary>
         Trigger_SoftSingle = 3,
+        OneTrigger = Trigger_SoftSingle,
     }
 }
