@@ -124,7 +124,7 @@ namespace BraviLio.Tool
                 app.HeightRangeFilterHigh = HeightRangeFilterHigh;
                 app.HeightRangeFilterMode = HeightRangeFilterMode;
                 VisionImage outputimage = new VisionImage();
-                Result = app.Compute(InputDepthImage, true, out outputimage);
+                Result = app.Compute(InputDepthImage, true, ref outputimage);
             }
             catch (VisionException ex)
             {

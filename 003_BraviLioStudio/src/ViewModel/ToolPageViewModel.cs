@@ -782,7 +782,7 @@ namespace BraviLio.Studio.ViewModel
         /// </summary>
         public void LoadToolsTreeViewData()
         {
-            Log.LogEventEnter(funName: "LoadToolsTreeViewData");
+            Log.LogEventEnter(methodName: "LoadToolsTreeViewData");
             if (ToolBlock != null)
             {
                 //FirstOneIsDefult
@@ -887,7 +887,7 @@ namespace BraviLio.Studio.ViewModel
                 });
             }
 
-            Log.LogEventLeave(funName: "LoadToolsTreeViewData");
+            Log.LogEventLeave(methodName: "LoadToolsTreeViewData");
         }
 
         /// <summary>

@@ -28,7 +28,12 @@ namespace BraviLio.App
         {
             AverageImageMode,
             AutoExtractMode,
-            FixedZMode
+            FixedZMode,
+
+            // 同一模式的其他写法
+            AverageImage = AverageImageMode,
+            AutoExtract = AutoExtractMode,
+            FixedZ = FixedZMode
         };
 
         /// <summary>

@@ -26,7 +26,12 @@ namespace BraviLio.App
             ROI_RRECT,
             ROI_POLYGON,
             ROI_CIRCLE,
-            ROI_ELLIPSE
+            ROI_ELLIPSE,
+
+            // 同一模式的其他写法：kAll、None 为整幅图像（不设 ROI）
+            kAll = ROI_NONE, None = ROI_NONE,
+            Rectangle = ROI_RECT,
+            RotatedRectangle = ROI_RRECT
         }
 
         /// <summary>
@@ -36,7 +41,11 @@ namespace BraviLio.App
         public enum EnRegionMode
         {
             BOUNDINGBOX_MODE = 1,
-            ROI_MODE
+            ROI_MODE,
+
+            // 同一模式的其他写法
+            Auto = BOUNDINGBOX_MODE,
+            Care = ROI_MODE, kNegative = ROI_MODE
         }
 
         /// <summary>
@@ -352,7 +361,11 @@ namespace BraviLio.App
             /// <summary>
             /// نقاطی که ارتفاع آن ها خارج از محدوده مظر هستند مد نظر قرار گرفته و سایر نقاط صرف نظر می شوند
             /// </summary>
-            EXCLUDE_VALUES_IN_HEIGHT_RANGE
+            EXCLUDE_VALUES_IN_HEIGHT_RANGE,
+
+            // 同一模式的其他写法
+            kClip = INCLUDE_VALUES_IN_HEIGHT_RANGE, Clamp = INCLUDE_VALUES_IN_HEIGHT_RANGE,
+            Box = EXCLUDE_VALUES_IN_HEIGHT_RANGE
         }
     }
 }

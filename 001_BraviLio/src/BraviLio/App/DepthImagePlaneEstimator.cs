@@ -24,7 +24,12 @@ namespace BraviLio.App
             ROI_RRECT,
             ROI_POLYGON,
             ROI_CIRCLE,
-            ROI_ELLIPSE
+            ROI_ELLIPSE,
+
+            // 同一模式的其他写法：kAll、CalculationRange 为整幅图像（不设 ROI）；
+            // 工具只设置旋转矩形 ROI，故 Rectangle 为 ROI_RRECT
+            kAll = ROI_NONE, CalculationRange = ROI_NONE,
+            Rectangle = ROI_RRECT
         }
 
         /// <summary>

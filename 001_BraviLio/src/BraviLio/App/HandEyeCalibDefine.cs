@@ -6,7 +6,8 @@ namespace BraviLio.App
         //  相机安装在机器人上
         kEyeInHand = 1,
         //  相机安装在机器人外
-        kEyeToHand = 2
+        kEyeToHand = 2,
+        Eye_In_Hand = kEyeInHand
     }
 
     //  手眼标定旋转表示类型
@@ -19,7 +20,8 @@ namespace BraviLio.App
         //  RPY
         kRotRPY = 3,
         //  罗德里格斯
-        kRotRodrigues = 4
+        kRotRodrigues = 4,
+        Euler_Angle = kRotEulerZYX
     }
 
     //  手眼标定旋转表示单位类型
@@ -28,6 +30,8 @@ namespace BraviLio.App
         //  角度
         kRotUnitDegree = 1,
         //  弧度
-        kRotUnitRad = 2
+        kRotUnitRad = 2,
+        Deg = kRotUnitDegree, Degree = kRotUnitDegree,
+        Radian = kRotUnitRad
     }
 }

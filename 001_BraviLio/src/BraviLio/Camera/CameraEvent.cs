@@ -24,6 +24,18 @@ namespace BraviLio.Camera
         TY_COMPONENT_RGB_CAM = TY_COMPONENT_RGB_CAM_LEFT,      ///< RGB camera may be left or right camera. Deprecated, use TY_COMPONENT_RGB_CAM_LEFT instead
 
         Custom_PointCloud = 0x09000000,
+
+        /// 未定义的组件
+        UnDefine = 0,
+
+        // 同一组件的其他写法
+        COMPONENT_DEPTH = TY_COMPONENT_DEPTH_CAM, Depth = TY_COMPONENT_DEPTH_CAM,
+        COMPONENT_COLOR = TY_COMPONENT_RGB_CAM_LEFT, Color = TY_COMPONENT_RGB_CAM_LEFT, COLOR = TY_COMPONENT_RGB_CAM_LEFT,
+        COMPONENT_IR_LEFT = TY_COMPONENT_IR_CAM_LEFT, IR_Left = TY_COMPONENT_IR_CAM_LEFT,
+        COMPONENT_IR_RIGHT = TY_COMPONENT_IR_CAM_RIGHT, IR_Right = TY_COMPONENT_IR_CAM_RIGHT,
+        COMPONENT_LASER = TY_COMPONENT_LASER,
+        Raw = Custom_RGB_Depth,
+        PCLPeekLeft = Custom_PointCloud, PCLPeekHigherLeft = Custom_PointCloud,
     };
 
     /// <summary>
@@ -32,7 +44,13 @@ namespace BraviLio.Camera
     public enum EnCameraState
     {
         Closed = 0, Opening = 1, OpenFailed = 2, Opened = 3, Configured = 4,
-        CaptureStarted = 5, CaptureStoped = 6
-        
+        CaptureStarted = 5, CaptureStoped = 6,
+
+        // 同一状态的其他写法
+        CLOSED = Closed, Init = Closed,
+        Configed = Configured,
+        StartCaptured = CaptureStarted, Fetching = CaptureStarted, Grabing = CaptureStarted,
+        Capturing = CaptureStarted, Streaming = CaptureStarted,
+        Stopped = CaptureStoped
     }
 }

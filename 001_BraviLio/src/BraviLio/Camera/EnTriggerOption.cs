@@ -18,5 +18,10 @@ namespace BraviLio.Camera
         /// 软件单触发
         /// </summary>
         Trigger_SoftSingle = 3,
+
+        // 同一方式的其他写法
+        Hardware = Trigger_Hardware,
+        SoftTimer = Trigger_SoftContinue, ConsequenceTrigger = Trigger_SoftContinue,
+        softTimer_single = Trigger_SoftSingle, OneTrigger = Trigger_SoftSingle,
     }
 }
