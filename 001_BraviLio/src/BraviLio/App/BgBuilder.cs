@@ -29,6 +29,8 @@ namespace BraviLio.App
             AverageImageMode,
             AutoExtractMode,
             FixedZMode,
+
+            // 同一模式的其他写法
             AverageImage = AverageImageMode,
             AutoExtract = AutoExtractMode,
             FixedZ = FixedZMode

@@ -22,12 +22,16 @@ namespace BraviLio.App
         public enum EnSelectRoiMode
         {
             ROI_NONE,
-            kAll = ROI_NONE,
             ROI_RECT,
             ROI_RRECT,
             ROI_POLYGON,
             ROI_CIRCLE,
-            ROI_ELLIPSE
+            ROI_ELLIPSE,
+
+            // 同一模式的其他写法：kAll、None 为整幅图像（不设 ROI）
+            kAll = ROI_NONE, None = ROI_NONE,
+            Rectangle = ROI_RECT,
+            RotatedRectangle = ROI_RRECT
         }
 
         /// <summary>
@@ -38,7 +42,10 @@ namespace BraviLio.App
         {
             BOUNDINGBOX_MODE = 1,
             ROI_MODE,
-            kNegative
+
+            // 同一模式的其他写法
+            Auto = BOUNDINGBOX_MODE,
+            Care = ROI_MODE, kNegative = ROI_MODE
         }
 
         /// <summary>
@@ -355,7 +362,10 @@ namespace BraviLio.App
             /// نقاطی که ارتفاع آن ها خارج از محدوده مظر هستند مد نظر قرار گرفته و سایر نقاط صرف نظر می شوند
             /// </summary>
             EXCLUDE_VALUES_IN_HEIGHT_RANGE,
-            kClip
+
+            // 同一模式的其他写法
+            kClip = INCLUDE_VALUES_IN_HEIGHT_RANGE, Clamp = INCLUDE_VALUES_IN_HEIGHT_RANGE,
+            Box = EXCLUDE_VALUES_IN_HEIGHT_RANGE
         }
     }
 }

@@ -20,12 +20,16 @@ namespace BraviLio.App
         public enum EnSelectRoiMask
         {
             ROI_NONE,
-            kAll = ROI_NONE,
             ROI_RECT,
             ROI_RRECT,
             ROI_POLYGON,
             ROI_CIRCLE,
-            ROI_ELLIPSE
+            ROI_ELLIPSE,
+
+            // 同一模式的其他写法：kAll、CalculationRange 为整幅图像（不设 ROI）；
+            // 工具只设置旋转矩形 ROI，故 Rectangle 为 ROI_RRECT
+            kAll = ROI_NONE, CalculationRange = ROI_NONE,
+            Rectangle = ROI_RRECT
         }
 
         /// <summary>

@@ -5,9 +5,9 @@ namespace BraviLio.App
     {
         //  相机安装在机器人上
         kEyeInHand = 1,
-        Eye_In_Hand = kEyeInHand,
         //  相机安装在机器人外
-        kEyeToHand = 2
+        kEyeToHand = 2,
+        Eye_In_Hand = kEyeInHand
     }
 
     //  手眼标定旋转表示类型
@@ -15,13 +15,13 @@ namespace BraviLio.App
     {
         //  欧拉角 ZYX 顺序
         kRotEulerZYX = 1,
-        Euler_Angle = kRotEulerZYX,
         //  欧拉角 ZYZ 顺序
         kRotEulerZYZ = 2,
         //  RPY
         kRotRPY = 3,
         //  罗德里格斯
-        kRotRodrigues = 4
+        kRotRodrigues = 4,
+        Euler_Angle = kRotEulerZYX
     }
 
     //  手眼标定旋转表示单位类型
@@ -29,8 +29,9 @@ namespace BraviLio.App
     {
         //  角度
         kRotUnitDegree = 1,
-        Deg = kRotUnitDegree,
         //  弧度
-        kRotUnitRad = 2
+        kRotUnitRad = 2,
+        Deg = kRotUnitDegree, Degree = kRotUnitDegree,
+        Radian = kRotUnitRad
     }
 }

@@ -14,11 +14,14 @@ namespace BraviLio.Camera
         /// 软连续触发
         /// </summary>
         Trigger_SoftContinue = 2,
-        ConsequenceTrigger = Trigger_SoftContinue,
         /// <summary>
         /// 软件单触发
         /// </summary>
         Trigger_SoftSingle = 3,
-        OneTrigger = Trigger_SoftSingle,
+
+        // 同一方式的其他写法
+        Hardware = Trigger_Hardware,
+        SoftTimer = Trigger_SoftContinue, ConsequenceTrigger = Trigger_SoftContinue,
+        softTimer_single = Trigger_SoftSingle, OneTrigger = Trigger_SoftSingle,
     }
 }
