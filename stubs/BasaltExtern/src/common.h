@@ -11,32 +11,7 @@
 
 #include <opencv2/core.hpp>
 
-#if __has_include("types.h")
 #include "types.h"
-#else
-// Provisional mirrors until types.h (the C++ mirror of the C# interop structs) is merged.
-struct PcvlError { int errorCode; char* msg; };
-struct VisionPoint2d { double x, y; };
-struct VisionSize2d { double width, height; };
-struct VisionPoint3f { float x, y, z; };
-struct VisionVec3f { float x, y, z; };
-struct VisionPoint3d { double x, y, z; };
-struct VisionVec3d { double x, y, z; };
-struct VisionColor3b { unsigned char b, g, r; };
-struct VisionMat33d { double data[9]; };
-struct VisionMat44d { double data[16]; };
-struct VisionBoundingBox3d { VisionPoint3d minBound, maxBound; };
-struct VisionPose3d { VisionVec3d euler, translation; };
-struct VisionSize3d { double width, height, depth; };
-struct VisionOrientedBoundingBox3d { VisionPose3d pose; VisionSize3d size; };
-struct VisionIntrinsicsDouble { double fx, fy, cx, cy; };
-struct VisionExtrinsic { double data[16]; };
-struct VisionPerspectiveCameraInfo {
-  int64_t timestamp; char cameraID[64]; VisionIntrinsicsDouble intrinsic; int intrinsicWidth, intrinsicHeight;
-  VisionExtrinsic extrinsic;
-};
-struct LicenseInfo { int status; int64_t expireTime; };
-#endif
 
 #define BX_API extern "C" __attribute__((visibility("default")))
 

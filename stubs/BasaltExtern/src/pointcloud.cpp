@@ -372,7 +372,7 @@ BX_API VisionOrientedBoundingBox3d point_cloud_oriented_boundingbox(void* cloud,
   }
   if (n == 0) return obb;
   mean /= double(n);
-  cv::Matx33d r = principalAxes(pts, mean, cv::Vec3d(normal.x, normal.y, normal.z));
+  cv::Matx33d r = principalAxes(pts, mean, cv::Vec3d(normal.X, normal.Y, normal.Z));
   cv::Vec3d lo(std::numeric_limits<double>::max(), std::numeric_limits<double>::max(), std::numeric_limits<double>::max());
   cv::Vec3d hi = -lo;
   for (const auto& p : pts) {
@@ -387,27 +387,27 @@ BX_API VisionOrientedBoundingBox3d point_cloud_oriented_boundingbox(void* cloud,
   cv::Vec3d euler = bx::rotationToEulerDeg(r);
   obb.pose.euler = {euler[0], euler[1], euler[2]};
   obb.pose.translation = {center[0], center[1], center[2]};
-  obb.size.width = hi[0] - lo[0];
-  obb.size.height = hi[1] - lo[1];
-  obb.size.depth = hi[2] - lo[2];
+  obb.size.Width = hi[0] - lo[0];
+  obb.size.Height = hi[1] - lo[1];
+  obb.size.Depth = hi[2] - lo[2];
   return obb;
 }
 
 BX_API void point_cloud_translate(void* cloud, VisionVec3f t) {
   if (cloud == nullptr) return;
   for (auto& p : bx::asCloud(cloud)->points) {
-    p.x += t.x;
-    p.y += t.y;
-    p.z += t.z;
+    p.x += t.X;
+    p.y += t.Y;
+    p.z += t.Z;
   }
 }
 
 BX_API void point_cloud_scale(void* cloud, double scale, VisionPoint3f center) {
   if (cloud == nullptr) return;
   for (auto& p : bx::asCloud(cloud)->points) {
-    p.x = float(center.x + scale * (p.x - center.x));
-    p.y = float(center.y + scale * (p.y - center.y));
-    p.z = float(center.z + scale * (p.z - center.z));
+    p.x = float(center.X + scale * (p.x - center.X));
+    p.y = float(center.Y + scale * (p.y - center.Y));
+    p.z = float(center.Z + scale * (p.z - center.Z));
   }
 }
 
@@ -417,7 +417,7 @@ BX_API void point_cloud_rotate(void* cloud, VisionMat33d rotation, VisionPoint3f
   double m[9];
   std::memcpy(m, &rotation, sizeof(m));
   cv::Matx33d r(m);
-  cv::Vec3d c(center.x, center.y, center.z);
+  cv::Vec3d c(center.X, center.Y, center.Z);
   for (auto& p : bx::asCloud(cloud)->points) {
     cv::Vec3d q = c + r * (cv::Vec3d(p.x, p.y, p.z) - c);
     p = cv::Point3f(float(q[0]), float(q[1]), float(q[2]));
@@ -428,18 +428,18 @@ BX_API void point_cloud_rotate(void* cloud, VisionMat33d rotation, VisionPoint3f
 BX_API void* point_cloud_crop_with_boundingbox(void* cloud, VisionBoundingBox3d box, bool invert) {
   if (cloud == nullptr) return new bx::PointCloud();
   return select(*bx::asCloud(cloud), [&](const cv::Point3f& p) {
-    bool inside = p.x >= box.minBound.x && p.x <= box.maxBound.x && p.y >= box.minBound.y &&
-                  p.y <= box.maxBound.y && p.z >= box.minBound.z && p.z <= box.maxBound.z;
+    bool inside = p.x >= box.minBound.X && p.x <= box.maxBound.X && p.y >= box.minBound.Y &&
+                  p.y <= box.maxBound.Y && p.z >= box.minBound.Z && p.z <= box.maxBound.Z;
     return inside != invert;
   });
 }
 
 BX_API void* point_cloud_crop_with_oriented_boundingbox(void* cloud, VisionOrientedBoundingBox3d box, bool invert) {
   if (cloud == nullptr) return new bx::PointCloud();
-  cv::Matx33d r = bx::eulerDegToRotation(box.pose.euler.x, box.pose.euler.y, box.pose.euler.z);
+  cv::Matx33d r = bx::eulerDegToRotation(box.pose.euler.X, box.pose.euler.Y, box.pose.euler.Z);
   cv::Matx33d rt = r.t();
-  cv::Vec3d c(box.pose.translation.x, box.pose.translation.y, box.pose.translation.z);
-  cv::Vec3d half(std::abs(box.size.width) / 2, std::abs(box.size.height) / 2, std::abs(box.size.depth) / 2);
+  cv::Vec3d c(box.pose.translation.X, box.pose.translation.Y, box.pose.translation.Z);
+  cv::Vec3d half(std::abs(box.size.Width) / 2, std::abs(box.size.Height) / 2, std::abs(box.size.Depth) / 2);
   // The points are floats: a point on the box's face may land a rounding step outside it.
   for (int k = 0; k < 3; ++k) half[k] += 1e-6 * std::max(1.0, half[k]);
   return select(*bx::asCloud(cloud), [&](const cv::Point3f& p) {

@@ -32,6 +32,18 @@ BX_VECTOR(int32, int32_t)
 BX_VECTOR(byte, uint8_t)
 BX_VECTOR(float, float)
 BX_VECTOR(double, double)
+BX_VECTOR(Point, VisionPoint2i)
+BX_VECTOR(Point2f, VisionPoint2f)
+BX_VECTOR(Size2f, VisionSize2f)
+BX_VECTOR(Extrinsic, VisionExtrinsic)
+BX_VECTOR(SingleResult, VisionPackageMeasureSingleResult)
+BX_VECTOR(BlobResult, VisionBlobResult)
+BX_VECTOR(BlobItemResult, VisionBlobItemResult)
+BX_VECTOR(PMAlignResult, VisionPMAlignResult)
+BX_VECTOR(EdgeResult, VisionCaliperToolEdgeResult)
+BX_VECTOR(FeatureInfo, VisionDeviceFeatureInfo)
+BX_VECTOR(DeviceBaseInfo, VisionDeviceBaseInfo)
+BX_VECTOR(InterfaceInfo, VisionDeviceInterfaceInfo)
 
 // Copies n bytes of the vector into dst (n must not exceed its size).
 BX_API void vector_byte_copy(void* p, uint8_t* dst, int n, PcvlError* error) {
