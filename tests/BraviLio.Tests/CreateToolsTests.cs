@@ -4,6 +4,7 @@ using BraviLio.Tool;
 namespace BraviLio.Tests;
 
 /// <summary>The 2D create tools run in a tool block on an image, as the studio runs them.</summary>
+[Collection("Project")]
 public class CreateToolsTests : IDisposable
 {
     private readonly string _dir = Directory.CreateTempSubdirectory("bravilio").FullName;

@@ -4,6 +4,7 @@ using BraviLio.Tool;
 namespace BraviLio.Tests;
 
 /// <summary>A tool block with a pass-through block inside, as the studio builds one.</summary>
+[Collection("Project")]
 public class ProjectTests : IDisposable
 {
     private readonly string _dir = Directory.CreateTempSubdirectory("bravilio").FullName;
