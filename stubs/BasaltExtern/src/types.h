@@ -95,7 +95,7 @@ typedef struct VisionEllipse {
     double        Angle;
 } VisionEllipse;
 
-/* line through Point with direction angle Angle */
+/* line through Point with direction angle Angle (degrees, as the 2D tools compute it) */
 typedef struct VisionLine {
     VisionPoint2d Point;
     double        Angle;

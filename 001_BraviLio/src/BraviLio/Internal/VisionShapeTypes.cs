@@ -105,7 +105,7 @@ namespace BraviLio.Internal
   }
 
   /// <summary>
-  /// Line through Point with direction angle Angle.
+  /// Line through Point with direction angle Angle (degrees).
   /// </summary>
   [StructLayout(LayoutKind.Sequential)]
   public struct VisionLine
