@@ -526,20 +526,20 @@ namespace BraviLio.App
         }
 
         /// <summary>
-        /// Polygon2i goes to native code directly in both directions, with no interop wrapper or
-        /// conversion step.
+        /// The polygon passes through the VisionPolygonInt interop type in both directions, and the
+        /// native getter fills it through ref.
         /// </summary>
         public Core.Polygon2i PolygonRoi
         {
             get
             {
-                var value = new Core.Polygon2i();
+                var value = new VisionPolygonInt();
                 NativeMethods.BlobAnalysis_getPolygonRoi(_ptr, ref value);
-                return value;
+                return value.ToPolygon2i();
             }
             set
             {
-                NativeMethods.BlobAnalysis_setPolygonRoi(_ptr, value);
+                NativeMethods.BlobAnalysis_setPolygonRoi(_ptr, new VisionPolygonInt(value));
             }
         }
 

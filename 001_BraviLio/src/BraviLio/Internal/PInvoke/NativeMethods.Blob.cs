@@ -1,5 +1,4 @@
 using System.Runtime.InteropServices;
-using BraviLio.Core;
 
 namespace BraviLio.Internal.PInvoke
 {
@@ -68,7 +67,7 @@ namespace BraviLio.Internal.PInvoke
         internal static extern bool BlobAnalysis_getPolar_SubtractImage(nint ptr);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
-        internal static extern void BlobAnalysis_getPolygonRoi(nint ptr, ref Polygon2i value);
+        internal static extern void BlobAnalysis_getPolygonRoi(nint ptr, ref VisionPolygonInt value);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.I1)]
@@ -176,7 +175,7 @@ namespace BraviLio.Internal.PInvoke
         internal static extern void BlobAnalysis_setPolar_SubtractImage(nint ptr, [MarshalAs(UnmanagedType.I1)] bool value);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
-        internal static extern void BlobAnalysis_setPolygonRoi(nint ptr, Polygon2i value);
+        internal static extern void BlobAnalysis_setPolygonRoi(nint ptr, VisionPolygonInt value);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void BlobAnalysis_setReadColorsMat(nint ptr, [MarshalAs(UnmanagedType.I1)] bool value);
