@@ -68,6 +68,18 @@ cv::Matx33d principalAxes(const std::vector<cv::Point3f>& pts, const cv::Vec3d& 
     e2 = cv::normalize(cv::Vec3d(evecs.at<double>(1, 0), evecs.at<double>(1, 1), evecs.at<double>(1, 2)));
     e3 = e1.cross(e2);
   }
+  // An eigenvector's sign is arbitrary: the first axis (and the third, when it is not the given
+  // normal) is turned so that its largest component is positive, so the same cloud always gives
+  // the same pose; the second axis then keeps the frame right-handed.
+  auto positive = [](cv::Vec3d& v) {
+    int k = 0;
+    for (int i = 1; i < 3; ++i)
+      if (std::abs(v[i]) > std::abs(v[k])) k = i;
+    if (v[k] < 0) v = -v;
+  };
+  positive(e1);
+  if (nn == 0) positive(e3);
+  e2 = e3.cross(e1);
   return cv::Matx33d(e1[0], e2[0], e3[0], e1[1], e2[1], e3[1], e1[2], e2[2], e3[2]);
 }
 
