@@ -75,6 +75,12 @@ bool guarded(PcvlError* error, F&& f) {
 inline Image* asImage(void* handle) { return static_cast<Image*>(handle); }
 inline PointCloud* asCloud(void* handle) { return static_cast<PointCloud*>(handle); }
 
+// A native vector handle (vector_<elem>_*, VectorOfXxx.RawPtr on the C# side) is a heap
+// std::vector of the element's interop struct (std::string for vector_string, int32_t for
+// vector_int32, uint8_t for vector_byte ...).
+template <class T>
+std::vector<T>* asVector(void* handle) { return static_cast<std::vector<T>*>(handle); }
+
 // Rotation matrix from Euler angles in degrees (R = Rz * Ry * Rx) and back. Shared by every area
 // that turns a pose into a rotation.
 cv::Matx33d eulerDegToRotation(double ex, double ey, double ez);

@@ -162,7 +162,7 @@ BX_API void pcvl_io_imwrite(void* img, const char* path, void* params, PcvlError
   }
   bx::guarded(error, [&] {
     std::vector<int> p;
-    if (params != nullptr) p = *static_cast<std::vector<int>*>(params);
+    if (params != nullptr) p = *bx::asVector<int32_t>(params);
     if (!cv::imwrite(path, m, p))
       bx::setError(error, bx::kFileError, std::string("imwrite: cannot write image ") + path);
   });

@@ -8,7 +8,7 @@
 namespace {
 
 template <class T>
-std::vector<T>* vec(void* p) { return static_cast<std::vector<T>*>(p); }
+std::vector<T>* vec(void* p) { return bx::asVector<T>(p); }
 
 }  // namespace
 
