@@ -44,7 +44,16 @@ namespace BraviLio.App
             HARD_DYNAMIC_THRESHOLD_MODE,
             RELATIVE_SOFT_THRESHOLD_MODE,
             PIXEL_MAPPING_THRESHOLD_MODE,
-            SUBTRACT_IMAGE_THRESHOLD_MODE
+            SUBTRACT_IMAGE_THRESHOLD_MODE,
+
+            // 同一模式的其他写法
+            FIXED_HARD = HARD_THRESHOLD_MODE, Hard = HARD_THRESHOLD_MODE,
+            FIXED_SOFT = SOFT_THRESHOLD_MODE, Soft = SOFT_THRESHOLD_MODE,
+            ADAPTIVE_HARD = RELATIVE_HARD_THRESHOLD_MODE, RelativeHard = RELATIVE_HARD_THRESHOLD_MODE,
+            HARD_DYNAMIC = HARD_DYNAMIC_THRESHOLD_MODE, HardDynamic = HARD_DYNAMIC_THRESHOLD_MODE,
+            ADAPTIVE_SOFT = RELATIVE_SOFT_THRESHOLD_MODE, RelativeSoft = RELATIVE_SOFT_THRESHOLD_MODE,
+            VALUE_MAPPING = PIXEL_MAPPING_THRESHOLD_MODE, PixelMapping = PIXEL_MAPPING_THRESHOLD_MODE,
+            SUBSTRACT_IMAGE = SUBTRACT_IMAGE_THRESHOLD_MODE, SubtractImage = SUBTRACT_IMAGE_THRESHOLD_MODE
         }
         /// <summary>
         /// Thrown by both the getter and the setter of every mode-specific property when the
@@ -517,20 +526,20 @@ namespace BraviLio.App
         }
 
         /// <summary>
-        /// Polygon2i goes to native code directly in both directions, with no interop wrapper or
-        /// conversion step.
+        /// The polygon passes through the VisionPolygonInt interop type in both directions, and the
+        /// native getter fills it through ref.
         /// </summary>
         public Core.Polygon2i PolygonRoi
         {
             get
             {
-                var value = new Core.Polygon2i();
+                var value = new VisionPolygonInt();
                 NativeMethods.BlobAnalysis_getPolygonRoi(_ptr, ref value);
-                return value;
+                return value.ToPolygon2i();
             }
             set
             {
-                NativeMethods.BlobAnalysis_setPolygonRoi(_ptr, value);
+                NativeMethods.BlobAnalysis_setPolygonRoi(_ptr, new VisionPolygonInt(value));
             }
         }
 
