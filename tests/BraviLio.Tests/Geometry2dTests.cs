@@ -214,6 +214,7 @@ public class Geometry2dTests
 
         ToolBase[] badGeometry =
         {
+            new DistancePointPointTool { EndPoint = P(double.NaN, 0) },
             new DistancePointLineTool { Line = null },
             new DistancePointCircleTool { Circle = new Circle2d(P(0, 0), 0) },
             new DistanceCircleCircleTool { CircleB = new Circle2d(P(0, 0), -1) },

@@ -56,6 +56,10 @@ public class Geometry3dTests
 
         Assert.Equal(2, circle.ResultCircle3d.Radius);
         Assert.Equal(30, circle.ResultCircle3d.Pose.Euler.Z);
+        var euler = Measurement3d.RotationToEuler(Measurement3d.EulerToRotation(circle.ResultCircle3d.Pose.Euler));
+        Assert.Equal(10, euler.X, 9);
+        Assert.Equal(20, euler.Y, 9);
+        Assert.Equal(30, euler.Z, 9);
         Assert.Equal(4, cylinder.ResultCylinder.Height);
         Assert.Equal(3, cylinder.ResultCylinder.Pose.Translation.Z);
         At(1, 2, 3, segment.ResultLineSegment3d.EndPoint);
@@ -79,8 +83,8 @@ public class Geometry3dTests
         var sphere = new Sphere3d(P(0, 0, 10), 2);
         // A cylinder of radius 1 and height 4 centred on (5,0,0), its axis turned from z onto -y.
         var cylinder = new Cylinder3d(Pose(V(90, 0, 0), V(5, 0, 0)), 1, 4);
-        // An oriented 4 x 2 x 2 box centred on (0,0,1), turned 90 degrees about z.
-        var obb = new OrientedBoundingBox3d(Pose(V(0, 0, 90), V(0, 0, 1)), new Size3d(4, 2, 2));
+        // An oriented 4 x 2 x 2 box centred on (0,0,1), turned 30 degrees about z.
+        var obb = new OrientedBoundingBox3d(Pose(V(0, 0, 30), V(0, 0, 1)), new Size3d(4, 2, 2));
         var pp = new Distance3dPoint3dPoint3dTool { StartPoint = P(1, 1, 1), EndPoint = P(2, 3, 3) };
         var pl = new Distance3dPoint3dLine3dTool { Point = P(3, 4, 7), Line = new Line3d(P(0, 0, -2), V(0, 0, 5)) };
         var ps = new Distance3dPoint3dLineSegment3dTool { Point = P(0, 0, 9), LineSegment = new LineSegment3d(P(0, 0, 0), P(0, 0, 5)) };
@@ -90,7 +94,7 @@ public class Geometry3dTests
         var pCylSide = new Distance3dPoint3dCylinder3dTool { Point = P(8, 0, 0), Cylinder = cylinder };
         var pBox = new Distance3dPoint3dBoundingBox3dTool { Point = P(4, 0, 0), BoundingBox = new BoundingBox3d(P(-1, -1, -1), P(1, 1, 1)) };
         var pBoxIn = new Distance3dPoint3dBoundingBox3dTool { Point = P(0.5, 0, 0), BoundingBox = new BoundingBox3d(P(-1, -1, -1), P(1, 1, 1)) };
-        var pObb = new Distance3dPoint3dOrientedBoundingBox3dTool { Point = P(4, 0, 1), OrientedBoundingBox = obb };
+        var pObb = new Distance3dPoint3dOrientedBoundingBox3dTool { Point = P(5 * Math.Cos(Math.PI / 6), 2.5, 1), OrientedBoundingBox = obb };
         var ls = new Distance3dLine3dSphere3dTool { Line = new Line3d(P(5, 0, 0), V(0, 0, 1)), Sphere = sphere };
         var ss = new Distance3dLineSegment3dSphere3dTool { LineSegment = new LineSegment3d(P(0, 0, 0), P(0, 0, 4)), Sphere = sphere };
         var planeSphere = new Distance3dPlane3dSphere3dTool { Plane = new Plane3d(0, 0, 1, 0), Sphere = sphere };
