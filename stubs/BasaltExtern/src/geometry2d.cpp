@@ -399,7 +399,9 @@ BX_API void FitCircle(const VisionPoint2d* points, int count, VisionCircle* resu
     a.at<double>(i, 2) = 1;
     b.at<double>(i) = -(points[i].X * points[i].X + points[i].Y * points[i].Y);
   }
-  if (!cv::solve(a, b, x, cv::DECOMP_SVD) || std::fabs(cv::determinant(a.t() * a)) <= kEps) {
+  cv::Mat w;
+  cv::SVD::compute(a, w);
+  if (w.at<double>(2) <= 1e-12 * w.at<double>(0) || !cv::solve(a, b, x, cv::DECOMP_SVD)) {
     *result = VisionCircle{kNaNPoint, kNaN};
     return;
   }
