@@ -11,9 +11,10 @@ namespace HelixToolkit.Wpf.SharpDX
 {
     public static class Media3DExtension
     {
-        public static Matrix ToMatrix(this Transform3D transform)
+        public static Matrix ToMatrix(this Transform3D transform) => transform.Value.ToMatrix();
+
+        public static Matrix ToMatrix(this Matrix3D m)
         {
-            Matrix3D m = transform.Value;
             return new Matrix(
                 (float)m.M11, (float)m.M12, (float)m.M13, (float)m.M14,
                 (float)m.M21, (float)m.M22, (float)m.M23, (float)m.M24,
