@@ -20,7 +20,7 @@ namespace HelixToolkit.Wpf.SharpDX
     {
         public Color4 DiffuseColor { get; set; }
 
-        protected override Freezable CreateInstanceCore() => new PhongMaterial { Name = Name, DiffuseColor = DiffuseColor };
+        protected override Freezable CreateInstanceCore() => new PhongMaterial();
     }
 
     /// <summary>Ready-made Phong materials; each read gives a new one.</summary>
@@ -59,6 +59,6 @@ namespace HelixToolkit.Wpf.SharpDX
             };
         }
 
-        protected override Freezable CreateInstanceCore() => new PointMaterial { Name = Name };
+        protected override Freezable CreateInstanceCore() => new PointMaterial();
     }
 }
