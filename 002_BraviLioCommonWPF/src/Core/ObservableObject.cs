@@ -20,7 +20,7 @@ namespace BraviLio.Common.WPF.Core
     {
         private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
 
-        public event PropertyChangedEventHandler PropertyChanged;
+        public event PropertyChangedEventHandler? PropertyChanged;
 
         protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
