@@ -6,7 +6,7 @@ namespace BraviLio.Core
     [Serializable]
     public class Extrinsic
     {
-        [PinType(PinType.OutPut)]
+        [PinType(PinType.Both)]
         public List<double> Data { set; get; }
 
         public Extrinsic()

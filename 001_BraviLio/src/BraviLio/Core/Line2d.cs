@@ -13,7 +13,7 @@ namespace BraviLio.Core
         public Point2d Point { set; get; }
 
         /// <summary>
-        /// 方向角
+        /// 方向角（度）
         /// </summary>
         [PinType(PinType.Both)]
         public double Angle { set; get; }
