@@ -298,7 +298,7 @@ namespace BraviLio.Camera
             VectorOfInt32 resultsVec = new VectorOfInt32();
             NativeMethods.getResolutions(_devicePtr, compid, resultsVec.RawPtr);
             int[] result = resultsVec.ToArray();
-            NativeMethods.vector_int32_delete(resultsVec.RawPtr);
+            resultsVec.Dispose();
             return result;
         }
 
