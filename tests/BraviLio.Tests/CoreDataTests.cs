@@ -7,6 +7,7 @@ using BraviLio.Tool;
 
 namespace BraviLio.Tests;
 
+[Collection("Project")]
 public class CoreDataTests : IDisposable
 {
     private readonly string _dir = Directory.CreateTempSubdirectory("bravilio").FullName;
