@@ -16,6 +16,7 @@
 //   range) onto colour type 0 rainbow, 1 blue-red, 2 grey; no depth stays black.
 // - Speckles are 4-connected regions of valid pixels whose neighbours differ by at most maxDiff
 //   (maxDistance in 3D for point images); regions of at most maxSpeckleSize pixels are replaced.
+// - A pixel belongs to a rotated rectangle, circle or ellipse ROI when its centre lies inside it.
 #include "common.h"
 
 #include <opencv2/imgproc.hpp>
@@ -24,6 +25,7 @@
 #include <cfloat>
 #include <cmath>
 #include <numeric>
+#include <stdexcept>
 
 namespace {
 
@@ -50,10 +52,10 @@ struct Projector {
     if (perspective()) return cv::Vec3d((u - cx) * z / fx, (v - cy) * z / fy, z);
     return cv::Vec3d((u - cam->centerX) * cam->scaleX, (v - cam->centerY) * cam->scaleY, z);
   }
-  // Area in mm^2 that one pixel covers at depth z.
-  double pixelArea(double z) const {
-    if (perspective()) return (z / fx) * (z / fy);
-    return std::abs(cam->scaleX * cam->scaleY);
+  // Width and height in mm that one pixel covers at depth z.
+  cv::Vec2d pixelSize(double z) const {
+    if (perspective()) return cv::Vec2d(z / std::abs(fx), z / std::abs(fy));
+    return cv::Vec2d(std::abs(cam->scaleX), std::abs(cam->scaleY));
   }
 };
 
@@ -130,6 +132,19 @@ struct Roi {
   VisionCircle circle{};
   VisionEllipse ellipse{};
 
+  // Sets to 255 the pixels whose centre lies in the rotated rectangle (or its inscribed ellipse).
+  static void inside(cv::Mat& m, VisionPoint2d c, VisionSize2d s, double angleDeg, bool ellipse) {
+    double a = angleDeg * CV_PI / 180, co = std::cos(a), si = std::sin(a);
+    double hw = s.Width / 2, hh = s.Height / 2;
+    if (hw <= 0 || hh <= 0) return;
+    for (int v = 0; v < m.rows; ++v)
+      for (int u = 0; u < m.cols; ++u) {
+        double x = (u - c.X) * co + (v - c.Y) * si, y = -(u - c.X) * si + (v - c.Y) * co;
+        bool in = ellipse ? (x * x) / (hw * hw) + (y * y) / (hh * hh) <= 1 : std::abs(x) < hw && std::abs(y) < hh;
+        if (in) m.at<uint8_t>(v, u) = 255;
+      }
+  }
+
   // 255 where the ROI is (whole image for mode 0).
   cv::Mat mask(cv::Size size) const {
     cv::Mat m(size, CV_8UC1, cv::Scalar(0));
@@ -137,15 +152,9 @@ struct Roi {
       case 1:
         cv::rectangle(m, cv::Rect(rect.X, rect.Y, rect.W, rect.H), cv::Scalar(255), cv::FILLED);
         break;
-      case 2: {
-        cv::Point2f c[4];
-        cv::RotatedRect(cv::Point2f(rrect.center.X, rrect.center.Y),
-                        cv::Size2f(rrect.size.Width, rrect.size.Height), rrect.angle)
-            .points(c);
-        std::vector<cv::Point> p(c, c + 4);
-        cv::fillConvexPoly(m, p, cv::Scalar(255));
+      case 2:
+        inside(m, rrect.center, rrect.size, rrect.angle, false);
         break;
-      }
       case 3: {
         std::vector<std::vector<cv::Point>> p(1);
         for (const auto& q : polygon) p[0].emplace_back(q.X, q.Y);
@@ -153,14 +162,10 @@ struct Roi {
         break;
       }
       case 4:
-        cv::circle(m, cv::Point(cvRound(circle.Center.X), cvRound(circle.Center.Y)),
-                   cvRound(circle.Radius), cv::Scalar(255), cv::FILLED);
+        inside(m, circle.Center, VisionSize2d{2 * circle.Radius, 2 * circle.Radius}, 0, true);
         break;
       case 5:
-        cv::ellipse(m,
-                    cv::RotatedRect(cv::Point2f(ellipse.Center.X, ellipse.Center.Y),
-                                    cv::Size2f(ellipse.Size.Width, ellipse.Size.Height), ellipse.Angle),
-                    cv::Scalar(255), cv::FILLED);
+        inside(m, ellipse.Center, ellipse.Size, ellipse.Angle, true);
         break;
       default:
         m.setTo(cv::Scalar(255));
@@ -533,7 +538,7 @@ BX_API void DepthImageVolumeCalculatorTool_setRoi(void* p, VisionRect2i v) { VC-
 
 // Sum over the pixels of the rectangle (an empty one: the whole image) whose height above the base
 // plane is at least leastHeight of height x the area the pixel covers. boundingBox is the x and y
-// extent of those points and their largest height.
+// extent of the ground those pixels cover and their largest height.
 BX_API void DepthImageVolumeCalculatorTool_compute(void* p, void* image,
                                                    VisionDepthImageVolumeCalculatorToolResult* result,
                                                    PcvlError* error) {
@@ -553,11 +558,12 @@ BX_API void DepthImageVolumeCalculatorTool_compute(void* p, void* image,
       cv::Vec3d pt = pr.point(u, v, z);
       double h = base.height(pt);
       if (h <= 0 || h < vc->leastHeight) continue;
-      volume += h * pr.pixelArea(z);
+      cv::Vec2d px = pr.pixelSize(z);
+      volume += h * px[0] * px[1];
       hmax = std::max(hmax, h);
       for (int k = 0; k < 2; ++k) {
-        lo[k] = std::min(lo[k], pt[k]);
-        hi[k] = std::max(hi[k], pt[k]);
+        lo[k] = std::min(lo[k], pt[k] - px[k] / 2);
+        hi[k] = std::max(hi[k], pt[k] + px[k] / 2);
       }
     }
   result->volume = volume;
@@ -577,24 +583,21 @@ BX_API void SetupHelper_setHcoef(void* p, double v) { as<SetupHelper>(p)->hCoef 
 // Fits the plane under the central wCoef x hCoef share of the image; projCenter is the pixel the
 // camera's foot point on that plane projects to (the image centre when the camera looks straight
 // at it), centerDepth the depth at the image centre. Returns the rendered depth image with the
-// region, the image centre and projCenter drawn on it (an empty image on error).
+// region, the image centre and projCenter drawn on it (null on error).
 BX_API void* SetupHelper_Compute(void* p, void* image, VisionPlane* plane, VisionPoint2i* projCenter,
                                  uint16_t* centerDepth, PcvlError* error) {
   const SetupHelper* sh = as<SetupHelper>(p);
   const bx::Image* img = depthInput(image, error);
-  if (img == nullptr) return new bx::Image();
+  if (img == nullptr) return nullptr;
   auto* out = new bx::Image();
-  bx::guarded(error, [&] {
+  bool ok = bx::guarded(error, [&] {
     const cv::Mat& d = img->mat;
     int w = cvRound(d.cols * sh->wCoef), h = cvRound(d.rows * sh->hCoef);
     cv::Rect region = cv::Rect((d.cols - w) / 2, (d.rows - h) / 2, w, h) & cv::Rect(0, 0, d.cols, d.rows);
     cv::Mat mask(d.size(), CV_8UC1, cv::Scalar(0));
     mask(region).setTo(cv::Scalar(255));
     std::vector<cv::Vec3d> pts = maskedPoints(*img, mask);
-    if (pts.size() < 3) {
-      bx::setError(error, bx::kFailed, "fewer than 3 valid depth pixels in the centre region");
-      return;
-    }
+    if (pts.size() < 3) throw std::runtime_error("fewer than 3 valid depth pixels in the centre region");
     double rmse = 0;
     Plane pl = fitPlane(pts, &rmse);
     *plane = pl.vision();
@@ -615,5 +618,7 @@ BX_API void* SetupHelper_Compute(void* p, void* image, VisionPlane* plane, Visio
     cv::circle(view, pc, 4, cv::Scalar(0, 0, 255), 1);
     out->mat = view;
   });
-  return out;
+  if (ok) return out;
+  delete out;
+  return nullptr;
 }

@@ -99,15 +99,13 @@ namespace BraviLio.App
         {
             get
             {
-                Polygon2i roi = new Polygon2i();
-                // Unlike the other shapes, the managed Polygon2i itself is passed by ref, with no
-                // interop struct in between.
+                Internal.VisionPolygonInt roi = new Internal.VisionPolygonInt();
                 NativeMethods.DepthImageHeightCalculator_getRoiPolygon(_ptr, ref roi);
-                return roi;
+                return roi.ToPolygon2i();
             }
             set
             {
-                NativeMethods.DepthImageHeightCalculator_setRoiPolygon(_ptr, value);
+                NativeMethods.DepthImageHeightCalculator_setRoiPolygon(_ptr, new Internal.VisionPolygonInt(value));
             }
         }
         /// <summary>

@@ -56,7 +56,7 @@ namespace BraviLio.Internal.PInvoke
         internal static extern int DepthImageHeightCalculator_getRoiMode(nint ptr);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
-        internal static extern void DepthImageHeightCalculator_getRoiPolygon(nint ptr, ref Polygon2i roi);
+        internal static extern void DepthImageHeightCalculator_getRoiPolygon(nint ptr, ref VisionPolygonInt roi);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void DepthImageHeightCalculator_getRoiRect(nint ptr, ref VisionRect2i roi);
@@ -107,7 +107,7 @@ namespace BraviLio.Internal.PInvoke
         internal static extern void DepthImageHeightCalculator_setRoiMode(nint ptr, int value);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
-        internal static extern void DepthImageHeightCalculator_setRoiPolygon(nint ptr, Polygon2i value);
+        internal static extern void DepthImageHeightCalculator_setRoiPolygon(nint ptr, VisionPolygonInt value);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void DepthImageHeightCalculator_setRoiRect(nint ptr, VisionRect2i value);
