@@ -100,6 +100,8 @@ namespace BraviLio.App
             get
             {
                 Internal.VisionPolygonInt roi = new Internal.VisionPolygonInt();
+                // Like the other shapes, the polygon passes through its interop struct, filled by
+                // ref.
                 NativeMethods.DepthImageHeightCalculator_getRoiPolygon(_ptr, ref roi);
                 return roi.ToPolygon2i();
             }

@@ -1,5 +1,4 @@
 using System.Runtime.InteropServices;
-using BraviLio.Core;
 
 namespace BraviLio.Internal.PInvoke
 {
