@@ -118,6 +118,11 @@ public class DepthToolsTests
         tool.RoiRect = new Rect2i(0, 0, 30, H);
         Run(tool);
         Assert.Equal(200 * 100, tool.Result.Volume, 6);
+
+        // Nothing stands at least 101 mm above the floor.
+        tool.LeastHeight = 101;
+        Run(tool);
+        Assert.Equal(0, tool.Result.Volume);
     }
 
     [Fact]
@@ -194,6 +199,15 @@ public class DepthToolsTests
         Assert.Equal(16 /* CV_8UC3 */, tool.OutputImage.ImageFormat());
         Assert.NotEqual(Pixel(tool.OutputImage, 2, 10, 3), Pixel(tool.OutputImage, W - 3, 10, 3));
         Assert.NotEqual(Pixel(tool.OutputImage, 2, 10, 3), Pixel(tool.OutputImage, W / 2, 10, 3));
+
+        // Every depth lies beyond an absolute range of 0..400 mm, so all get its far colour; the
+        // dynamic range spans the image's own depths instead.
+        (tool.MinDistance, tool.MaxDistance) = (0, 400);
+        Run(tool);
+        Assert.Equal(Pixel(tool.OutputImage, 2, 10, 3), Pixel(tool.OutputImage, W - 3, 10, 3));
+        tool.ColorRangeMode = (En_DepthRender_ColorRangeMode)1;
+        Run(tool);
+        Assert.NotEqual(Pixel(tool.OutputImage, 2, 10, 3), Pixel(tool.OutputImage, W - 3, 10, 3));
     }
 
     [Fact]
