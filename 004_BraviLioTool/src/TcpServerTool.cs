@@ -156,6 +156,7 @@ namespace BraviLio.Tool
 						ClientCallBack?.Invoke("a", client.ipAddress ?? "", client.port);
 						Log.LogShow($"Clients Add IP:{client.ipAddress} Port:{client.port} Totle Clients:{Clients.Count} ", LogLevel.Info, true, false);
 					}
+					else Thread.Sleep(10);
 				}
 				catch
 				{
