@@ -511,6 +511,9 @@ namespace BraviLio.Tool {
             _Blob = new Blob(Blob.ThresholdMode.FIXED_HARD);
             _Blob.SegMode = segMode;
             _Blob.Morphs = Morphs;
+            _Blob.EnableMorph = EnableMorph;
+            _Blob.ReadLabelsMat = ReadLabelsMat;
+            _Blob.ReadColorsMat = ReadColorsMat;
             if (SegMode.Equals(Blob.ModeToString(Blob.ThresholdMode.FIXED_HARD))) {
                 _Blob.Polar_Hard = Polar_Hard;
                 _Blob.HardThreshold = HardThreshold;
@@ -538,6 +541,7 @@ namespace BraviLio.Tool {
             } else if (SegMode.Equals(Blob.ModeToString(Blob.ThresholdMode.SUBSTRACT_IMAGE))) {
                 _Blob.Polar_SubtractImage = Polar_SubtractImage;
                 _Blob.SubtractThreshold = SubtractThreshold;
+                _Blob.StandardImage = StandardImage;
             }
             _Blob.Shape = Shape;
             if (Shape == 1)

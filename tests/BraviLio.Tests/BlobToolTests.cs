@@ -224,4 +224,39 @@ public class BlobToolTests
         Assert.NotEqual(0, colour.Skip((30 * W + 75) * 3).Take(3).Sum(b => b));   // the kept blob is coloured
         Assert.Equal(0, colour.Skip((10 * W + 10) * 3).Take(3).Sum(b => b));      // the filtered-out one is not
     }
+
+    [Fact]
+    public void SavedProjectKeepsTheSettingsThatShapeTheBlobs()
+    {
+        var dir = Directory.CreateTempSubdirectory("bravilio").FullName;
+        try
+        {
+            var tool = Tool();
+            tool.SegMode = "SubtractImageThresholding";
+            tool.Polar_SubtractImage = false;
+            tool.SubtractThreshold = 50;
+            tool.StandardImage = Image(20);
+            tool.EnableMorph = true;
+            tool.Morphs = new List<int> { 2 };
+            tool.ReadLabelsMat = true;
+            var path = Path.Combine(dir, "blob.visionproj");
+            Project.CreateProject(path);
+            var block = new ToolBlock("Block");
+            block.AddTool(tool);
+            Project.SaveProject(block);
+            Project.CloseProject();
+
+            var opened = (BlobTool)Project.OpenProject(path).Tools[0];
+            Run(opened, Grades());
+
+            Assert.Equal(RunResult.Success, opened.RunStatus.Result);
+            Assert.Equal(new[] { 64, 234 }, Areas(opened.FilterResults));   // 8x8 and 18x13 after the erosion
+            Assert.False(opened.LabelImage.Empty());
+        }
+        finally
+        {
+            Project.CloseProject();
+            Directory.Delete(dir, true);
+        }
+    }
 }
