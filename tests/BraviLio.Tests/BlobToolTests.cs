@@ -187,7 +187,8 @@ public class BlobToolTests
         tool.Outputs = Enumerable.Range(0, 38).ToList();
         Run(tool, Image(0, (30, 10, 20, 10, 255)));
 
-        var v = Assert.Single(tool.FilterResults).ItemResults.ToDictionary(i => (FilterBlobStdType)i.Key, i => i.Value);
+        var blob = Assert.Single(tool.FilterResults);
+        var v = blob.ItemResults.ToDictionary(i => (FilterBlobStdType)i.Key, i => i.Value);
         Assert.Equal(171, v[FilterBlobStdType.kStdAreaByCrossproduct], 6);   // contour through pixel centres: 19 x 9
         Assert.Equal(56, v[FilterBlobStdType.kStdPerimeter], 6);
         Assert.Equal(1, v[FilterBlobStdType.kStdConvexity], 6);
@@ -202,6 +203,7 @@ public class BlobToolTests
         Assert.True(v[FilterBlobStdType.kStdEllipseMajorAxis] > v[FilterBlobStdType.kStdEllipseMinorAxis]);
         Assert.Equal(Math.Sqrt(19 * 19 + 9 * 9), v[FilterBlobStdType.kStdFeretMaxDiameter], 9);
         Assert.Equal(9, v[FilterBlobStdType.kStdFeretMinDiamter], 9);
+        Assert.Equal(19 * 19 + 9 * 9, Math.Pow(blob.FeretPoints[0].X - blob.FeretPoints[1].X, 2) + Math.Pow(blob.FeretPoints[0].Y - blob.FeretPoints[1].Y, 2));
         Assert.Equal(200 / 56.0, v[FilterBlobStdType.kStdAreaToPerimeterRatio], 9);
     }
 
