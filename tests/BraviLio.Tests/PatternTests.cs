@@ -116,7 +116,7 @@ public class PatternTests : IDisposable
     }
 
     [Fact]
-    public void PM2dKeepsTheBestMatchesUpToTheCountAboveMinScore()
+    public void PM2dKeepsTheBestMatchesInItsRegionUpToTheCountAboveMinScore()
     {
         var (block, tool) = TrainedPM2d();
         tool.InputImage = Scene(0, (40, 40), (115, 80));
@@ -129,6 +129,11 @@ public class PatternTests : IDisposable
         tool.ApproximateCount = 1;
         block.Run();
         Assert.Single(tool.Results);
+
+        tool.IsUseSearchRegion = true; // only the copy at (40, 40) lies outside the match region
+        tool.MatchROI = new Rect2i(80, 50, 75, 65);
+        block.Run();
+        AssertAt(115, 80, Assert.Single(tool.Results).Anchor);
 
         tool.InputImage = Scene(0);
         block.Run();

@@ -42,43 +42,44 @@ double peak(double a, double b, double c, double* value) {
   return off;
 }
 
-// Correlates templ, scaled by s, with img turned by -theta about its centre (so that an instance
-// turned by theta stands upright) and adds up to n peaks scoring at least minScore, mapped back
-// into img coordinates.
-void correlate(const cv::Mat& img, const cv::Mat& templ, double theta, double s, double minScore,
-               int n, bool subPixel, std::vector<Match>& out) {
-  int tw = std::max(1, int(std::lround(templ.cols * s))), th = std::max(1, int(std::lround(templ.rows * s)));
-  cv::Mat t = templ;
-  if (tw != templ.cols || th != templ.rows) cv::resize(templ, t, cv::Size(tw, th), 0, 0, cv::INTER_LINEAR);
+// Correlates templ, scaled by each of scales, with img turned by -theta about its centre (so that
+// an instance turned by theta stands upright) and adds, per scale, up to n peaks scoring at least
+// minScore, mapped back into img coordinates.
+void correlate(const cv::Mat& img, const cv::Mat& templ, double theta, const std::vector<double>& scales,
+               double minScore, int n, bool subPixel, std::vector<Match>& out) {
   double c = std::cos(theta * kD2R), sn = std::sin(theta * kD2R);
   int W = int(std::ceil(std::abs(img.cols * c) + std::abs(img.rows * sn) - 1e-6));
   int H = int(std::ceil(std::abs(img.cols * sn) + std::abs(img.rows * c) - 1e-6));
-  if (W < tw || H < th) return;
   cv::Point2d ci((img.cols - 1) / 2.0, (img.rows - 1) / 2.0), cw((W - 1) / 2.0, (H - 1) / 2.0);
   cv::Matx23d m(c, sn, cw.x - (c * ci.x + sn * ci.y), -sn, c, cw.y - (-sn * ci.x + c * ci.y));
   cv::Mat warped, res;
   cv::warpAffine(img, warped, m, cv::Size(W, H), cv::INTER_LINEAR, cv::BORDER_CONSTANT, 0);
-  cv::matchTemplate(warped, t, res, cv::TM_CCOEFF_NORMED);
-  cv::patchNaNs(res, -1);
-  for (int k = 0; k < n; ++k) {
-    double best;
-    cv::Point loc;
-    cv::minMaxLoc(res, nullptr, &best, nullptr, &loc);
-    if (best < minScore) break;
-    double dx = 0, dy = 0, fx = best, fy = best;
-    if (subPixel && loc.x > 0 && loc.x + 1 < res.cols)
-      dx = peak(res.at<float>(loc.y, loc.x - 1), best, res.at<float>(loc.y, loc.x + 1), &fx);
-    if (subPixel && loc.y > 0 && loc.y + 1 < res.rows)
-      dy = peak(res.at<float>(loc.y - 1, loc.x), best, res.at<float>(loc.y + 1, loc.x), &fy);
-    cv::Point2d d = cv::Point2d(loc.x + dx + (tw - 1) / 2.0, loc.y + dy + (th - 1) / 2.0) - cw;
-    out.push_back({ci + cv::Point2d(c * d.x - sn * d.y, sn * d.x + c * d.y), theta, s, best, fx + fy - best});
-    res(cv::Rect(loc.x - tw / 2, loc.y - th / 2, tw, th) & cv::Rect(0, 0, res.cols, res.rows)).setTo(-1);
+  for (double s : scales) {
+    int tw = std::max(1, int(std::lround(templ.cols * s))), th = std::max(1, int(std::lround(templ.rows * s)));
+    if (W < tw || H < th) continue;
+    cv::Mat t = templ;
+    if (tw != templ.cols || th != templ.rows) cv::resize(templ, t, cv::Size(tw, th), 0, 0, cv::INTER_LINEAR);
+    cv::matchTemplate(warped, t, res, cv::TM_CCOEFF_NORMED);
+    cv::patchNaNs(res, -1);
+    for (int k = 0; k < n; ++k) {
+      double best;
+      cv::Point loc;
+      cv::minMaxLoc(res, nullptr, &best, nullptr, &loc);
+      if (best < minScore) break;
+      double dx = 0, dy = 0, fx = best, fy = best;
+      if (subPixel && loc.x > 0 && loc.x + 1 < res.cols)
+        dx = peak(res.at<float>(loc.y, loc.x - 1), best, res.at<float>(loc.y, loc.x + 1), &fx);
+      if (subPixel && loc.y > 0 && loc.y + 1 < res.rows)
+        dy = peak(res.at<float>(loc.y - 1, loc.x), best, res.at<float>(loc.y + 1, loc.x), &fy);
+      cv::Point2d d = cv::Point2d(loc.x + dx + (tw - 1) / 2.0, loc.y + dy + (th - 1) / 2.0) - cw;
+      out.push_back({ci + cv::Point2d(c * d.x - sn * d.y, sn * d.x + c * d.y), theta, s, best, fx + fy - best});
+      res(cv::Rect(loc.x - tw / 2, loc.y - th / 2, tw, th) & cv::Rect(0, 0, res.cols, res.rows)).setTo(-1);
+    }
   }
 }
 
 // Values from lo to hi (inclusive) no further apart than step.
 std::vector<double> grid(double lo, double hi, double step) {
-  if (hi < lo) std::swap(lo, hi);
   int n = std::max(1, int(std::ceil((hi - lo) / step - 1e-9)));
   std::vector<double> v;
   for (int i = 0; i <= n; ++i) v.push_back(lo + (hi - lo) * i / n);
@@ -99,53 +100,76 @@ std::vector<Match> nearSuppress(std::vector<Match> v, const cv::Size& t, double 
   return kept;
 }
 
+// Best match near m on a finer grid (angle +-aStep, scale +-sStep, 2 steps a side) in a window
+// around it, moved to the top of a parabola through the best scores; m itself when none.
+Match refine(const cv::Mat& img, const cv::Mat& templ, const Match& m, double aStep, double sStep,
+             double a0, double a1, double s0, double s1, bool subPixel) {
+  int r = int(std::ceil(0.5 * std::hypot(templ.cols, templ.rows) * (m.scale + sStep))) + 4;
+  cv::Rect win = cv::Rect(int(m.center.x) - r, int(m.center.y) - r, 2 * r + 1, 2 * r + 1) &
+                 cv::Rect(0, 0, img.cols, img.rows);
+  cv::Mat local = img(win);
+  const int K = 2;
+  double as[2 * K + 1], ss[2 * K + 1], sc[2 * K + 1][2 * K + 1];
+  int bi = K, bj = K;
+  Match best = m;
+  best.score = -2;
+  for (int j = 0; j <= 2 * K; ++j) ss[j] = std::clamp(m.scale + (j - K) * sStep / K, s0, s1);
+  for (int i = 0; i <= 2 * K; ++i) {
+    as[i] = std::clamp(m.angle + (i - K) * aStep / K, a0, a1);
+    for (int j = 0; j <= 2 * K; ++j) {
+      std::vector<Match> one;
+      correlate(local, templ, as[i], {ss[j]}, -1, 1, subPixel, one);
+      sc[i][j] = one.empty() ? -2 : one[0].score;
+      if (sc[i][j] > best.score) best = one[0], bi = i, bj = j;
+    }
+  }
+  if (best.score < -1) return m;
+  double v, a = best.angle, s = best.scale;
+  if (bi > 0 && bi < 2 * K && as[bi - 1] < as[bi] && as[bi] < as[bi + 1])
+    a += peak(sc[bi - 1][bj], sc[bi][bj], sc[bi + 1][bj], &v) * (as[bi + 1] - as[bi - 1]) / 2;
+  if (bj > 0 && bj < 2 * K && ss[bj - 1] < ss[bj] && ss[bj] < ss[bj + 1])
+    s += peak(sc[bi][bj - 1], sc[bi][bj], sc[bi][bj + 1], &v) * (ss[bj + 1] - ss[bj - 1]) / 2;
+  std::vector<Match> one;
+  correlate(local, templ, a, {s}, -1, 1, subPixel, one);
+  if (!one.empty() && one[0].score >= best.score) best = one[0];
+  best.center += cv::Point2d(win.x, win.y);
+  return best;
+}
+
 // Finds up to count instances of templ in img with angle in [a0, a1] and scale in [s0, s1],
-// best first, each scoring at least minScore.
+// best first, each scoring at least minScore. The coarse grid runs on images shrunk by f (while
+// the template's smaller side stays 6 pixels or more), then two finer grids at full size.
 std::vector<Match> search(const cv::Mat& img, const cv::Mat& templ, double a0, double a1, double s0,
                           double s1, double minScore, int count, bool subPixel) {
   count = std::max(1, count);
-  double radius = 0.5 * std::hypot(templ.cols, templ.rows) * std::max({s0, s1, 1e-3});
-  // steps that move the template's corners by about 1.5 pixels
+  if (a1 < a0) std::swap(a0, a1);
+  if (s1 < s0) std::swap(s0, s1);
+  int f = 1;
+  while (f < 8 && std::min(templ.cols, templ.rows) * s0 / (2 * f) >= 6) f *= 2;
+  cv::Mat imgF = img, templF = templ;
+  if (f > 1) {
+    cv::resize(img, imgF, cv::Size(), 1.0 / f, 1.0 / f, cv::INTER_AREA);
+    cv::resize(templ, templF, cv::Size(), 1.0 / f, 1.0 / f, cv::INTER_AREA);
+  }
+  // steps that move the (shrunk) template's corners by about 1.5 pixels
+  double radius = 0.5 * std::hypot(templF.cols, templF.rows) * std::max(s1, 1e-3);
   double aStep = std::max(0.25, std::asin(std::min(1.0, 1.5 / radius)) / kD2R);
-  double sStep = 1.5 / radius * std::max(s0, s1);
+  double sStep = 1.5 / radius * s1;
   std::vector<double> angles = grid(a0, a1, aStep), scales = grid(s0, s1, sStep);
+  std::vector<std::vector<Match>> perAngle(angles.size());
+  cv::parallel_for_(cv::Range(0, int(angles.size())), [&](const cv::Range& r) {
+    for (int i = r.start; i < r.end; ++i)
+      correlate(imgF, templF, angles[i], scales, 0.75 * minScore, count, false, perAngle[i]);
+  });
   std::vector<Match> coarse, found;
-  for (double a : angles)
-    for (double s : scales) correlate(img, templ, a, s, 0.75 * minScore, count, false, coarse);
+  for (const auto& v : perAngle) coarse.insert(coarse.end(), v.begin(), v.end());
+  for (Match& m : coarse) m.center = (m.center + cv::Point2d(0.5, 0.5)) * f - cv::Point2d(0.5, 0.5);
   coarse = nearSuppress(coarse, templ.size(), 0.25);
-  if (coarse.size() > size_t(2 * count + 2)) coarse.resize(2 * count + 2);
-
+  if (coarse.size() > size_t(count + 2)) coarse.resize(count + 2);
   for (const Match& m : coarse) {
-    // finer grid in a window around the candidate, then a parabola through the best scores
-    int r = int(std::ceil(radius * std::max(m.scale, 1e-3) / std::max({s0, s1, 1e-3}))) + 4;
-    cv::Rect win = cv::Rect(int(m.center.x) - r, int(m.center.y) - r, 2 * r + 1, 2 * r + 1) &
-                   cv::Rect(0, 0, img.cols, img.rows);
-    cv::Mat local = img(win);
-    const int K = 4;
-    double as[2 * K + 1], ss[2 * K + 1], sc[2 * K + 1][2 * K + 1];
-    int bi = K, bj = K;
-    Match best = m;
-    best.score = -2;
-    for (int i = 0; i <= 2 * K; ++i) {
-      as[i] = std::clamp(m.angle + (i - K) * aStep / K, std::min(a0, a1), std::max(a0, a1));
-      for (int j = 0; j <= 2 * K; ++j) {
-        ss[j] = std::clamp(m.scale + (j - K) * sStep / K, std::min(s0, s1), std::max(s0, s1));
-        std::vector<Match> one;
-        correlate(local, templ, as[i], ss[j], -1, 1, subPixel, one);
-        sc[i][j] = one.empty() ? -2 : one[0].score;
-        if (sc[i][j] > best.score) best = one[0], bi = i, bj = j;
-      }
-    }
-    if (best.score < -1) continue;
-    double v, a = best.angle, s = best.scale;
-    if (bi > 0 && bi < 2 * K && as[bi - 1] < as[bi] && as[bi] < as[bi + 1])
-      a += peak(sc[bi - 1][bj], sc[bi][bj], sc[bi + 1][bj], &v) * (as[bi + 1] - as[bi - 1]) / 2;
-    if (bj > 0 && bj < 2 * K && ss[bj - 1] < ss[bj] && ss[bj] < ss[bj + 1])
-      s += peak(sc[bi][bj - 1], sc[bi][bj], sc[bi][bj + 1], &v) * (ss[bj + 1] - ss[bj - 1]) / 2;
-    std::vector<Match> one;
-    correlate(local, templ, a, s, -1, 1, subPixel, one);
-    if (!one.empty() && one[0].score >= best.score) best = one[0];
-    best.center += cv::Point2d(win.x, win.y);
+    Match best = refine(img, templ, m, aStep, sStep, a0, a1, s0, s1, false);
+    best = refine(img, templ, best, aStep / 2, sStep / 2, a0, a1, s0, s1, false);
+    best = refine(img, templ, best, aStep / 8, sStep / 8, a0, a1, s0, s1, subPixel);
     if (best.score >= minScore) found.push_back(best);
   }
   return nearSuppress(found, templ.size(), 0.5);
