@@ -3,7 +3,8 @@
 // with normalised correlation (TM_CCOEFF_NORMED), searched over the asked angles and scales by
 // turning the scene (warpAffine) and scaling the template (resize): a coarse grid first, then a
 // finer grid around each candidate and a parabola through the peak scores. Angles are in degrees,
-// turning x towards y (as cv::RotatedRect); a match's centre is where the template's centre lands.
+// turning x towards y (as cv::RotatedRect); a match's centre is where the template's centre lands,
+// its fineCoef the score at the sub-pixel top of the correlation peak.
 #include "common.h"
 
 #include <algorithm>
@@ -452,11 +453,11 @@ BX_API void PMAlign_compute(void* p, void* img, void* vec, PcvlError* error) {
       kept.push_back(inst);
       double d = f.angle - a.trainRotation, cd = std::cos(d * kD2R), sd = std::sin(d * kD2R);
       cv::Point2d t = c - cv::Point2d(cd * a.trainCenter.x - sd * a.trainCenter.y, sd * a.trainCenter.x + cd * a.trainCenter.y);
-      cv::Matx33d found = cv::Matx33d(cd, -sd, t.x, sd, cd, t.y, 0, 0, 1) * a.trainPose;
-      VisionPMAlignResult r{f.score, found(0, 2), found(1, 2), a.trainScaleX, a.trainScaleX * a.trainAspect,
+      cv::Matx33d instPose = cv::Matx33d(cd, -sd, t.x, sd, cd, t.y, 0, 0, 1) * a.trainPose;
+      VisionPMAlignResult r{f.score, instPose(0, 2), instPose(1, 2), a.trainScaleX, a.trainScaleX * a.trainAspect,
                             std::remainder(a.trainPoseRotation + d, 360.0),
                             VisionRRect{{c.x, c.y}, {double(a.templ.cols), double(a.templ.rows)}, f.angle}, {}};
-      std::copy(found.val, found.val + 9, r.pose.data);
+      std::copy(instPose.val, instPose.val + 9, r.pose.data);
       out->push_back(r);
     }
   });
