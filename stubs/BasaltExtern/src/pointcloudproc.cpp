@@ -383,10 +383,14 @@ V3 direction(double theta, double phi) {
 }
 
 // Least squares cylinder: the axis direction whose projected circle fits best, found on a 5 degree
-// grid of the half sphere and then refined by halving the step.
-Cylinder fitCylinder(const std::vector<V3>& pts, double fixedR) {
+// grid of the half sphere and then refined by halving the step. The direction is searched on at
+// most about 2000 evenly spread points; the circle along it is then fitted to all of them.
+Cylinder fitCylinder(const std::vector<V3>& all, double fixedR) {
   Cylinder best{V3(), V3(), 0, std::numeric_limits<double>::max(), false};
-  if (pts.size() < 5) return best;
+  if (all.size() < 5) return best;
+  size_t stride = all.size() / 2000 + 1;
+  std::vector<V3> pts;
+  for (size_t i = 0; i < all.size(); i += stride) pts.push_back(all[i]);
   double bt = 0, bp = 0;
   const double step0 = 5.0 * CV_PI / 180.0;
   for (double t = 0; t <= CV_PI / 2 + 1e-9; t += step0)
@@ -407,6 +411,7 @@ Cylinder fitCylinder(const std::vector<V3>& pts, double fixedR) {
         }
     }
   }
+  if (best.ok && stride > 1) best = circleAlong(all, best.axis, fixedR);
   return best;
 }
 
