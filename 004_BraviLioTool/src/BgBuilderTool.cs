@@ -375,6 +375,7 @@ public class BgBuilderTool : ToolBase, IDeserializationCallback
         _builder.EnableDepth = _enableDepth;
         _builder.EnableColor = _enableColor;
         _builder.SaveRenderedDepth = _saveRenderedDepth;
+        _builder.BgComputeMode = BgBuilder.ComputeMode.AverageImage;
         _builder.AverageImage_BgCount = _averageImage_BgCount;
         if (RoiEnable)
         {

@@ -34,94 +34,11 @@ static_assert(sizeof(VisionRRect) == 5 * sizeof(double), "VisionRRect is centre,
 
 // ---------------------------------------------------------------- shared helpers
 
-struct Projector {
-  const bx::CameraInfo* cam;
-  double fx, fy, cx, cy;  // perspective, scaled to the image size
-
-  Projector(const bx::Image& img) : cam(&img.camera) {
-    const bx::CameraInfo& c = img.camera;
-    double sx = c.width > 0 ? img.mat.cols / c.width : 1.0;
-    double sy = c.height > 0 ? img.mat.rows / c.height : 1.0;
-    fx = c.fx * sx;
-    fy = c.fy * sy;
-    cx = c.cx * sx;
-    cy = c.cy * sy;
-  }
-  bool perspective() const { return cam->kind == bx::CameraInfo::kPerspective; }
-  cv::Vec3d point(int u, int v, double z) const {
-    if (perspective()) return cv::Vec3d((u - cx) * z / fx, (v - cy) * z / fy, z);
-    return cv::Vec3d((u - cam->centerX) * cam->scaleX, (v - cam->centerY) * cam->scaleY, z);
-  }
-  // Width and height in mm that one pixel covers at depth z.
-  cv::Vec2d pixelSize(double z) const {
-    if (perspective()) return cv::Vec2d(z / std::abs(fx), z / std::abs(fy));
-    return cv::Vec2d(std::abs(cam->scaleX), std::abs(cam->scaleY));
-  }
-};
-
-// A 16-bit depth image with camera info, or an error.
-const bx::Image* depthInput(void* handle, PcvlError* error) {
-  const bx::Image* img = bx::asImage(handle);
-  if (img == nullptr || img->mat.empty()) {
-    bx::setError(error, bx::kBadArgument, "input image is empty");
-    return nullptr;
-  }
-  if (img->mat.type() != CV_16UC1) {
-    bx::setError(error, bx::kBadArgument, "input image is not a 16-bit depth image");
-    return nullptr;
-  }
-  const bx::CameraInfo& c = img->camera;
-  bool ok = (c.kind == bx::CameraInfo::kPerspective && c.fx != 0 && c.fy != 0) ||
-            (c.kind == bx::CameraInfo::kOrthographic && c.scaleX != 0 && c.scaleY != 0);
-  if (!ok) {
-    bx::setError(error, bx::kBadArgument, "input image has no camera info");
-    return nullptr;
-  }
-  return img;
-}
-
-struct Plane {
-  double a = 0, b = 0, c = 0, d = 0;
-  Plane() = default;
-  Plane(const VisionPlane& p) : a(p.A), b(p.B), c(p.C), d(p.D) {}
-  VisionPlane vision() const { return VisionPlane{a, b, c, d}; }
-  // Distance of p to the plane, positive on the side of the camera (the origin).
-  double height(const cv::Vec3d& p) const {
-    double n = std::sqrt(a * a + b * b + c * c);
-    if (n == 0) return 0;
-    double s = a * p[0] + b * p[1] + c * p[2] + d;
-    return (d >= 0 ? s : -s) / n;
-  }
-};
-
-// Least-squares plane of pts; the RMS distance goes to *rmse.
-Plane fitPlane(const std::vector<cv::Vec3d>& pts, double* rmse) {
-  cv::Vec3d m(0, 0, 0);
-  for (const auto& p : pts) m += p;
-  m *= 1.0 / pts.size();
-  cv::Matx33d cov = cv::Matx33d::zeros();
-  for (const auto& p : pts) {
-    cv::Vec3d q = p - m;
-    cov += q * q.t();
-  }
-  cv::Mat values, vectors;
-  cv::eigen(cv::Mat(cov), values, vectors);  // descending eigenvalues
-  cv::Vec3d n(vectors.at<double>(2, 0), vectors.at<double>(2, 1), vectors.at<double>(2, 2));
-  n *= 1.0 / cv::norm(n);
-  if (n[2] < 0) n = -n;
-  Plane pl;
-  pl.a = n[0];
-  pl.b = n[1];
-  pl.c = n[2];
-  pl.d = -n.dot(m);
-  double s = 0;
-  for (const auto& p : pts) {
-    double e = n.dot(p) + pl.d;
-    s += e * e;
-  }
-  *rmse = std::sqrt(s / pts.size());
-  return pl;
-}
+// Projector, depthInput, Plane and fitPlane live in common.h (shared with package measuring).
+using bx::Projector;
+using bx::depthInput;
+using bx::Plane;
+using bx::fitPlane;
 
 // Settings shared by the height calculator and the plane estimator: the ROI shape.
 struct Roi {

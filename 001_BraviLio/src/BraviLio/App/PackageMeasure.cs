@@ -506,11 +506,11 @@ namespace BraviLio.App
             get
             {
                 VisionVec3f v = new VisionVec3f();
-                NativeMethods.getIrregFix(_toolPtr, ref v);
+                NativeMethods.getBoxFix(_toolPtr, ref v);
 
                 return v;
             }
-            set => NativeMethods.setIrregFix(_toolPtr, value);
+            set => NativeMethods.setBoxFix(_toolPtr, value);
         }
 
         /// <summary>

@@ -30,6 +30,9 @@ namespace BraviLio.Internal.PInvoke
         internal static extern void getBoxCuttingThresh(nint toolPtr, ref VisionVec2i v);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
+        internal static extern void getBoxFix(nint toolPtr, ref VisionVec3f v);
+
+        [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void getBoxFix1000(nint toolPtr, ref VisionVec3f v);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
@@ -284,6 +287,9 @@ namespace BraviLio.Internal.PInvoke
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void setBoxCuttingThresh(nint toolPtr, VisionVec2i value);
+
+        [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
+        internal static extern void setBoxFix(nint toolPtr, VisionVec3f value);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void setBoxFix1000(nint toolPtr, VisionVec3f value);
