@@ -263,6 +263,7 @@ public class BgBuilderTool : ToolBase, IDeserializationCallback
             BgPlane = bgResult?.BgPlane;
             result.Message = "";
             result.Result = RunResult.Success;
+            IsBgResult = _builder.IsValidBg();
             return result;
         }
         catch (VisionException e)

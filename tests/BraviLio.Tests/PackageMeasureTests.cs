@@ -94,6 +94,7 @@ public class PackageMeasureTests
             block.Run();
 
             Assert.Equal(RunResult.Success, tool.RunStatus.Result);
+            Assert.True(tool.IsBgResult);
             AssertPlane(tool.BgPlane, -Floor);
             Assert.Equal(1500, At(tool.BgDepth, 10, 10));
             Assert.EndsWith("bgPlane_a.txt", tool.BgPlaneFileName);
