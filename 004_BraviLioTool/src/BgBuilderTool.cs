@@ -263,6 +263,7 @@ public class BgBuilderTool : ToolBase, IDeserializationCallback
             BgPlane = bgResult?.BgPlane;
             result.Message = "";
             result.Result = RunResult.Success;
+            IsBgResult = _builder.IsValidBg();
             return result;
         }
         catch (VisionException e)
@@ -375,6 +376,7 @@ public class BgBuilderTool : ToolBase, IDeserializationCallback
         _builder.EnableDepth = _enableDepth;
         _builder.EnableColor = _enableColor;
         _builder.SaveRenderedDepth = _saveRenderedDepth;
+        _builder.BgComputeMode = BgBuilder.ComputeMode.AverageImage;
         _builder.AverageImage_BgCount = _averageImage_BgCount;
         if (RoiEnable)
         {
