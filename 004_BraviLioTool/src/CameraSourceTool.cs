@@ -475,6 +475,7 @@ namespace BraviLio.Tool
                 ret = CameraContext.Camera.close();
                 Console.WriteLine($" --- ReleasePostOffLine() --- 2 ret = {ret}");
                 CameraContext.Camera.OffLine = false;
+                CameraContext.ForceSetState = EnCameraState.Closed;
                 Console.WriteLine($" --- ReleasePostOffLine() --- 3 ");
             }
         }
