@@ -360,6 +360,7 @@ namespace BraviLio.Tool
                 return runStatus;
             }
 
+            frameData = null;
             if (ConfigureInfo.TriggerMode == En_TRIGGER_MODE.OFF)
             {
                 FetchTimeOut = (int)20000;

@@ -66,7 +66,7 @@ public class CameraTests : IDisposable
     }
 
     [Fact]
-    public void CameraSourceToolTakesTheFolderFramesInTurn()
+    public async Task CameraSourceToolTakesTheFolderFramesInTurn()
     {
         WriteFrame("a_depth.png", 2, 2, (x, y) => x == 0 ? 0 : 500 + 10 * x + y);
         WriteFrame("b_depth.png", 2, 2, (x, y) => 800);
@@ -74,7 +74,7 @@ public class CameraTests : IDisposable
         SetCameraDir(_dir);
         var (block, tool) = Block(c => c.PointCloudEnable = true);
 
-        block.Run();
+        await block.RunAsync();
         Assert.Equal(RunResult.Success, tool.RunStatus.Result);
         var depth = tool.OutputImageDepth!;
         Assert.Equal((W, H), (depth.Width, depth.Height));
@@ -87,7 +87,7 @@ public class CameraTests : IDisposable
         Assert.Equal((3 - W / 2.0) * 532 / (0.875 * W), p.X, 3);
         Assert.Equal((2 - H / 2.0) * 532 / (0.875 * W), p.Y, 3);
 
-        block.Run();
+        await block.RunAsync();
         Assert.Equal(800, DepthAt(tool.OutputImageDepth!, 3, 2));
         block.Dispose();
     }
@@ -131,7 +131,7 @@ public class CameraTests : IDisposable
     }
 
     [Fact]
-    public void FetchFailsWhenClosedStoppedOrNotTriggered()
+    public async Task FetchFailsWhenClosedStoppedOrNotTriggered()
     {
         var config = new CameraConfigInfo { TriggerMode = En_TRIGGER_MODE.TY_TRIGGER_MODE_SLAVE };
         var cam = new CameraSingle();
@@ -146,39 +146,44 @@ public class CameraTests : IDisposable
         Assert.Equal(0, cam.close());
         Assert.Null(cam.FetchFrame(false, 10, EnRGBDepthAlignOutputType.Raw));
 
-        // the tool: a soft trigger per run; capture stopped behind its back fails the run
+        // the tool: a soft trigger per run; no trigger option, or capture stopped behind its
+        // back, fails the run (no frame is kept from the run before)
         var (block, tool) = Block(c => { c.TriggerMode = En_TRIGGER_MODE.TY_TRIGGER_MODE_SLAVE; c.TriggerOption = EnTriggerOption.OneTrigger; });
-        block.Run();
+        await block.RunAsync();
         Assert.Equal(RunResult.Success, tool.RunStatus.Result);
+        tool.ConfigureInfo.TriggerOption = EnTriggerOption.Trigger_None;
+        await block.RunAsync();
+        Assert.NotEqual(RunResult.Success, tool.RunStatus.Result);
+        tool.ConfigureInfo.TriggerOption = EnTriggerOption.OneTrigger;
         tool.CameraContext!.Camera.stopCapture();
-        block.Run();
+        await block.RunAsync();
         Assert.NotEqual(RunResult.Success, tool.RunStatus.Result);
         Assert.Null(tool.OutputImageDepth);
         block.Dispose();
     }
 
     [Fact]
-    public void DeviceGoneRaisesOfflineAndTheToolReopensWhenItIsBack()
+    public async Task DeviceGoneRaisesOfflineAndTheToolReopensWhenItIsBack()
     {
         WriteFrame("depth.png", 2, 2, (x, y) => 600);
         WriteFrame("color.png", 16, 3, (x, y) => 90);
         SetCameraDir(_dir);
         var (block, tool) = Block();
         var events = new List<int>();
-        block.Run();
+        await block.RunAsync();
         Assert.Equal(RunResult.Success, tool.RunStatus.Result);
         tool.CameraContext!.Camera.ControlCallback = (id, sn) => events.Add(id);
 
         Directory.Move(_dir, _dir + "-away");
-        block.Run();
+        await block.RunAsync();
         Assert.Equal(new[] { (int)En_EVENT_LIST.TY_EVENT_DEVICE_OFFLINE }, events);
         Assert.True(tool.CameraContext.Camera.OffLine);
-        block.Run();
-        Assert.Equal("设备离线!", tool.RunStatus.Message);
+        await block.RunAsync();
+        Assert.EndsWith("设备离线!", tool.RunStatus.Message);
         Assert.False(tool.CameraContext.Camera.OffLine);
 
         Directory.Move(_dir + "-away", _dir);
-        block.Run();
+        await block.RunAsync();
         Assert.Equal(RunResult.Success, tool.RunStatus.Result);
         Assert.Equal(600, DepthAt(tool.OutputImageDepth!, 1, 1));
         block.Dispose();
