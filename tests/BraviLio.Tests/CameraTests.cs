@@ -6,11 +6,17 @@ using BraviLio.Tool;
 
 namespace BraviLio.Tests;
 
+/// <summary>CameraSourceTool logs to the UI hook and the device's folder is process-wide, so
+/// these tests do not run beside others.</summary>
+[CollectionDefinition(nameof(CameraTests), DisableParallelization = true)]
+public class CameraCollection;
+
 /// <summary>
 /// The virtual camera device of the native stand-in, driven through CameraSingle and through
 /// CameraSourceTool in a tool block. Its frames come from BRAVILIO_CAMERA_DIR (16-bit PNGs are
 /// depth, others colour, taken in turn) or, unset, from a flat scene 1000 mm away.
 /// </summary>
+[Collection(nameof(CameraTests))]
 public class CameraTests : IDisposable
 {
     private const int W = 8, H = 6;
