@@ -53,19 +53,18 @@ const uint32_t kComponents[6] = {kDevice, kDepth, kColor, kIrLeft, kIrRight, kLa
 enum : int { kInt = 0x1000, kFloat = 0x2000, kEnum = 0x3000, kBool = 0x4000, kBytes = 0x6000 };
 constexpr int featureType(uint32_t feat) { return int(feat & 0xF000u); }
 
-constexpr uint32_t kModeDepth16 = 0x20000000u, kModeMono = 0x10000000u, kModeBgr = 0x31000000u;
+constexpr uint32_t kModeDepth16 = 0x20000000u, kModeBgr = 0x31000000u;
 constexpr uint32_t imageMode(uint32_t format, int w, int h) { return format | (uint32_t(w) << 12) | uint32_t(h); }
 int modeWidth(uint32_t mode) { return int((mode & 0xFFFFFFu) >> 12); }
 int modeHeight(uint32_t mode) { return int(mode & 0xFFFu); }
 
 const std::vector<uint32_t> kDepthModes = {imageMode(kModeDepth16, 640, 480), imageMode(kModeDepth16, 320, 240)};
 const std::vector<uint32_t> kColorModes = {imageMode(kModeBgr, 640, 480), imageMode(kModeBgr, 1280, 960)};
-const std::vector<uint32_t> kIrModes = {imageMode(kModeMono, 640, 480)};
 
+// Image modes to choose from; the IR images follow the depth mode.
 const std::vector<uint32_t>& modesOf(uint32_t comp) {
   static const std::vector<uint32_t> none;
-  return comp == kDepth ? kDepthModes : comp == kColor ? kColorModes
-       : (comp == kIrLeft || comp == kIrRight) ? kIrModes : none;
+  return comp == kDepth ? kDepthModes : comp == kColor ? kColorModes : none;
 }
 
 constexpr uint32_t kImageModeFeature = 0x3109, kLaserPower = 0x1500, kLaserAuto = 0x4501;
@@ -388,6 +387,7 @@ BX_API int close(void* handle) {
   if (!d->open) return kNotAllowed;
   bool offline = d->offline;
   d->open = d->capturing = d->offline = false;
+  g_triggered.notify_all();
   return offline ? kOffline : kOk;
 }
 
@@ -500,7 +500,8 @@ BX_API void Camera_GetImageSize_Component(void* handle, uint32_t comp, VisionSiz
   Device* d = dev(handle);
   if (d == nullptr || size == nullptr) return;
   std::lock_guard<std::mutex> lock(g_mutex);
-  uint32_t mode = modesOf(comp).empty() ? 0 : d->mode(comp);
+  bool imaging = comp == kDepth || comp == kColor || comp == kIrLeft || comp == kIrRight;
+  uint32_t mode = imaging ? d->mode(comp) : 0;
   *size = VisionSize2i{modeWidth(mode), modeHeight(mode)};
 }
 
@@ -666,6 +667,7 @@ BX_API int stopCapture(void* h) {
   std::lock_guard<std::mutex> lock(g_mutex);
   if (!d->open) return kNotAllowed;
   d->capturing = false;
+  g_triggered.notify_all();
   return kOk;
 }
 
@@ -743,7 +745,8 @@ BX_API int Camera_FetchFrame(void* h, bool pointCloudEnable, int timeoutMs, int 
     if (!wantIr[i]) continue;
     cv::Mat grey;
     cv::cvtColor(colorMat, grey, cv::COLOR_BGR2GRAY);
-    cv::resize(grey, grey, cv::Size(modeWidth(depthMode), modeHeight(depthMode)), 0, 0, cv::INTER_AREA);
+    cv::Size size = wantDepth ? depthMat.size() : cv::Size(modeWidth(depthMode), modeHeight(depthMode));
+    cv::resize(grey, grey, size, 0, 0, cv::INTER_AREA);
     *ir[i] = frameImage(grey, now);
   }
   if (pointCloud) *pointCloud = (pointCloudEnable && depthImg) ? backProject(*depthImg, colorMat) : nullptr;
