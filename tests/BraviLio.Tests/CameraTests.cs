@@ -78,7 +78,7 @@ public class CameraTests : IDisposable
         WriteFrame("b_depth.png", 2, 2, (x, y) => 800);
         WriteFrame("c_color.png", 16, 3, (x, y) => 40 * y);
         SetCameraDir(_dir);
-        var (block, tool) = Block(c => c.PointCloudEnable = true);
+        var (block, tool) = Block(c => { c.PointCloudEnable = true; c.IRLeftEnable = true; });
 
         await block.RunAsync();
         Assert.Equal(RunResult.Success, tool.RunStatus.Result);
@@ -86,6 +86,9 @@ public class CameraTests : IDisposable
         Assert.Equal((W, H), (depth.Width, depth.Height));
         Assert.Equal(500 + 10 * 3 + 2, DepthAt(depth, 3, 2));
         Assert.Equal((W, H), (tool.OutputImageColor!.Width, tool.OutputImageColor.Height));
+        var ir = tool.OutputImageIRLeft!;  // the grey of the colour frame
+        Assert.Equal(80, Marshal.ReadByte(ir.Data() + 2 * ir.Step() + 3));
+        Assert.Null(tool.OutputImageIRRight);
         // the cloud is the depth frame back-projected with fx = fy = 0.875 W, centre (W/2, H/2)
         var points = tool.OutputPointCloud!.Points;
         Assert.Equal((W - 1) * H, points.Length);
