@@ -360,6 +360,7 @@ namespace BraviLio.Tool
                 return runStatus;
             }
 
+            frameData = null;
             if (ConfigureInfo.TriggerMode == En_TRIGGER_MODE.OFF)
             {
                 FetchTimeOut = (int)20000;
@@ -475,6 +476,7 @@ namespace BraviLio.Tool
                 ret = CameraContext.Camera.close();
                 Console.WriteLine($" --- ReleasePostOffLine() --- 2 ret = {ret}");
                 CameraContext.Camera.OffLine = false;
+                CameraContext.ForceSetState = EnCameraState.Closed;
                 Console.WriteLine($" --- ReleasePostOffLine() --- 3 ");
             }
         }
