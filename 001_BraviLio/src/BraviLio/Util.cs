@@ -60,5 +60,17 @@ namespace BraviLio
             render.SetColorRange(minDistance, maxDistance);
             return render.Compute(image);
         }
+
+        /// <summary>
+        /// 图形上可拖动控制点的尺寸（屏幕像素）
+        /// </summary>
+        public const double ControlPointWidth = 10;
+        public const double ControlPointHeight = 10;
+
+        /// <summary>
+        /// 结果点的尺寸（图像像素）
+        /// </summary>
+        public const double PointWidth = 2;
+        public const double PointHeight = 2;
     }
 }

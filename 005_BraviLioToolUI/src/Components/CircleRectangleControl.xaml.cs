@@ -475,19 +475,19 @@ public class CircleRectangleControl : DragControl
             // 方法 1：通过向量叉积的符号判断
             if (Math.Sign((EndPoint.X - BeginPoint.X) * (CenterExpectedCircleArcPoint.Y - BeginPoint.Y) - (EndPoint.Y - BeginPoint.Y) * (CenterExpectedCircleArcPoint.X - BeginPoint.X)) < 0)
             {
-                point = Common.WPF.Utility.GetCenterPoint(BeginPoint.X, BeginPoint.Y, CenterExpectedCircleArcPoint.X,
+                point = BraviLio.Common.WPF.Utility.GetCenterPoint(BeginPoint.X, BeginPoint.Y, CenterExpectedCircleArcPoint.X,
                     CenterExpectedCircleArcPoint.Y, EndPoint.X, EndPoint.Y);
             }
             else
             {
-                point = Common.WPF.Utility.GetCenterPoint(EndPoint.X, EndPoint.Y, CenterExpectedCircleArcPoint.X,
+                point = BraviLio.Common.WPF.Utility.GetCenterPoint(EndPoint.X, EndPoint.Y, CenterExpectedCircleArcPoint.X,
                     CenterExpectedCircleArcPoint.Y, BeginPoint.X, BeginPoint.Y);
             }
             CenterX = point.X;
             CenterY = point.Y;
             SetBeginAngle();
             SetEndAngle();
-            ExpectedRadius = Common.WPF.Utility.GetDistance(CenterX, CenterY, EndPoint.X, EndPoint.Y);
+            ExpectedRadius = BraviLio.Common.WPF.Utility.GetDistance(CenterX, CenterY, EndPoint.X, EndPoint.Y);
             CurrentPoint = currentPoint;
         }
     }
@@ -641,7 +641,7 @@ public class CircleRectangleControl : DragControl
         }
         CenterArrow.Stroke = Brushes.Yellow;
         CenterArrow.StrokeThickness = 2;
-        CenterArrow.ToolTip = $"Arrow:({Common.WPF.Utility.Format(CaliperList[centerIndex].CenterX, "0.####")},{Common.WPF.Utility.Format(CaliperList[centerIndex].CenterY, "0.####")} )";
+        CenterArrow.ToolTip = $"Arrow:({BraviLio.Common.WPF.Utility.Format(CaliperList[centerIndex].CenterX, "0.####")},{BraviLio.Common.WPF.Utility.Format(CaliperList[centerIndex].CenterY, "0.####")} )";
         CenterArrow.MouseEnter += CenterArrow_MouseEnter;
         CenterArrow.MouseLeave += CenterArrow_MouseLeave;
         if (!_Canvas.Children.Contains(CenterArrow))
@@ -698,7 +698,7 @@ public class CircleRectangleControl : DragControl
 
             if (Results.Count > i && Results[i].Count > 0)
             {
-                rectangle.ToolTip = $"Caliper:{i} Result Point:({Common.WPF.Utility.Format(Results[i][0].Position.X, "0.####")},{Common.WPF.Utility.Format(Results[i][0].Position.Y, "0.####")})";
+                rectangle.ToolTip = $"Caliper:{i} Result Point:({BraviLio.Common.WPF.Utility.Format(Results[i][0].Position.X, "0.####")},{BraviLio.Common.WPF.Utility.Format(Results[i][0].Position.Y, "0.####")})";
             }
             if (ShowALlCalipers)
             {
@@ -969,7 +969,7 @@ public class CircleRectangleControl : DragControl
         CenterEllipse.StrokeThickness = 1;
         CenterEllipse.Stroke = DefaultColors.EllipseDefault;
         CenterEllipse.Fill = DefaultColors.EllipseDefaultFill;
-        CenterEllipse.ToolTip = $"Center:({Common.WPF.Utility.Format(CenterX,"0.####")} , {Common.WPF.Utility.Format(CenterY, "0.####")})";
+        CenterEllipse.ToolTip = $"Center:({BraviLio.Common.WPF.Utility.Format(CenterX,"0.####")} , {BraviLio.Common.WPF.Utility.Format(CenterY, "0.####")})";
         if (!_Canvas.Children.Contains(CenterEllipse))
         {
             _Canvas.Children.Add(CenterEllipse);
@@ -1015,7 +1015,7 @@ public class CircleRectangleControl : DragControl
         BeginEllipse.StrokeThickness = 1;
         BeginEllipse.Stroke = DefaultColors.EllipseDefault;
         BeginEllipse.Fill = DefaultColors.EllipseDefaultFill;
-        BeginEllipse.ToolTip = $"BeginAngle:" + Common.WPF.Utility.Format(BeginAngle, "0.####");
+        BeginEllipse.ToolTip = $"BeginAngle:" + BraviLio.Common.WPF.Utility.Format(BeginAngle, "0.####");
         if (!_Canvas.Children.Contains(BeginEllipse))
         {
             _Canvas.Children.Add(BeginEllipse);
@@ -1095,7 +1095,7 @@ public class CircleRectangleControl : DragControl
         EndEllipse.StrokeThickness = 1;
         EndEllipse.Stroke = DefaultColors.EllipseDefault;
         EndEllipse.Fill = DefaultColors.EllipseDefaultFill;
-        EndEllipse.ToolTip = $"EndAngle:" + Common.WPF.Utility.Format(EndAngle, "0.####");
+        EndEllipse.ToolTip = $"EndAngle:" + BraviLio.Common.WPF.Utility.Format(EndAngle, "0.####");
         if (!_Canvas.Children.Contains(EndEllipse))
         {
             _Canvas.Children.Add(EndEllipse);

@@ -389,7 +389,7 @@ public class CreateCircleControl : DragControl
             ResultPath.StrokeThickness = 0;
         }
         // The tooltip shows image-unit values with up to four decimals.
-        ResultPath.ToolTip = $"ResultCircle:({Common.WPF.Utility.Format(ResultBasaltCircle.Center.X, "0.####")},{Common.WPF.Utility.Format(ResultBasaltCircle.Center.Y, "0.####")}),Radius:{Common.WPF.Utility.Format(ResultBasaltCircle.Radius, "0.####")}";
+        ResultPath.ToolTip = $"ResultCircle:({BraviLio.Common.WPF.Utility.Format(ResultBasaltCircle.Center.X, "0.####")},{BraviLio.Common.WPF.Utility.Format(ResultBasaltCircle.Center.Y, "0.####")}),Radius:{BraviLio.Common.WPF.Utility.Format(ResultBasaltCircle.Radius, "0.####")}";
 
         if (!_Canvas.Children.Contains(ResultPath))
         {
@@ -443,8 +443,8 @@ public class CreateCircleControl : DragControl
 
         ResultEllipse.Margin = new Thickness((CenterX + Radius) * XScale - width, CenterY * YScale, 0, 0);
         ResultEllipse.StrokeThickness = 1;
-        ResultEllipse.Stroke = Common.WPF.DefaultColors.EllipseDefault;
-        ResultEllipse.Fill = Common.WPF.DefaultColors.EllipseDefaultFill;
+        ResultEllipse.Stroke = BraviLio.Common.WPF.DefaultColors.EllipseDefault;
+        ResultEllipse.Fill = BraviLio.Common.WPF.DefaultColors.EllipseDefaultFill;
         if (!_Canvas.Children.Contains(ResultEllipse))
         {
             _Canvas.Children.Add(ResultEllipse);

@@ -8,8 +8,6 @@ using BraviLio.Tool.UI.Common;
 using BraviLio.Common.WPF.Core.Base;
 using BraviLio.Tool.UI.ViewModel;
 using BraviLio.Tool.UI.Components;
-using BraviLio.Common.WPF.Core.Helper;
-using BraviLio.Tool.UI.CommonUserControl;
 
 namespace BraviLio.Tool.UI.View
 {

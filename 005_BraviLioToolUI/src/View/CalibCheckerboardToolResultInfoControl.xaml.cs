@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using BraviLio.Common.WPF.Core;
-using BraviLio.Common.WPF.Triggers;
 using BraviLio.Core;
 using BraviLio.Tool.UI.ViewModel;
 

@@ -11,7 +11,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using BraviLio.Tool.UI.View;
 using System.Threading.Tasks;
-using BraviLio.Common.UI;
 using System.Diagnostics.Eventing.Reader;
 using BraviLio.Common.WPF.Core.Theme;
 

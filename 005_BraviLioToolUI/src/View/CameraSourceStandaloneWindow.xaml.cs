@@ -3,7 +3,6 @@ using System.IO;
 using System.Windows;
 using BraviLio.Common.WPF;
 using BraviLio.Common.WPF.Core.Theme;
-using BraviLio.Serialization.Tool;
 
 namespace BraviLio.Tool.UI.View
 {

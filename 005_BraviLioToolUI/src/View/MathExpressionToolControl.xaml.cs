@@ -6,14 +6,12 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using BraviLio.Common.WPF.Constant;
 using BraviLio.Common.WPF.Core.Base;
 using BraviLio.Common.WPF.Core.Theme;
 using BraviLio.Common.WPF.Resources.Control;
 using BraviLio.Core;
 using BraviLio.Tool.UI.Common;
 using BraviLio.Tool.UI.ViewModel;
-using BraviLio.UI.Controls;
 using BraviLio.Utils;
 
 namespace BraviLio.Tool.UI.View

@@ -4,8 +4,6 @@ using System.Windows.Controls;
 using BraviLio.Core;
 using MaterialDesign = MaterialDesignThemes.Wpf;
 using BraviLio.Tool.UI.ViewModel;
-using BraviLio.Common.WPF.Core.Toolbar;
-using BraviLio.Common.WPF.Constant;
 
 namespace BraviLio.Tool.UI.View
 {

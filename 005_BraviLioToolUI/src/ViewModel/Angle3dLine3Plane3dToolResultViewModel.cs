@@ -10,7 +10,6 @@ namespace BraviLio.Tool.UI.ViewModel
     using BraviLio.Common.WPF.Core;
     using BraviLio.Core;
     using MeshGeometry3D = HelixToolkit.SharpDX.Core.MeshGeometry3D;
-    using Point = Common.Point;
 
     public class Angle3dLine3Plane3dToolResultViewModel : GeometryBaseViewModel
     {

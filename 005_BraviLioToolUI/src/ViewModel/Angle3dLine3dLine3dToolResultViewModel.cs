@@ -11,7 +11,6 @@ namespace BraviLio.Tool.UI.ViewModel
     using BraviLio.Common.WPF.Core;
     using BraviLio.Core;
     using MeshGeometry3D = HelixToolkit.SharpDX.Core.MeshGeometry3D;
-    using Point = Common.Point;
 
     public class Angle3dLine3dLine3dToolResultViewModel : GeometryBaseViewModel
     {

@@ -7,7 +7,6 @@ using System.Text;
 using System.Windows;
 using System.Windows.Input;
 using BraviLio.App;
-using BraviLio.Common.Enum;
 using BraviLio.Common.WPF.Core;
 using BraviLio.Common.WPF.Core.Theme;
 using BraviLio.Core;

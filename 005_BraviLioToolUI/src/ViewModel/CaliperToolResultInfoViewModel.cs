@@ -1,6 +1,5 @@
 using BraviLio.Common.WPF.Core;
 using BraviLio.Core;
-using BraviLio.Tool.Core;
 
 namespace BraviLio.Tool.UI.ViewModel
 {

@@ -6,8 +6,6 @@ namespace BraviLio.Tool.UI.ViewModel
     using BraviLio.Common.WPF.Core;
     using BraviLio.Core;
     using BraviLio.Tool.Common;
-    using BraviLio.Tool.Core;
-    using BraviLio.Utility;
     using BraviLio.Tool.UI.Properties;
 
     public class CaliperToolViewModel : ObservableObjectAction, IDataUpdate

@@ -9,17 +9,12 @@ using System.Windows.Controls;
 using BraviLio.Tool.UI.ViewModel;
 
 using BraviLio.Utils;
-using BraviLio.Imaging;
 using BraviLio.Core;
 using BraviLio.Common.WPF.Core;
 using BraviLio.Common.WPF.Core.Theme;
 using BraviLio.Internal;
-using BraviLio.Imaging.ImageDisplay;
-using BraviLio.Common.WPF.Views;
-using BraviLio.Imaging.ImageDisplayElements;
 
 using HelixToolkit.Wpf.SharpDX;
-using BraviLio.Tool.UI.Model;
 using BraviLio.Camera;
 
 using SharpDX;
@@ -28,8 +23,6 @@ using SharpDX.Direct3D;
 using NLog;
 using HelixToolkit.Wpf.SharpDX.Model.Scene;
 using HelixToolkit.Wpf.SharpDX.Controls;
-using BraviLio.Common.Log;
-using BraviLio.Camera.DEngine;
 
 namespace BraviLio.Tool.UI.ViewModel
 {

@@ -66,7 +66,7 @@ namespace BraviLio.Tool.UI.ViewModel
             // 与算法的公式一致，先缩放、后旋转、再平移。
             Transform3DGroup group = new Transform3DGroup();
             var scaleMat = new ScaleTransform3D(Tool.Radius, Tool.Radius, 1);
-            var rotateMat = Common.WPF.TransformUtility.MakeRotationTransformFromEuler(Tool.Pose.Euler.X, Tool.Pose.Euler.Y, Tool.Pose.Euler.Z);
+            var rotateMat = BraviLio.Common.WPF.TransformUtility.MakeRotationTransformFromEuler(Tool.Pose.Euler.X, Tool.Pose.Euler.Y, Tool.Pose.Euler.Z);
             var translateMat = new TranslateTransform3D(Tool.Pose.Translation.X, Tool.Pose.Translation.Y, Tool.Pose.Translation.Z);
             group.Children.Add(scaleMat);
             group.Children.Add(rotateMat);

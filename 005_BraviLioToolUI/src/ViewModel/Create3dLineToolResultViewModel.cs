@@ -100,7 +100,7 @@ namespace BraviLio.Tool.UI.ViewModel
             }
         }
 
-        private int Offset = Common.WPF.Utility.LineOffset;
+        private int Offset = BraviLio.Common.WPF.Utility.LineOffset;
 
         public Create3dLineToolResultViewModel(Create3dLineTool tool)
         {
@@ -134,7 +134,7 @@ namespace BraviLio.Tool.UI.ViewModel
 
         private void UpdateLine()
         {
-            var length = Common.WPF.Utility.LineLength;
+            var length = BraviLio.Common.WPF.Utility.LineLength;
 
             var meshBuilder = new LineBuilder();
 

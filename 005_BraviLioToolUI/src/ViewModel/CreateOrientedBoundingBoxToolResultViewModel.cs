@@ -9,7 +9,6 @@ using HelixToolkit.SharpDX;
 using HelixToolkit.SharpDX.Core;
 using System.Windows.Media.Media3D;
 using static System.Windows.Visibility;
-using BraviLio.Common.Helper;
 
 namespace BraviLio.Tool.UI.ViewModel
 {

@@ -1,11 +1,8 @@
 using System;
 using System.Windows.Input;
 
-using BraviLio.App.DepthImageHeightCalculator;
+using static BraviLio.App.DepthImageHeightCalculator;
 using BraviLio.Common.WPF.Core;
-using BraviLio.Core.DataBase;
-using BraviLio.Tool.PageMgr;
-using BraviLio.Utility;
 
 namespace BraviLio.Tool.UI.ViewModel
 {

@@ -1,11 +1,8 @@
 using System;
 using System.Windows.Input;
 
-using BraviLio.App.DepthImagePlaneEstimator;
+using static BraviLio.App.DepthImagePlaneEstimator;
 using BraviLio.Common.WPF.Core;
-using BraviLio.Core.DataBase;
-using BraviLio.Tool.PageMgr;
-using BraviLio.Utility;
 
 namespace BraviLio.Tool.UI.ViewModel
 {

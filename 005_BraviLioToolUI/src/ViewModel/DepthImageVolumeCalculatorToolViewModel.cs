@@ -2,12 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Input;
 
-using BraviLio.App.DepthImageHeightCalculator;
+using static BraviLio.App.DepthImageHeightCalculator;
 using BraviLio.Common.WPF.Core;
-using BraviLio.Core.DataBase;
-using BraviLio.Tool.PageMgr;
-using BraviLio.Utility;
-using BraviLio.Tool.UI.Control;
 using System.Windows;
 
 namespace BraviLio.Tool.UI.ViewModel

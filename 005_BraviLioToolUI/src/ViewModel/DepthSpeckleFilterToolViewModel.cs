@@ -4,7 +4,6 @@ using System.Windows.Media;
 using BraviLio.Common.WPF.Core;
 using BraviLio.Common.WPF.Core.Base;
 using BraviLio.Common.WPF.Core.Theme;
-using BraviLio.Core.DataBase;
 using BraviLio.Tool.Common;
 
 namespace BraviLio.Tool.UI.ViewModel

@@ -3,13 +3,12 @@ namespace BraviLio.Tool.UI.ViewModel
     using System;
     using System.Windows.Media;
     using SharpDX;
-    using Common.WPF;
+    using BraviLio.Common.WPF;
     using HelixToolkit.SharpDX.Core;
     using System.Windows.Media.Media3D;
     using BraviLio.Core;
     using HelixToolkit.Wpf.SharpDX;
-    using BraviLio.Tool.ToolProperties;
-    using Utility = Common.WPF.Utility;
+    using Utility = BraviLio.Common.WPF.Utility;
     using Matrix = SharpDX.Matrix;
     using Quaternion = SharpDX.Quaternion;
     using MeshGeometry3D = HelixToolkit.SharpDX.Core.MeshGeometry3D;

@@ -5,11 +5,8 @@ namespace BraviLio.Tool.UI.ViewModel
     using MaterialDesignThemes.Wpf;
     using BraviLio;
     using BraviLio.Core;
-    using BraviLio.Core.WPF;
     using BraviLio.Common.WPF.Core;
     using BraviLio.Tool;
-    using BraviLio.Tool.ToolProperties;
-    using BraviLio.Tool.UI.Windows;
 
     internal class Distance3dLine3dSphere3dToolViewModel : ObservableObjectAction, IDataUpdate
     {

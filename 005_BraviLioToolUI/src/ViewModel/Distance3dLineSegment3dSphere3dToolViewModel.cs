@@ -6,11 +6,8 @@ namespace BraviLio.Tool.UI.ViewModel
     using MaterialDesignThemes.Wpf;
     using BraviLio;
     using BraviLio.Core;
-    using BraviLio.Core.WPF;
     using BraviLio.Common.WPF.Core;
     using BraviLio.Tool;
-    using BraviLio.Tool.ToolProperties;
-    using BraviLio.Tool.UI.Windows;
 
     /// <summary>
     /// Distance3dLineSegment3dSphere3dTool 的视图模型

@@ -7,7 +7,6 @@ using System.Windows.Media;
 using System.Windows.Media.Media3D;
 using SharpDX;
 using Vector3 = SharpDX.Vector3;
-using Matrix = System.Windows.Media.Media3D.Matrix;
 using Transform3D = System.Windows.Media.Media3D.Transform3D;
 using Point = System.Windows.Point;
 using MeshGeometry3D = HelixToolkit.SharpDX.Core.MeshGeometry3D;

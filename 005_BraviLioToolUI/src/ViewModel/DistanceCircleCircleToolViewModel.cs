@@ -1,6 +1,5 @@
 using System.Windows.Input;
 using BraviLio.Common.WPF.Core;
-using BraviLio.Tool.UI.UserControl;
 
 namespace BraviLio.Tool.UI.ViewModel
 {

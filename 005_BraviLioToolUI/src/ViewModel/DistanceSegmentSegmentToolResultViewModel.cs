@@ -1,9 +1,6 @@
-using System.Windows.Forms;
 using System.Windows;
 using System.Windows.Media;
 using BraviLio.Common.WPF;
-using BraviLio.Common.WPF.Dialog;
-using BraviLio.Common.WPF.Interface;
 using BraviLio.Core;
 using BraviLio.Common.WPF.Core;
 using BraviLio.Common.WPF.Core.Theme;

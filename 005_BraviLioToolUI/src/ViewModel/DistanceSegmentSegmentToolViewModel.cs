@@ -1,12 +1,10 @@
 using System.Windows;
 using System.Windows.Input;
 using SharpDX;
-using BraviLio.Common.WPF.Interface;
 using BraviLio.Core;
 using BraviLio.Common.WPF.Core;
 using BraviLio.Common.WPF.Core.Theme;
 using BraviLio.Common.WPF;
-using BraviLio.Common.WPF.Dialog;
 using Color = System.Windows.Media.Color;
 
 namespace BraviLio.Tool.UI.ViewModel

@@ -6,8 +6,6 @@ using SharpDX;
 using BraviLio.Common.WPF.Core;
 using BraviLio.Common.WPF.Core.Theme;
 using BraviLio.Common.WPF;
-using BraviLio.Common.WPF.Dialog;
-using BraviLio.Common.WPF.Interface;
 using BraviLio.Core;
 using MessageBox = System.Windows.MessageBox;
 

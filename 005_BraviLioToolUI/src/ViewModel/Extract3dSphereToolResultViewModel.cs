@@ -1,13 +1,10 @@
-using System.Windows.Forms;
 using System.Windows;
 using HelixToolkit.SharpDX.Core;
 using BraviLio.Common.WPF;
 using BraviLio.Common.WPF.Core;
-using BraviLio.Common.WPF.Interface;
 using BraviLio.Core;
 using MessageBox = System.Windows.MessageBox;
 using System.Windows.Media;
-using BraviLio.Common.WPF.Dialog;
 using System.Windows.Media.Media3D;
 using HelixToolkit.Wpf.SharpDX;
 using MeshGeometry3D = HelixToolkit.SharpDX.Core.MeshGeometry3D;

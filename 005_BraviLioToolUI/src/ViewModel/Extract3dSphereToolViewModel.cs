@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Text;
-using BraviLio.Environment;
 using BraviLio.Common.WPF.Core;
 using BraviLio.Common.WPF.Core.Theme;
 using System.Windows;

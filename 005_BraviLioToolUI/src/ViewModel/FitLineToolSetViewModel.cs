@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using BraviLio.Common.WPF.Core; 
 using BraviLio.Core;
 using BraviLio.Tool.Common;
-using BraviLio.Data;
 using BraviLio.Tool.UI.Common;
 
 namespace BraviLio.Tool.UI.ViewModel

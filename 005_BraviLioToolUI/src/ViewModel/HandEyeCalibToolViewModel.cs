@@ -6,8 +6,6 @@ using System.Windows.Input;
 using BraviLio.App;
 using BraviLio.Common.WPF.Core;
 using BraviLio.Core;
-using BraviLio.Core.Utility;
-using BraviLio.Tool.UI.UserControls;
 using BraviLio.Common.WPF.Core.Theme;
 
 namespace BraviLio.Tool.UI.ViewModel

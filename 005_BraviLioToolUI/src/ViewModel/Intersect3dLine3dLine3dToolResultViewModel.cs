@@ -2,7 +2,6 @@ using HelixToolkit.SharpDX.Core;
 using System;
 using BraviLio.Core;
 using BraviLio.Common.WPF;
-using BraviLio.Tool.Operators;
 using System.Windows.Media.Media3D;
 
 using System.Windows.Media;

@@ -1,7 +1,6 @@
 using BraviLio.Common.WPF.Core;
 using BraviLio.Core;
 using BraviLio.Tool;
-using BraviLio.Tool.Core;
 
 namespace BraviLio.Tool.UI.ViewModel
 {

@@ -7,7 +7,6 @@ using BraviLio.Common.WPF;
 using BraviLio.Common.WPF.Core;
 using BraviLio.Core;
 using BraviLio.Tool;
-using BraviLio.Tool.Core;
 using MeshGeometry3D = HelixToolkit.SharpDX.Core.MeshGeometry3D;
 using Quaternion = SharpDX.Quaternion;
 

@@ -1,7 +1,6 @@
 using System.Windows.Input;
 using BraviLio.Common.WPF.Core;
 using BraviLio.Tool;
-using BraviLio.Tool.Core;
 
 namespace BraviLio.Tool.UI.ViewModel
 {

@@ -54,7 +54,7 @@ namespace BraviLio.Tool.UI.ViewModel
                 SetProperty(value);
                 if (isSettingByCode == false)
                 {
-                    var scale = Common.WPF.TransformUtility.ExtractScaleFromTransform(value);
+                    var scale = BraviLio.Common.WPF.TransformUtility.ExtractScaleFromTransform(value);
                     var _scaleX = scale.Item1;
                     var _scaleY = scale.Item2;
                     this.Tool.PreviewSize.Width = _scaleX;

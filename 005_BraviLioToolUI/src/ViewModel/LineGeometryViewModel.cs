@@ -1,4 +1,3 @@
-using BraviLio.Common.WPF.Shape;
 
 using HelixToolkit.SharpDX.Core;
 using System;

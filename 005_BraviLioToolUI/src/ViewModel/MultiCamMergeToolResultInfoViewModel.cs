@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using System.Windows.Input;
-using BraviLio.Tool.UI.Implementation;
 using BraviLio.Common.WPF.Core;
 using System.Threading.Tasks;
 using IOPath = System.IO.Path;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Windows.Media;
 using BraviLio.Common.WPF.Core;
 using BraviLio.Common.WPF.Core.Theme;
-using BraviLio.Tool.UI.Implementation;
 using IOPath = System.IO.Path;
 
 namespace BraviLio.Tool.UI.ViewModel

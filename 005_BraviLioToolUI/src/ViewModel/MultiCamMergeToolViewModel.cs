@@ -1,7 +1,5 @@
 using BraviLio.Common.WPF.Core;
 using BraviLio.Core;
-using BraviLio.Tool.UI.Implementation;
-using BraviLio.Tool.UI.Models;
 
 namespace BraviLio.Tool.UI.ViewModel
 {

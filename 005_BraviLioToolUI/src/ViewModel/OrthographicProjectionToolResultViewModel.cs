@@ -3,7 +3,6 @@ using BraviLio.Common.WPF;
 using BraviLio.Common.WPF.Core;
 using BraviLio.Common.WPF.Core.Implementation;
 using BraviLio.Core;
-using BraviLio.Tool.UI.Implementation;
 
 namespace BraviLio.Tool.UI.ViewModel
 {

@@ -1,5 +1,4 @@
 using BraviLio.Common.WPF.Core;
-using BraviLio.Tool.UI.Implementation;
 
 namespace BraviLio.Tool.UI.ViewModel
 {

@@ -2,12 +2,10 @@ using System.Windows;
 using System.Collections.ObjectModel;
 using BraviLio.Core;
 using VM = BraviLio.Core;
-using static BraviLio.Core.DataDefine;
 using BraviLio.Tool;
 using BraviLio.Common.WPF.Core;
 using HelixToolkit.SharpDX.Core.Shaders;
 using Stopwatch = System.Diagnostics.Stopwatch;
-using BraviLio.Core.Implementation;
 using BraviLio.Common.WPF.Core.Implementation;
 using System.Windows.Media;
 

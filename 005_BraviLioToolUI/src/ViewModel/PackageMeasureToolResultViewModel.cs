@@ -1,7 +1,6 @@
 using System.Windows.Media;
 using BraviLio.Common.WPF.Core;
 using BraviLio.Common.WPF.Core.Implementation;
-using BraviLio.Tool.UI.Implementation;
 
 namespace BraviLio.Tool.UI.ViewModel
 {

@@ -1,6 +1,6 @@
 namespace BraviLio.Tool.UI.ViewModel
 {
-    public class PointCloudBoundingBoxToolResultInfoViewModel : Common.WPF.Core.ObservableObject
+    public class PointCloudBoundingBoxToolResultInfoViewModel : BraviLio.Common.WPF.Core.ObservableObject
     {
 
         public double EulerX

@@ -92,7 +92,7 @@ namespace BraviLio.Tool.UI.ViewModel
         {
             Tool = tool;
             Title = Tool.Name;
-            PointCloudColor = Common.WPF.Utility.PointColor;
+            PointCloudColor = BraviLio.Common.WPF.Utility.PointColor;
             InputPoints = new PointGeometry3D();
             BoxMaterial = new PhongMaterial()
             {
@@ -154,7 +154,7 @@ namespace BraviLio.Tool.UI.ViewModel
                 Tool.OrientedBoundingBox.Pose.Translation.X,
                 Tool.OrientedBoundingBox.Pose.Translation.Y,
                 Tool.OrientedBoundingBox.Pose.Translation.Z);
-            var rotation = Common.WPF.TransformUtility.MakeRotationTransformFromEuler(
+            var rotation = BraviLio.Common.WPF.TransformUtility.MakeRotationTransformFromEuler(
                 Tool.OrientedBoundingBox.Pose.Euler.X,
                 Tool.OrientedBoundingBox.Pose.Euler.Y,
                 Tool.OrientedBoundingBox.Pose.Euler.Z

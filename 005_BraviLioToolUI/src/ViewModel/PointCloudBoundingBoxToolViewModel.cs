@@ -1,6 +1,6 @@
 namespace BraviLio.Tool.UI.ViewModel
 {
-    internal class PointCloudBoundingBoxToolViewModel : Common.WPF.Core.ObservableObjectAction, Common.WPF.Core.IDataUpdate
+    internal class PointCloudBoundingBoxToolViewModel : BraviLio.Common.WPF.Core.ObservableObjectAction, BraviLio.Common.WPF.Core.IDataUpdate
     {
         PointCloudBoundingBoxTool _tool;
         public PointCloudBoundingBoxToolViewModel(PointCloudBoundingBoxTool tool)

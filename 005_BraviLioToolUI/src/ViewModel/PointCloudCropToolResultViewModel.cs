@@ -43,11 +43,11 @@ namespace BraviLio.Tool.UI.ViewModel
                 _tool.CropBox.Pose.Translation.X = value.Value.OffsetX;
                 _tool.CropBox.Pose.Translation.Y = value.Value.OffsetY;
                 _tool.CropBox.Pose.Translation.Z = value.Value.OffsetZ;
-                var (x, y, z) = Common.WPF.TransformUtility.ExtractEulerFromTransfrom(value);
+                var (x, y, z) = BraviLio.Common.WPF.TransformUtility.ExtractEulerFromTransfrom(value);
                 _tool.CropBox.Pose.Euler.X = x;
                 _tool.CropBox.Pose.Euler.Y = y;
                 _tool.CropBox.Pose.Euler.Z = z;
-                var (width, height, depth) = Common.WPF.TransformUtility.ExtractScaleFromTransform(value);
+                var (width, height, depth) = BraviLio.Common.WPF.TransformUtility.ExtractScaleFromTransform(value);
                 _tool.CropBox.Size.Width = width;
                 _tool.CropBox.Size.Height = height;
                 _tool.CropBox.Size.Depth = depth;
@@ -107,8 +107,8 @@ namespace BraviLio.Tool.UI.ViewModel
             {
                 DiffuseColor = new SharpDX.Color4(0f, 191f / 255, 1f, 0.5f)
             };
-            InputPointCloudColor = Common.WPF.Utility.PointColor;
-            OutputPointCloudColor = Common.WPF.Utility.PointColor1;
+            InputPointCloudColor = BraviLio.Common.WPF.Utility.PointColor;
+            OutputPointCloudColor = BraviLio.Common.WPF.Utility.PointColor1;
             var boxBuilder = new HelixToolkit.SharpDX.Core.MeshBuilder();
             boxBuilder.AddBox(new SharpDX.Vector3(), 1, 1, 1);
             Model = boxBuilder.ToMeshGeometry3D();
@@ -128,7 +128,7 @@ namespace BraviLio.Tool.UI.ViewModel
         {
             var transform = new System.Windows.Media.Media3D.Transform3DGroup();
             var translate = new System.Windows.Media.Media3D.TranslateTransform3D(_tool.CropBox.Pose.Translation.X, _tool.CropBox.Pose.Translation.Y, _tool.CropBox.Pose.Translation.Z);
-            var rotation = Common.WPF.TransformUtility.MakeRotationTransformFromEuler(_tool.CropBox.Pose.Euler.X, _tool.CropBox.Pose.Euler.Y, _tool.CropBox.Pose.Euler.Z);
+            var rotation = BraviLio.Common.WPF.TransformUtility.MakeRotationTransformFromEuler(_tool.CropBox.Pose.Euler.X, _tool.CropBox.Pose.Euler.Y, _tool.CropBox.Pose.Euler.Z);
             var scale = new System.Windows.Media.Media3D.ScaleTransform3D(
                 _tool.CropBox.Size.Width,
                 _tool.CropBox.Size.Height,

@@ -1,6 +1,6 @@
 namespace BraviLio.Tool.UI.ViewModel
 {
-    public class PointCloudCropToolViewModel : Common.WPF.Core.ObservableObjectAction, Common.WPF.Core.IDataUpdate
+    public class PointCloudCropToolViewModel : BraviLio.Common.WPF.Core.ObservableObjectAction, BraviLio.Common.WPF.Core.IDataUpdate
     {
         PointCloudCropTool _tool;
 
@@ -22,9 +22,9 @@ namespace BraviLio.Tool.UI.ViewModel
         {
             if (_tool == null) { return; }
             Invert = _tool.Invert;
-            EulerX = Common.WPF.Utility.ToDeg(_tool.CropBox.Pose.Euler.X);
-            EulerY = Common.WPF.Utility.ToDeg(_tool.CropBox.Pose.Euler.Y);
-            EulerZ = Common.WPF.Utility.ToDeg(_tool.CropBox.Pose.Euler.Z);
+            EulerX = BraviLio.Common.WPF.Utility.ToDeg(_tool.CropBox.Pose.Euler.X);
+            EulerY = BraviLio.Common.WPF.Utility.ToDeg(_tool.CropBox.Pose.Euler.Y);
+            EulerZ = BraviLio.Common.WPF.Utility.ToDeg(_tool.CropBox.Pose.Euler.Z);
             TranslationX = _tool.CropBox.Pose.Translation.X;
             TranslationY = _tool.CropBox.Pose.Translation.Y;
             TranslationZ = _tool.CropBox.Pose.Translation.Z;
@@ -82,7 +82,7 @@ namespace BraviLio.Tool.UI.ViewModel
                 SetProperty<double>(value);
                 if (_tool != null)
                 {
-                    _tool.CropBox.Pose.Euler.X = Common.WPF.Utility.ToRad(value);
+                    _tool.CropBox.Pose.Euler.X = BraviLio.Common.WPF.Utility.ToRad(value);
                 }
             }
         }
@@ -98,7 +98,7 @@ namespace BraviLio.Tool.UI.ViewModel
                 SetProperty<double>(value);
                 if (_tool != null)
                 {
-                    _tool.CropBox.Pose.Euler.Y = Common.WPF.Utility.ToRad(value);
+                    _tool.CropBox.Pose.Euler.Y = BraviLio.Common.WPF.Utility.ToRad(value);
                 }
             }
         }
@@ -114,7 +114,7 @@ namespace BraviLio.Tool.UI.ViewModel
                 SetProperty<double>(value);
                 if (_tool != null)
                 {
-                    _tool.CropBox.Pose.Euler.Z = Common.WPF.Utility.ToRad(value);
+                    _tool.CropBox.Pose.Euler.Z = BraviLio.Common.WPF.Utility.ToRad(value);
                 }
             }
         }

@@ -1,6 +1,6 @@
 namespace BraviLio.Tool.UI.ViewModel
 {
-    internal class PointCloudDownSampleToolResultInfoViewModel : Common.WPF.Core.ObservableObject
+    internal class PointCloudDownSampleToolResultInfoViewModel : BraviLio.Common.WPF.Core.ObservableObject
     {
     }
 }

@@ -46,8 +46,8 @@ namespace BraviLio.Tool.UI.ViewModel
             Title = Tool.Name;
             InputPoints = new PointGeometry3D();
             OutputPoints = new PointGeometry3D();
-            InputPointCloudColor = Common.WPF.Utility.PointColor;
-            OutputPointCloudColor = Common.WPF.Utility.PointColor1;
+            InputPointCloudColor = BraviLio.Common.WPF.Utility.PointColor;
+            OutputPointCloudColor = BraviLio.Common.WPF.Utility.PointColor1;
             InputCustomPointMaterial = new CustomPointMaterial()
             {
                 Color = InputPointCloudColor

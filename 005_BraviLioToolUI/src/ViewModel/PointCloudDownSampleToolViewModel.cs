@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace BraviLio.Tool.UI.ViewModel
 {
-    public class PointCloudDownSampleToolViewModel : Common.WPF.Core.ObservableObjectAction, Common.WPF.Core.IDataUpdate
+    public class PointCloudDownSampleToolViewModel : BraviLio.Common.WPF.Core.ObservableObjectAction, BraviLio.Common.WPF.Core.IDataUpdate
     {
         PointCloudDownSampleTool Tool;
 

@@ -3,8 +3,6 @@ using System.Windows.Media;
 using BraviLio.Common.WPF;
 using BraviLio.Common.WPF.Core;
 using BraviLio.Tool;
-using BraviLio.UI;
-using Evrinex.UI;
 using BraviLio.Core;
 using BraviLio;
 
@@ -26,7 +24,7 @@ namespace BraviLio.Tool.UI.ViewModel
             _tool = tool;
             Title = _tool.Name;
 
-            PointCloudColor = Common.WPF.Utility.PointColor;
+            PointCloudColor = BraviLio.Common.WPF.Utility.PointColor;
             Points = new PointGeometry3D();
             CustomPointMaterial = new CustomPointMaterial()
             {

@@ -3,8 +3,6 @@ using System.Windows.Media;
 using BraviLio.Common.WPF;
 using BraviLio.Common.WPF.Core;
 using BraviLio.Tool;
-using BraviLio.UI;
-using Evrinex.UI;
 using BraviLio.Core;
 using System.Windows.Input;
 using BraviLio;
@@ -55,9 +53,9 @@ namespace BraviLio.Tool.UI.ViewModel
             InputPoints2 = new PointGeometry3D();
             OutputPoints = new PointGeometry3D();
 
-            InputPointCloudColor1 = Common.WPF.Utility.PointColor;
-            InputPointCloudColor2 = Common.WPF.Utility.PointColor2;
-            OutputPointCloudColor = Common.WPF.Utility.PointColor1;
+            InputPointCloudColor1 = BraviLio.Common.WPF.Utility.PointColor;
+            InputPointCloudColor2 = BraviLio.Common.WPF.Utility.PointColor2;
+            OutputPointCloudColor = BraviLio.Common.WPF.Utility.PointColor1;
             CustomPointMaterial1 = new CustomPointMaterial()
             {
                 Color = InputPointCloudColor1

@@ -4,8 +4,6 @@ using System.Windows.Media;
 using BraviLio.Common.WPF;
 using BraviLio.Common.WPF.Core;
 using BraviLio.Tool;
-using BraviLio.UI;
-using Evrinex.UI;
 using BraviLio.Core;
 using System.Windows.Input;
 using BraviLio;
@@ -47,8 +45,8 @@ namespace BraviLio.Tool.UI.ViewModel
             InputPoints = new PointGeometry3D();
             OutputPoints = new PointGeometry3D();
 
-            InputPointCloudColor = Common.WPF.Utility.PointColor;
-            OutputPointCloudColor = Common.WPF.Utility.PointColor1;
+            InputPointCloudColor = BraviLio.Common.WPF.Utility.PointColor;
+            OutputPointCloudColor = BraviLio.Common.WPF.Utility.PointColor1;
             InputCustomPointMaterial = new CustomPointMaterial()
             {
                 Color = InputPointCloudColor

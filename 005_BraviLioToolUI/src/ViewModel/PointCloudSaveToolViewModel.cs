@@ -1,8 +1,6 @@
 using BraviLio.Common.WPF;
 using BraviLio.Common.WPF.Core;
 using BraviLio.Tool;
-using BraviLio.UI;
-using Evrinex.UI;
 using BraviLio.Core;
 using System.Windows.Input;
 using BraviLio;

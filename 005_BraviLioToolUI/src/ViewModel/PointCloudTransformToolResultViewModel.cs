@@ -3,8 +3,6 @@ using System.Windows.Media;
 using BraviLio.Common.WPF;
 using BraviLio.Common.WPF.Core;
 using BraviLio.Tool;
-using BraviLio.UI;
-using Evrinex.UI;
 using BraviLio.Core;
 using BraviLio;
 
@@ -41,8 +39,8 @@ namespace BraviLio.Tool.UI.ViewModel
             Tool = tool;
             Title = Tool.Name;
 
-            PointCloudColor = Common.WPF.Utility.PointColor;
-            OutputPointCloudColor = Common.WPF.Utility.PointColor1;
+            PointCloudColor = BraviLio.Common.WPF.Utility.PointColor;
+            OutputPointCloudColor = BraviLio.Common.WPF.Utility.PointColor1;
             Points = new PointGeometry3D();
             OutputPoints = new PointGeometry3D();
             CustomPointMaterial = new CustomPointMaterial()

@@ -1,8 +1,6 @@
 using BraviLio.Common.WPF;
 using BraviLio.Common.WPF.Core;
 using BraviLio.Tool;
-using BraviLio.UI;
-using Evrinex.UI;
 using BraviLio.Core;
 using System.Windows.Input;
 using BraviLio;
@@ -35,16 +33,16 @@ namespace BraviLio.Tool.UI.ViewModel
             RotationX = Tool.RotationCenter.X;
             RotationY = Tool.RotationCenter.Y;
             RotationZ = Tool.RotationCenter.Z;
-            EulerX = Common.WPF.Utility.ToDeg(Tool.Euler.X);
-            EulerY = Common.WPF.Utility.ToDeg(Tool.Euler.Y);
-            EulerZ = Common.WPF.Utility.ToDeg(Tool.Euler.Z);
+            EulerX = BraviLio.Common.WPF.Utility.ToDeg(Tool.Euler.X);
+            EulerY = BraviLio.Common.WPF.Utility.ToDeg(Tool.Euler.Y);
+            EulerZ = BraviLio.Common.WPF.Utility.ToDeg(Tool.Euler.Z);
         }
         public double EulerX
         {
             get => GetProperty<double>(); set
             {
                 SetProperty(value);
-                if (Tool != null) Tool.Euler.X = Common.WPF.Utility.ToRad(value);
+                if (Tool != null) Tool.Euler.X = BraviLio.Common.WPF.Utility.ToRad(value);
             }
         }
         public double EulerY
@@ -52,7 +50,7 @@ namespace BraviLio.Tool.UI.ViewModel
             get => GetProperty<double>(); set
             {
                 SetProperty(value);
-                if (Tool != null) Tool.Euler.Y = Common.WPF.Utility.ToRad(value);
+                if (Tool != null) Tool.Euler.Y = BraviLio.Common.WPF.Utility.ToRad(value);
             }
         }
         public double EulerZ
@@ -60,7 +58,7 @@ namespace BraviLio.Tool.UI.ViewModel
             get => GetProperty<double>(); set
             {
                 SetProperty(value);
-                if (Tool != null) Tool.Euler.Z = Common.WPF.Utility.ToRad(value);
+                if (Tool != null) Tool.Euler.Z = BraviLio.Common.WPF.Utility.ToRad(value);
             }
         }
         public float TranslateX

@@ -1,8 +1,6 @@
 using System.Windows.Media;
 using BraviLio.Common.WPF.Core;
 using BraviLio.Tool;
-using BraviLio.UI;
-using Evrinex.UI;
 using BraviLio.Core;
 using BraviLio;
 

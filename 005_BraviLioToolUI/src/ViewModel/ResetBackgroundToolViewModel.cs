@@ -1,7 +1,5 @@
 using BraviLio.Common.WPF.Core;
 using BraviLio.Tool;
-using BraviLio.UI;
-using Evrinex.UI;
 using BraviLio.Core;
 using System.Windows.Input;
 using BraviLio;
