@@ -2,6 +2,7 @@ using HelixToolkit.SharpDX.Core;
 using System;
 using System.Windows.Media.Media3D;
 using BraviLio.Common.WPF;
+using MeshGeometry3D = HelixToolkit.SharpDX.Core.MeshGeometry3D;
 
 namespace BraviLio.Tool.UI.ViewModel
 {

@@ -3,6 +3,7 @@ using System;
 using System.Windows.Media.Media3D;
 using BraviLio.Common.WPF;
 using SharpDX;
+using MeshGeometry3D = HelixToolkit.SharpDX.Core.MeshGeometry3D;
 
 namespace BraviLio.Tool.UI.ViewModel
 {

@@ -4,6 +4,7 @@ using System.Windows.Media.Media3D;
 using BraviLio.Common.WPF;
 using SharpDX;
 using BraviLio.Core;
+using MeshGeometry3D = HelixToolkit.SharpDX.Core.MeshGeometry3D;
 
 namespace BraviLio.Tool.UI.ViewModel
 {

@@ -7,6 +7,7 @@ using System;
 using BraviLio.Core  ;
 using SharpDX;
 using static HelixToolkit.Wpf.SharpDX.Media3DExtension;
+using MeshGeometry3D = HelixToolkit.SharpDX.Core.MeshGeometry3D;
 
 namespace BraviLio.Tool.UI.ViewModel
 {

@@ -5,6 +5,7 @@ using BraviLio.Common.WPF;
 using BraviLio.Common.WPF.Core;
 using BraviLio.Core  ;
 using BraviLio.Tool;
+using MeshGeometry3D = HelixToolkit.SharpDX.Core.MeshGeometry3D;
 
 namespace BraviLio.Tool.UI.ViewModel
 {

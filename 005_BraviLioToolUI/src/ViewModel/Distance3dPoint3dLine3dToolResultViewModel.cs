@@ -7,6 +7,7 @@ using BraviLio.Core;
 using SharpDX;
 using System.Windows;
 using System.Windows.Controls;
+using MeshGeometry3D = HelixToolkit.SharpDX.Core.MeshGeometry3D;
 
 namespace BraviLio.Tool.UI.ViewModel
 {

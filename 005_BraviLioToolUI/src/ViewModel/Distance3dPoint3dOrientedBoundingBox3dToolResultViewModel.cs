@@ -6,6 +6,7 @@ using BraviLio.Common.WPF.Core;
 using SharpDX;
 using System.Windows;
 using System.Windows.Controls;
+using MeshGeometry3D = HelixToolkit.SharpDX.Core.MeshGeometry3D;
 
 namespace BraviLio.Tool.UI.ViewModel
 {

@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Media.Media3D;
 
 using BraviLio.Common.WPF.Core;
+using MeshGeometry3D = HelixToolkit.SharpDX.Core.MeshGeometry3D;
 
 namespace BraviLio.Tool.UI.ViewModel
 {
