@@ -11,32 +11,7 @@
 
 #include <opencv2/core.hpp>
 
-#if __has_include("types.h")
 #include "types.h"
-#else
-// Provisional mirrors until types.h (the C++ mirror of the C# interop structs) is merged.
-struct PcvlError { int errorCode; char* msg; };
-struct VisionPoint2d { double x, y; };
-struct VisionSize2d { double width, height; };
-struct VisionPoint3f { float x, y, z; };
-struct VisionVec3f { float x, y, z; };
-struct VisionPoint3d { double x, y, z; };
-struct VisionVec3d { double x, y, z; };
-struct VisionColor3b { unsigned char b, g, r; };
-struct VisionMat33d { double data[9]; };
-struct VisionMat44d { double data[16]; };
-struct VisionBoundingBox3d { VisionPoint3d minBound, maxBound; };
-struct VisionPose3d { VisionVec3d euler, translation; };
-struct VisionSize3d { double width, height, depth; };
-struct VisionOrientedBoundingBox3d { VisionPose3d pose; VisionSize3d size; };
-struct VisionIntrinsicsDouble { double fx, fy, cx, cy; };
-struct VisionExtrinsic { double data[16]; };
-struct VisionPerspectiveCameraInfo {
-  int64_t timestamp; char cameraID[64]; VisionIntrinsicsDouble intrinsic; int intrinsicWidth, intrinsicHeight;
-  VisionExtrinsic extrinsic;
-};
-struct LicenseInfo { int status; int64_t expireTime; };
-#endif
 
 #define BX_API extern "C" __attribute__((visibility("default")))
 
@@ -99,6 +74,12 @@ bool guarded(PcvlError* error, F&& f) {
 // Image a handle refers to (nullptr stays nullptr).
 inline Image* asImage(void* handle) { return static_cast<Image*>(handle); }
 inline PointCloud* asCloud(void* handle) { return static_cast<PointCloud*>(handle); }
+
+// A native vector handle (vector_<elem>_*, VectorOfXxx.RawPtr on the C# side) is a heap
+// std::vector of the element's interop struct (std::string for vector_string, int32_t for
+// vector_int32, uint8_t for vector_byte ...).
+template <class T>
+std::vector<T>* asVector(void* handle) { return static_cast<std::vector<T>*>(handle); }
 
 // Rotation matrix from Euler angles in degrees (R = Rz * Ry * Rx) and back. Shared by every area
 // that turns a pose into a rotation.
