@@ -1,6 +1,6 @@
 /*
- * Base of the view models behind a tool's settings page; each derived page keeps its own tool
- * and commands.
+ * Base of tool-page view models that keep their own commands; only the property store of
+ * ObservableObject is shared.
  */
 namespace BraviLio.Common.WPF.Core.Base;
 

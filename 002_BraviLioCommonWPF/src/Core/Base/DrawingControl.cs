@@ -1,21 +1,19 @@
 /*
- * Base of the controls that draw over an image (graphics editor, ROI rectangles, package
- * measurement): the derived class lays its shapes out again in ReDraw, which also runs whenever
- * the control's size changes.
+ * Base of the controls that draw over an image. ReDraw runs whenever the control's size changes,
+ * so subclasses recompute their scale and geometry there.
  */
-namespace BraviLio.Common.WPF.Core.Base;
-
 using System.Windows.Controls;
 
-public abstract class DrawingControl : UserControl
+namespace BraviLio.Common.WPF.Core.Base;
+
+public class DrawingControl : ContentControl
 {
-    protected DrawingControl()
+    public DrawingControl()
     {
-        SizeChanged += (sender, e) => ReDraw();
+        SizeChanged += (s, e) => ReDraw();
     }
 
-    /// <summary>
-    /// 按当前尺寸重新绘制
-    /// </summary>
-    public abstract void ReDraw();
+    public virtual void ReDraw()
+    {
+    }
 }

@@ -1,29 +1,33 @@
 /*
- * One image a tool view offers for display (BaseToolView.GetResultView): the image, its
- * overlay graphics, the name shown for it, whether it is a depth image, and the key
- * "Identity||Name" the studio finds it by.
+ * One result image a tool view offers to the studio's image list: the image, its display name
+ * (tool name and pin, e.g. "Camera.Depth"), whether it is a depth image, and a Key that tells
+ * the entries apart ("{tool identity}||{display name}").
  */
-namespace BraviLio.Common.WPF.Core.Base;
-
 using BraviLio.Core;
+
+namespace BraviLio.Common.WPF.Core.Base;
 
 public class ResultImage
 {
-    public ResultImage(VisionImage image, object graphics, string name, bool isDepth = false)
+    public VisionImage Image { get; }
+    public ResultImageComInfo ComInfo { get; }
+    public string Name { get; }
+    public bool IsDepth { get; }
+    public string Key { get; init; }
+
+    public ResultImage(VisionImage image, ResultImageComInfo comInfo, string name, bool isDepth = false)
     {
         Image = image;
-        Graphics = graphics;
+        ComInfo = comInfo;
         Name = name;
         IsDepth = isDepth;
+        Key = name;
     }
+}
 
-    public VisionImage Image { get; }
-
-    public object Graphics { get; }
-
-    public string Name { get; }
-
-    public bool IsDepth { get; }
-
-    public string Key { get; init; }
+/// <summary>
+/// Extra information shown with a result image in the studio's result list.
+/// </summary>
+public class ResultImageComInfo
+{
 }
