@@ -16,7 +16,7 @@ namespace BraviLio.Common.WPF
 {
     public static class TransformUtility
     {
-        public static (double X, double Y, double Z) ExtractScaleFromTransform(Transform3D transform)
+        public static (double X, double Y, double Z) ExtractScaleFromTransform(this Transform3D transform)
         {
             var mat = transform.ToMatrix();
 
@@ -26,7 +26,7 @@ namespace BraviLio.Common.WPF
         }
 
 
-        public static (double X, double Y, double Z) ExtractEulerFromTransfrom(Transform3D transform)
+        public static (double X, double Y, double Z) ExtractEulerFromTransfrom(this Transform3D transform)
         {
             var mat = transform.ToMatrix();
 

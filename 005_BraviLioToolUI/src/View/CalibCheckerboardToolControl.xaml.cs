@@ -8,6 +8,7 @@ using BraviLio.Tool.UI.Common;
 using BraviLio.Common.WPF.Core.Base;
 using BraviLio.Tool.UI.ViewModel;
 using BraviLio.Tool.UI.Components;
+using BraviLio.Core;
 
 namespace BraviLio.Tool.UI.View
 {

@@ -56,7 +56,7 @@ namespace BraviLio.Tool.UI.View
 
             _ViewModel.CenterDepth = _Tool.CenterDepth;
             _ViewModel.CenterPlaneDepth = _Tool.CenterPlaneDepth;
-            Log.Show("SetupHelperTool RunTime:" + _Tool?.RunStatus.RunTime);
+            Log.LogShow("SetupHelperTool RunTime:" + _Tool?.RunStatus.RunTime);
         }
 
         public override void ContinueRun()
@@ -69,7 +69,7 @@ namespace BraviLio.Tool.UI.View
             await _Tool.RunAsync();
 
             if (_Tool?.OutputImage?.Empty() == false)
-                Log.Show("ImageConvertTool Run Success");
+                Log.LogShow("ImageConvertTool Run Success");
 
             return;
         }

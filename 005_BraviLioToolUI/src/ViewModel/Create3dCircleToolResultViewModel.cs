@@ -36,12 +36,12 @@ namespace BraviLio.Tool.UI.ViewModel
                     Tool.Pose.Translation.Z = value.Value.OffsetZ;
 
                     var scale = BraviLio.Common.WPF.TransformUtility.ExtractScaleFromTransform(value);
-                    Tool.Radius = scale.x;
+                    Tool.Radius = scale.X;
 
                     var euler = BraviLio.Common.WPF.TransformUtility.ExtractEulerFromTransfrom(value);
-                    Tool.Pose.Euler.X = euler.x;
-                    Tool.Pose.Euler.Y = euler.y;
-                    Tool.Pose.Euler.Z = euler.z;
+                    Tool.Pose.Euler.X = euler.X;
+                    Tool.Pose.Euler.Y = euler.Y;
+                    Tool.Pose.Euler.Z = euler.Z;
 
                     DataChanged?.Invoke();
                 }

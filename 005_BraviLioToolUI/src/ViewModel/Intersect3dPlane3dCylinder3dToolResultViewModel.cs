@@ -29,8 +29,8 @@ namespace BraviLio.Tool.UI.ViewModel
                 if (isSettingByCode == false)
                 {
                     var r = TransformUtility.ExtractScaleFromTransform(value);
-                    var w = r.sx;
-                    var h = r.sy;
+                    var w = r.X;
+                    var h = r.Y;
                     this.Tool.PreviewSize.Width = w;
                     this.Tool.PreviewSize.Height = h;
                     var n = new SharpDX.Vector3((float)value.Value.OffsetX, (float)value.Value.OffsetY, (float)value.Value.OffsetZ);
@@ -67,13 +67,13 @@ namespace BraviLio.Tool.UI.ViewModel
                     this.Tool.Cylinder.Pose.Translation.Z = value.Value.OffsetZ;
 
                     var s = TransformUtility.ExtractScaleFromTransform(value);
-                    this.Tool.Cylinder.Radius = s.sx;
-                    this.Tool.Cylinder.Height = s.sz;
+                    this.Tool.Cylinder.Radius = s.X;
+                    this.Tool.Cylinder.Height = s.Z;
 
                     var e = TransformUtility.ExtractEulerFromTransfrom(value);
-                    this.Tool.Cylinder.Pose.Euler.X = e.rx;
-                    this.Tool.Cylinder.Pose.Euler.Y = e.ry;
-                    this.Tool.Cylinder.Pose.Euler.Z = e.rz;
+                    this.Tool.Cylinder.Pose.Euler.X = e.X;
+                    this.Tool.Cylinder.Pose.Euler.Y = e.Y;
+                    this.Tool.Cylinder.Pose.Euler.Z = e.Z;
                     DataChanged?.Invoke();
                 }
             }

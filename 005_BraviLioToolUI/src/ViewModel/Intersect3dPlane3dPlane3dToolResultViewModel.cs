@@ -29,8 +29,8 @@ namespace BraviLio.Tool.UI.ViewModel
                 if (updateTransformFromUpdatePlaneA == false)
                 {
                     var r = TransformUtility.ExtractScaleFromTransform(value);
-                    var w = r.sx;
-                    var h = r.sy;
+                    var w = r.X;
+                    var h = r.Y;
                     this.Tool.PreviewSizeA.Width = w;
                     this.Tool.PreviewSizeA.Height = h;
                     var n = new SharpDX.Vector3((float)value.Value.OffsetX, (float)value.Value.OffsetY, (float)value.Value.OffsetZ);
@@ -55,8 +55,8 @@ namespace BraviLio.Tool.UI.ViewModel
                 if (updateTransformFromUpdatePlaneB == false)
                 {
                     var r = TransformUtility.ExtractScaleFromTransform(value);
-                    var w = r.sx;
-                    var h = r.sy;
+                    var w = r.X;
+                    var h = r.Y;
                     this.Tool.PreviewSizeB.Width = w;
                     this.Tool.PreviewSizeB.Height = h;
                     var n = new SharpDX.Vector3((float)value.Value.OffsetX, (float)value.Value.OffsetY, (float)value.Value.OffsetZ);

@@ -16,5 +16,22 @@ namespace BraviLio.Utils
                     return candidate;
             }
         }
+
+        /// <summary>
+        /// 名称可作引脚名（也是脚本中的属性名）：非空，以字母或下划线开头，只含字母、数字与下划线
+        /// </summary>
+        public static bool CheckIfStringIsValid(string name)
+        {
+            if (string.IsNullOrEmpty(name))
+                return false;
+            if (!char.IsLetter(name[0]) && name[0] != '_')
+                return false;
+            foreach (var c in name)
+            {
+                if (!char.IsLetterOrDigit(c) && c != '_')
+                    return false;
+            }
+            return true;
+        }
     }
 }
