@@ -6,6 +6,7 @@ using System.Text;
 using System.Windows.Input;
 using System.Windows.Media;
 using BraviLio.Common.WPF.Core;
+using BraviLio.Common.WPF.Core.Event;
 using BraviLio.Core;
 using BraviLio.Tool;
 
@@ -145,7 +146,7 @@ namespace BraviLio.Tool.UI.ViewModel
             //使用外部給的組號
             vm.GroupIndex = index;
             //自訂義刪除的Command
-            vm.ButtonCommand = new OneParameterCommand(new Action<object>(deleteCalib));
+            vm.ButtonCommand = new DelegateCommand(new Action<object>(deleteCalib));
 
             //影像路徑
             string saveImgDir = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, _tool.Dir, "images");
@@ -226,7 +227,7 @@ namespace BraviLio.Tool.UI.ViewModel
 
                     SavedFrameListViewItemModel vm = new SavedFrameListViewItemModel();
                     vm.Index = i + 1;
-                    vm.ButtonCommand = new OneParameterCommand(new Action<object>(deleteCalib));
+                    vm.ButtonCommand = new DelegateCommand(new Action<object>(deleteCalib));
 
                     for (int j = 0; j < t_numElems; ++j)
                     {
