@@ -328,7 +328,8 @@ BX_API void CalibCheckerboard_undistortion(void* p, void* src, void** dst, bool 
 }
 
 // Finds the board in src and keeps its corners; calib receives src with the corners drawn,
-// uncalibrated the corners in image pixels and rawCalibrated the same corners in real-world mm.
+// uncalibrated the corners found (image pixels) and rawCalibrated the same corners with the lens
+// distortion removed (CalibrationMode 1; image pixels).
 BX_API void CalibCheckerboard_calibration(void* p, void* src, PcvlError* error, void* calib, void* uncalibrated,
                                           void* rawCalibrated) {
   CalibCheckerboard* c = self(p);
@@ -347,10 +348,10 @@ BX_API void CalibCheckerboard_calibration(void* p, void* src, PcvlError* error, 
     }
     auto* un = bx::asVector<VisionPoint2f>(uncalibrated);
     auto* raw = bx::asVector<VisionPoint2f>(rawCalibrated);
-    for (const auto& q : pts) {
-      if (un) un->push_back(VisionPoint2f{q.x, q.y});
-      cv::Point2d w = c->originalToPhy(cv::Point2d(q.x, q.y));
-      if (raw) raw->push_back(VisionPoint2f{float(w.x), float(w.y)});
+    std::vector<cv::Point2f> corrected = c->undistorted(pts);
+    for (size_t i = 0; i < pts.size(); i++) {
+      if (un) un->push_back(VisionPoint2f{pts[i].x, pts[i].y});
+      if (raw) raw->push_back(VisionPoint2f{corrected[i].x, corrected[i].y});
     }
   });
 }

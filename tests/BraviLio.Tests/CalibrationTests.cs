@@ -1,0 +1,215 @@
+using BraviLio.App;
+using BraviLio.Camera;
+using BraviLio.Core;
+using BraviLio.Tool;
+
+namespace BraviLio.Tests;
+
+/// <summary>
+/// The calibration tools on views of a checkerboard drawn here: a pinhole camera (f = 600 px,
+/// 640 x 480) sees a board of 7 x 5 inner corners (25 mm squares, corner (i, j) at board point
+/// (25 i, 25 j, 0)) from a pose given as board -> camera.
+/// </summary>
+public class CalibrationTests
+{
+    private const int W = 640, H = 480, NX = 7, NY = 5;
+    private const double F = 600, Sq = 25;
+
+    private static double[,] Mul(double[,] a, double[,] b)
+    {
+        var r = new double[4, 4];
+        for (int i = 0; i < 4; i++)
+            for (int j = 0; j < 4; j++)
+                for (int k = 0; k < 4; k++) r[i, j] += a[i, k] * b[k, j];
+        return r;
+    }
+
+    private static double[,] Inv(double[,] m)
+    {
+        var r = new double[4, 4];
+        for (int i = 0; i < 3; i++)
+        {
+            for (int j = 0; j < 3; j++) r[i, j] = m[j, i];
+            for (int j = 0; j < 3; j++) r[i, 3] -= m[j, i] * m[j, 3];
+        }
+        r[3, 3] = 1;
+        return r;
+    }
+
+    /// <summary>Pose with rotation Rz(z) Ry(y) Rx(x) (degrees) and translation t.</summary>
+    private static double[,] Pose(double x, double y, double z, double tx, double ty, double tz)
+    {
+        double a = x * Math.PI / 180, b = y * Math.PI / 180, c = z * Math.PI / 180;
+        double ca = Math.Cos(a), sa = Math.Sin(a), cb = Math.Cos(b), sb = Math.Sin(b), cc = Math.Cos(c), sc = Math.Sin(c);
+        return new double[,]
+        {
+            { cc * cb, cc * sb * sa - sc * ca, cc * sb * ca + sc * sa, tx },
+            { sc * cb, sc * sb * sa + cc * ca, sc * sb * ca - cc * sa, ty },
+            { -sb, cb * sa, cb * ca, tz },
+            { 0, 0, 0, 1 },
+        };
+    }
+
+    private static PerspectiveIntrinsic Intrinsic => new() { Fx = F, Fy = F, Cx = W / 2.0, Cy = H / 2.0, IntrinsicWidth = W, IntrinsicHeight = H };
+
+    /// <summary>The board seen from boardToCam (2 x 2 samples a pixel, white around the board).</summary>
+    private static VisionImage Board(double[,] boardToCam, string camId = "")
+    {
+        var c = Inv(boardToCam);  // camera -> board
+        var bytes = new byte[W * H];
+        for (int v = 0; v < H; v++)
+            for (int u = 0; u < W; u++)
+            {
+                int sum = 0;
+                for (int s = 0; s < 4; s++)
+                {
+                    double dx = (u + 0.25 + 0.5 * (s % 2) - W / 2.0) / F, dy = (v + 0.25 + 0.5 * (s / 2) - H / 2.0) / F;
+                    double ox = c[0, 3], oy = c[1, 3], oz = c[2, 3];
+                    double rx = c[0, 0] * dx + c[0, 1] * dy + c[0, 2], ry = c[1, 0] * dx + c[1, 1] * dy + c[1, 2], rz = c[2, 0] * dx + c[2, 1] * dy + c[2, 2];
+                    double k = -oz / rz, bx = Math.Floor((ox + k * rx) / Sq), by = Math.Floor((oy + k * ry) / Sq);
+                    bool inside = k > 0 && bx >= -1 && bx < NX && by >= -1 && by < NY;
+                    sum += inside && ((int)(bx + by) & 1) == 1 ? 0 : 255;
+                }
+                bytes[v * W + u] = (byte)(sum / 4);
+            }
+        var img = new VisionImage(W, H, new ImageType(0), bytes);
+        img.SetCameraInfo(Intrinsic, camId);
+        return img;
+    }
+
+    private static ToolRunStatus Run(ToolBase tool)
+    {
+        var block = new ToolBlock("Block");
+        block.AddTool(tool);
+        block.Run();
+        return tool.RunStatus;
+    }
+
+    private static string TempDir() => Directory.CreateTempSubdirectory("calib").FullName;
+
+    // ------------------------------------------------------------------ checkerboard
+
+    [Fact]
+    public void CheckerboardCalibrationMapsImageCornersToTheirSquares()
+    {
+        var view = Board(Pose(170, 12, 5, -60, -40, 450));
+        var tool = new CalibCheckerboardTool { InputImage = view, BoardSize = new Size2i(NX, NY), SquareSize = new Size2i(25, 25) };
+        Assert.True(tool.GrabCalibrationImage());
+        Assert.True(tool.Calibration());
+        Assert.Equal(NX * NY, tool.Uncalib.Count);
+
+        Assert.Equal(RunResult.Success, Run(tool).Result);
+        Assert.False(tool.OutputImage.Empty());
+
+        // The image of board corner (2, 1) maps back to its square position (the finder may
+        // number the corners from the opposite end, where that corner is (4, 3)).
+        var c = Pose(170, 12, 5, -60, -40, 450);
+        double X = c[0, 0] * 2 * Sq + c[0, 1] * Sq + c[0, 3], Y = c[1, 0] * 2 * Sq + c[1, 1] * Sq + c[1, 3], Z = c[2, 0] * 2 * Sq + c[2, 1] * Sq + c[2, 3];
+        var real = tool.OriginalImgToRealWorld(F * X / Z + W / 2.0, F * Y / Z + H / 2.0);
+        double near = Math.Min(Math.Abs(real.X - 50) + Math.Abs(real.Y - 25), Math.Abs(real.X - 100) + Math.Abs(real.Y - 75));
+        Assert.InRange(near, 0, 0.3);
+        var p = tool.RealWorldTOriginalImg(real.X, real.Y);
+        Assert.Equal(F * X / Z + W / 2.0, p.X, 0.01);
+        Assert.Equal(F * Y / Z + H / 2.0, p.Y, 0.01);
+
+        // The rectified output shows the board square-on: corner (2, 1) and (4, 3) lie 2 squares
+        // apart along each output axis.
+        var a = tool.RealWorldToOutputImg(50, 25);
+        var b = tool.RealWorldToOutputImg(100, 75);
+        Assert.Equal(b.X - a.X, b.Y - a.Y, 3);
+        Assert.InRange(a.X, 0, tool.OutputImage.Width);
+        Assert.InRange(b.Y, 0, tool.OutputImage.Height);
+    }
+
+    [Fact]
+    public void CheckerboardToolRefusesWithoutABoardOrACalibration()
+    {
+        var blank = new VisionImage(W, H, new ImageType(0), Enumerable.Repeat((byte)255, W * H).ToArray());
+        var tool = new CalibCheckerboardTool { InputImage = blank, BoardSize = new Size2i(NX, NY) };
+        Assert.False(tool.Calibration());  // no calibration image grabbed
+        tool.GrabCalibrationImage();
+        Assert.False(tool.Calibration());  // no board in it
+        Assert.Empty(tool.Uncalib);
+        Assert.Equal(RunResult.RTSOFTWARNNING, Run(tool).Result);
+    }
+
+    // ------------------------------------------------------------------ hand-eye
+
+    // Camera -> gripper to be recovered, and the board -> base pose it is fixed at.
+    private static readonly double[,] CamToGripper = Pose(3, -4, 90, 30, -20, 50);
+    private static readonly double[,] BoardToBase = Pose(180, 0, 0, -80, 60, 0);
+
+    private static readonly double[][] Arm =  // Euler ZYX angles (x, y, z) in degrees and position
+    {
+        new double[] { 180, 0, 0, 0, 0, 500 },
+        new double[] { 170, 8, 10, -20, 10, 480 },
+        new double[] { 188, -6, -15, 25, -15, 520 },
+        new double[] { 175, -10, 25, 10, 30, 510 },
+        new double[] { 185, 10, -30, -15, -25, 490 },
+        new double[] { 178, 5, 40, 5, 5, 530 },
+    };
+
+    private static HandEyeCalibTool HandEye(int frames, Func<double[,], double[,]> boardToCam)
+    {
+        var tool = new HandEyeCalibTool { Dir = TempDir(), PatternSize = new Vec2i(NX, NY), SquareSize = Sq };
+        tool.Start();
+        for (int k = 0; k < frames; k++)
+        {
+            var q = Arm[k];
+            tool.InputImage = Board(boardToCam(Pose(q[0], q[1], q[2], q[3], q[4], q[5])));
+            tool.MechanicalArmAngle = new Vec3f((float)q[0], (float)q[1], (float)q[2]);
+            tool.MechanicalArmXYZ = new Point3f((float)q[3], (float)q[4], (float)q[5]);
+            var (index, img) = tool.SaveFrame();
+            Assert.Equal(k, index);
+            Assert.False(img.Empty());
+        }
+        return tool;
+    }
+
+    private static void AssertPose(double[,] expected, Extrinsic actual)
+    {
+        for (int i = 0; i < 3; i++)
+        {
+            for (int j = 0; j < 3; j++) Assert.Equal(expected[i, j], actual.Data[i * 4 + j], 0.01);
+            Assert.Equal(expected[i, 3], actual.Data[i * 4 + 3], 1.5);
+        }
+    }
+
+    [Fact]
+    public void HandEyeEyeInHandRecoversTheCameraOnTheGripper()
+    {
+        // board -> camera = (gripper -> base * camera -> gripper)^-1 * board -> base
+        var tool = HandEye(6, g => Mul(Inv(Mul(g, CamToGripper)), BoardToBase));
+        Assert.Equal(RunResult.Success, Run(tool).Result);
+        AssertPose(CamToGripper, tool.Extrinsic);
+        Assert.InRange(tool.ErrorCoef, 0, 1);
+    }
+
+    [Fact]
+    public void HandEyeEyeToHandRecoversTheCameraOnTheBase()
+    {
+        // Camera fixed above the base looking down; the board rides on the gripper.
+        var camToBase = Pose(180, 2, 10, 40, -30, 900);
+        var boardToGripper = Pose(0, 0, 0, -80, -60, 10);
+        var tool = HandEye(6, g => Mul(Mul(Inv(camToBase), g), boardToGripper));
+        tool.CalibType = EnHandEyeCalibType.kEyeToHand;
+        Assert.Equal(RunResult.Success, Run(tool).Result);
+        AssertPose(camToBase, tool.Extrinsic);
+    }
+
+    [Fact]
+    public void HandEyeNeedsThreeFramesAndDeletesByPoseIndex()
+    {
+        var tool = HandEye(3, g => Mul(Inv(Mul(g, CamToGripper)), BoardToBase));
+        Assert.True(tool.DeleteFrame(1));
+        Assert.Equal(2, tool.GroupIndex);
+        Assert.Equal(3, tool.PoseIndex);
+        Assert.Throws<VisionException>(() => tool.DeleteFrame(1));
+        Assert.Equal(RunResult.ERROR, Run(tool).Result);
+        Assert.Contains("3 frames", tool.RunStatus.Message);
+
+        tool.InputImage = new VisionImage(W, H, new ImageType(0), new byte[W * H]);
+        Assert.Throws<VisionException>(() => tool.SaveFrame());  // no board in the image
+        Assert.Equal(2, tool.GroupIndex);
+    }
+}
