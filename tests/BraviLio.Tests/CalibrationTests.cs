@@ -7,12 +7,12 @@ namespace BraviLio.Tests;
 
 /// <summary>
 /// The calibration tools on views of a checkerboard drawn here: a pinhole camera (f = 600 px,
-/// 640 x 480) sees a board of 7 x 5 inner corners (25 mm squares, corner (i, j) at board point
+/// 800 x 600) sees a board of 8 x 5 inner corners (25 mm squares, corner (i, j) at board point
 /// (25 i, 25 j, 0)) from a pose given as board -> camera.
 /// </summary>
 public class CalibrationTests
 {
-    private const int W = 640, H = 480, NX = 7, NY = 5;
+    private const int W = 800, H = 600, NX = 8, NY = 5;
     private const double F = 600, Sq = 25;
 
     private static double[,] Mul(double[,] a, double[,] b)
@@ -52,7 +52,7 @@ public class CalibrationTests
 
     private static PerspectiveIntrinsic Intrinsic => new() { Fx = F, Fy = F, Cx = W / 2.0, Cy = H / 2.0, IntrinsicWidth = W, IntrinsicHeight = H };
 
-    /// <summary>The board seen from boardToCam (2 x 2 samples a pixel, white around the board).</summary>
+    /// <summary>The board seen from boardToCam (2 x 2 samples a pixel, white around the board, the square outside corner (0, 0) black).</summary>
     private static VisionImage Board(double[,] boardToCam, string camId = "")
     {
         var c = Inv(boardToCam);  // camera -> board
@@ -63,12 +63,12 @@ public class CalibrationTests
                 int sum = 0;
                 for (int s = 0; s < 4; s++)
                 {
-                    double dx = (u + 0.25 + 0.5 * (s % 2) - W / 2.0) / F, dy = (v + 0.25 + 0.5 * (s / 2) - H / 2.0) / F;
+                    double dx = (u - 0.25 + 0.5 * (s % 2) - W / 2.0) / F, dy = (v - 0.25 + 0.5 * (s / 2) - H / 2.0) / F;
                     double ox = c[0, 3], oy = c[1, 3], oz = c[2, 3];
                     double rx = c[0, 0] * dx + c[0, 1] * dy + c[0, 2], ry = c[1, 0] * dx + c[1, 1] * dy + c[1, 2], rz = c[2, 0] * dx + c[2, 1] * dy + c[2, 2];
                     double k = -oz / rz, bx = Math.Floor((ox + k * rx) / Sq), by = Math.Floor((oy + k * ry) / Sq);
                     bool inside = k > 0 && bx >= -1 && bx < NX && by >= -1 && by < NY;
-                    sum += inside && ((int)(bx + by) & 1) == 1 ? 0 : 255;
+                    sum += inside && ((int)(bx + by) & 1) == 0 ? 0 : 255;
                 }
                 bytes[v * W + u] = (byte)(sum / 4);
             }
@@ -92,7 +92,7 @@ public class CalibrationTests
     [Fact]
     public void CheckerboardCalibrationMapsImageCornersToTheirSquares()
     {
-        var view = Board(Pose(170, 12, 5, -60, -40, 450));
+        var view = Board(Pose(-10, 12, 5, -60, -40, 450));
         var tool = new CalibCheckerboardTool { InputImage = view, BoardSize = new Size2i(NX, NY), SquareSize = new Size2i(25, 25) };
         Assert.True(tool.GrabCalibrationImage());
         Assert.True(tool.Calibration());
@@ -103,7 +103,7 @@ public class CalibrationTests
 
         // The image of board corner (2, 1) maps back to its square position (the finder may
         // number the corners from the opposite end, where that corner is (4, 3)).
-        var c = Pose(170, 12, 5, -60, -40, 450);
+        var c = Pose(-10, 12, 5, -60, -40, 450);
         double X = c[0, 0] * 2 * Sq + c[0, 1] * Sq + c[0, 3], Y = c[1, 0] * 2 * Sq + c[1, 1] * Sq + c[1, 3], Z = c[2, 0] * 2 * Sq + c[2, 1] * Sq + c[2, 3];
         var real = tool.OriginalImgToRealWorld(F * X / Z + W / 2.0, F * Y / Z + H / 2.0);
         double near = Math.Min(Math.Abs(real.X - 50) + Math.Abs(real.Y - 25), Math.Abs(real.X - 100) + Math.Abs(real.Y - 75));
@@ -139,15 +139,20 @@ public class CalibrationTests
     private static readonly double[,] CamToGripper = Pose(3, -4, 90, 30, -20, 50);
     private static readonly double[,] BoardToBase = Pose(180, 0, 0, -80, 60, 0);
 
-    private static readonly double[][] Arm =  // Euler ZYX angles (x, y, z) in degrees and position
+    // Gripper Euler ZYX angles (x, y, z) in degrees; the position puts the camera 450 mm from the
+    // board centre (7.5, 10, 0) along its optical axis.
+    private static readonly double[][] Arm =
     {
-        new double[] { 180, 0, 0, 0, 0, 500 },
-        new double[] { 170, 8, 10, -20, 10, 480 },
-        new double[] { 188, -6, -15, 25, -15, 520 },
-        new double[] { 175, -10, 25, 10, 30, 510 },
-        new double[] { 185, 10, -30, -15, -25, 490 },
-        new double[] { 178, 5, 40, 5, 5, 530 },
+        new double[] { 180, 0, 0 }, new double[] { 168, 10, 10 }, new double[] { 192, -8, -15 },
+        new double[] { 172, -12, 25 }, new double[] { 190, 12, -30 }, new double[] { 176, 6, 40 },
     };
+
+    private static double[] ArmPose(int k)
+    {
+        var q = Arm[k];
+        var c = Mul(Pose(q[0], q[1], q[2], 0, 0, 0), CamToGripper);  // camera rotation and offset
+        return new[] { q[0], q[1], q[2], 7.5 - 450 * c[0, 2] - c[0, 3], 10 - 450 * c[1, 2] - c[1, 3], -450 * c[2, 2] - c[2, 3] };
+    }
 
     private static HandEyeCalibTool HandEye(int frames, Func<double[,], double[,]> boardToCam)
     {
@@ -155,7 +160,7 @@ public class CalibrationTests
         tool.Start();
         for (int k = 0; k < frames; k++)
         {
-            var q = Arm[k];
+            var q = ArmPose(k);
             tool.InputImage = Board(boardToCam(Pose(q[0], q[1], q[2], q[3], q[4], q[5])));
             tool.MechanicalArmAngle = new Vec3f((float)q[0], (float)q[1], (float)q[2]);
             tool.MechanicalArmXYZ = new Point3f((float)q[3], (float)q[4], (float)q[5]);
@@ -189,7 +194,7 @@ public class CalibrationTests
     public void HandEyeEyeToHandRecoversTheCameraOnTheBase()
     {
         // Camera fixed above the base looking down; the board rides on the gripper.
-        var camToBase = Pose(180, 2, 10, 40, -30, 900);
+        var camToBase = Pose(180, 2, 10, -30, -10, 900);
         var boardToGripper = Pose(0, 0, 0, -80, -60, 10);
         var tool = HandEye(6, g => Mul(Mul(Inv(camToBase), g), boardToGripper));
         tool.CalibType = EnHandEyeCalibType.kEyeToHand;

@@ -4,7 +4,8 @@
 //   in mm (width x height). Corner (i, j) lies at board point (i * square.w, j * square.h).
 // - The real-world point of a board point b is the board point sheared by Skew (degrees, x += y
 //   tan skew), rotated by Rotation (degrees) and moved to (OriginX, OriginY).
-// - calibration() finds the corners (findChessboardCorners + cornerSubPix) in one image and keeps
+// - calibration() finds the corners (findChessboardCorners + cornerSubPix; on a board with one odd
+//   and one even count corner 0 is the one with a dark square diagonally outside) and keeps
 //   them; the planar perspective transform (original image pixel -> real world mm) is fitted to
 //   them with the square size, origin, rotation and skew in force when it is used.
 // - calibrationCamera() calibrates the lens (calibrateCamera, CalibFlag as flags) on several views;
@@ -19,6 +20,7 @@
 #include <opencv2/calib3d.hpp>
 #include <opencv2/imgproc.hpp>
 
+#include <algorithm>
 #include <cmath>
 #include <stdexcept>
 
@@ -140,9 +142,10 @@ struct CalibCheckerboard {
     outSize = VisionSize2i{w, ht};
     mapX.create(ht, w, CV_32FC1);
     mapY.create(ht, w, CV_32FC1);
+    cv::Matx33d hi = h.inv();
     for (int v = 0; v < ht; v++)
       for (int u = 0; u < w; u++) {
-        cv::Point2d o = phyToOriginal(outputToPhy(u, v));
+        cv::Point2d o = distort(apply(hi, outputToPhy(u, v)));
         mapX.at<float>(v, u) = float(o.x);
         mapY.at<float>(v, u) = float(o.y);
       }
@@ -177,6 +180,19 @@ bool findCorners(const cv::Mat& m, cv::Size grid, std::vector<cv::Point2f>& corn
     return false;
   cv::cornerSubPix(g, corners, cv::Size(5, 5), cv::Size(-1, -1),
                    cv::TermCriteria(cv::TermCriteria::EPS + cv::TermCriteria::COUNT, 40, 0.001));
+  // The finder may number from either end. On a board that is not the same turned half round
+  // (one count odd, the other even) the first corner is the one with the dark square outside it.
+  if ((grid.width + grid.height) % 2 == 1) {
+    const auto& c = corners;
+    size_t w = size_t(grid.width), l = c.size() - 1;
+    cv::Point2f p = c[0] - 0.5f * (c[1] - c[0]) - 0.5f * (c[w] - c[0]);
+    cv::Point2f q = c[l] + 0.5f * (c[l] - c[l - 1]) + 0.5f * (c[l] - c[l - w]);
+    auto at = [&](cv::Point2f x) {
+      int u = std::min(std::max(int(std::lround(x.x)), 0), g.cols - 1), v = std::min(std::max(int(std::lround(x.y)), 0), g.rows - 1);
+      return int(g.at<uint8_t>(v, u));
+    };
+    if (at(p) > at(q)) std::reverse(corners.begin(), corners.end());
+  }
   return true;
 }
 
