@@ -88,6 +88,7 @@ namespace BraviLio.Tool
             _dir = _alg.Dir;
             _patterSize = _alg.PatternSize;
             _squareSize = _alg.SquareSizeInMm;
+            OutputCameraList = new List<CameraChannelInfo>();
             OutputPins.Add(new ToolPin("MultiCameraExtrinsics", nameof(MultiCameraExtrinsics)));
             OutputPins.Add(new ToolPin("OutputCameraList", nameof(OutputCameraList)));
         }

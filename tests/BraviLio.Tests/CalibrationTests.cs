@@ -217,4 +217,95 @@ public class CalibrationTests
         Assert.Throws<VisionException>(() => tool.SaveFrame());  // no board in the image
         Assert.Equal(2, tool.GroupIndex);
     }
+
+    // ------------------------------------------------------------------ multi-camera
+
+    private static List<double> Data(double[,] m) => Enumerable.Range(0, 16).Select(i => m[i / 4, i % 4]).ToList();
+
+    [Fact]
+    public void MultiCamCalibrationFindsEachCameraAndTheGround()
+    {
+        var boardToCam0 = Pose(-10, 12, 5, -90, -60, 500);
+        var cam1ToCam0 = Pose(0, -15, 3, 150, 10, 20);
+        var tool = new MultiCamCalibTool { Dir = TempDir(), PatternSize = new Vec2i(NX, NY), SquareSize = Sq };
+        tool.Start();
+        tool.InputImages = new List<VisionImage> { Board(boardToCam0, "A"), Board(Mul(Inv(cam1ToCam0), boardToCam0), "B") };
+        Assert.Equal(0, tool.SaveFrame());
+        Assert.Equal(0, tool.Compute());
+        Assert.Equal(RunResult.Success, Run(tool).Result);
+
+        var ext = tool.MultiCameraExtrinsics;
+        Assert.Equal(new[] { "A", "B" }, ext.CamExtrinsics.Select(e => e.CameraID));
+        AssertPose(Pose(0, 0, 0, 0, 0, 0), ext.CamExtrinsics[0].ExtrinsicData);
+        AssertPose(cam1ToCam0, ext.CamExtrinsics[1].ExtrinsicData);
+        Assert.InRange(tool.ErrorCoef, 0, 0.2);
+
+        // The ground camera sees the board square-on at camera A's distance from it.
+        var g = ext.GroundExtrinsic.Data;
+        double[] Ground(double bx, double by)
+        {
+            var p = Enumerable.Range(0, 3).Select(i => boardToCam0[i, 0] * bx + boardToCam0[i, 1] * by + boardToCam0[i, 3]).ToArray();
+            return Enumerable.Range(0, 3).Select(i => g[i * 4] * p[0] + g[i * 4 + 1] * p[1] + g[i * 4 + 2] * p[2] + g[i * 4 + 3]).ToArray();
+        }
+        var (o, c) = (Ground(0, 0), Ground(175, 100));
+        Assert.Equal(o[2], c[2], 0.5);
+        Assert.InRange(o[2], 400, 500);
+        Assert.Equal(175, c[0] - o[0], 0.5);
+        Assert.Equal(100, c[1] - o[1], 0.5);
+    }
+
+    [Fact]
+    public void MultiCamCalibrationKeepsOnlyGroupsWithTheBoardInEveryImage()
+    {
+        var tool = new MultiCamCalibTool { Dir = TempDir(), PatternSize = new Vec2i(NX, NY), SquareSize = Sq };
+        tool.Start();
+        Assert.Equal(-1, tool.Compute());  // no frame group saved
+        Assert.Equal(RunResult.Fail, Run(tool).Result);
+
+        var blank = new VisionImage(W, H, new ImageType(0), Enumerable.Repeat((byte)255, W * H).ToArray());
+        tool.InputImages = new List<VisionImage> { Board(Pose(-10, 12, 5, -90, -60, 500), "A"), blank };
+        Assert.Throws<VisionException>(() => tool.SaveFrame());
+        Assert.Equal(0, tool.GroupIndex);
+    }
+
+    /// <summary>Depth image (80 x 60, f = 60 px) of the plane z = 1000 in camera 0's frame, seen by a
+    /// camera with the given camera -> camera 0 pose.</summary>
+    private static VisionImage PlaneDepth(double[,] camToCam0, string id)
+    {
+        const int w = 80, h = 60;
+        const double f = 60;
+        var bytes = new byte[w * h * 2];
+        for (int v = 0; v < h; v++)
+            for (int u = 0; u < w; u++)
+            {
+                double dx = (u - w / 2.0) / f, dy = (v - h / 2.0) / f;
+                double dz = camToCam0[2, 0] * dx + camToCam0[2, 1] * dy + camToCam0[2, 2];
+                BitConverter.TryWriteBytes(bytes.AsSpan((v * w + u) * 2), (ushort)Math.Round((1000 - camToCam0[2, 3]) / dz));
+            }
+        var img = new VisionImage(w, h, new ImageType(2), bytes);
+        img.SetCameraInfo(new PerspectiveIntrinsic { Fx = f, Fy = f, Cx = w / 2.0, Cy = h / 2.0, IntrinsicWidth = w, IntrinsicHeight = h }, id);
+        return img;
+    }
+
+    [Fact]
+    public void MergingTwoDepthViewsOfOnePlaneGivesOnePlane()
+    {
+        var cam1ToCam0 = Pose(0, 10, 0, 60, 0, 0);
+        var merge = new MultiCamMerge { PixelLength = new Size2d(25, 25), ImageSize = new Size2d(80, 60) };
+        var ext = new MultiCamExtrinsics();  // listed B first: images are matched by camera id
+        ext.CamExtrinsics.Add(new ExtrinsicWithID { CameraID = "B", ExtrinsicData = new Extrinsic { Data = Data(cam1ToCam0) } });
+        ext.CamExtrinsics.Add(new ExtrinsicWithID { CameraID = "A", ExtrinsicData = new Extrinsic() });
+        merge.Extrinsics = ext;
+
+        var (depth, _) = merge.Compute(false, new List<VisionImage> { PlaneDepth(Pose(0, 0, 0, 0, 0, 0), "A"), PlaneDepth(cam1ToCam0, "B") }, new List<VisionImage>());
+        var px = new ushort[80 * 60];
+        for (int y = 0; y < 60; y++)
+            for (int x = 0; x < 80; x++) px[y * 80 + x] = (ushort)System.Runtime.InteropServices.Marshal.ReadInt16(depth.Data() + y * depth.Step() + x * 2);
+        Assert.All(px.Where(z => z != 0), z => Assert.InRange(z, 999, 1001));
+        Assert.Equal(1000, px[30 * 80 + 76]);  // x = 900 mm: only camera B sees it
+        Assert.Equal(0, px[30 * 80 + 4]);     // x = -900 mm: neither camera sees it
+
+        merge.Extrinsics = new MultiCamExtrinsics(ext.CamExtrinsics.Take(1).ToList(), new Extrinsic());
+        Assert.Throws<VisionException>(() => merge.Compute(false, new List<VisionImage> { PlaneDepth(Pose(0, 0, 0, 0, 0, 0), "A"), PlaneDepth(cam1ToCam0, "C") }, new List<VisionImage>()));
+    }
 }

@@ -187,9 +187,7 @@ namespace BraviLio.App
 
                 return (resDepth, resColor);
             }
-            // On a nonzero error code this returns a null depth image despite the non-nullable
-            // type, and the error details in e are not passed on, so callers must check Item1.
-            return (null!, null);
+            throw new VisionException(e);
         }
 
         protected virtual void Dispose(bool disposing)
