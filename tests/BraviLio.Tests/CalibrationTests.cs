@@ -309,3 +309,31 @@ public class CalibrationTests
         Assert.Throws<VisionException>(() => merge.Compute(false, new List<VisionImage> { PlaneDepth(Pose(0, 0, 0, 0, 0, 0), "A"), PlaneDepth(cam1ToCam0, "C") }, new List<VisionImage>()));
     }
 }
+
+/// <summary>MultiCamMergeTool runs camera source tools on the virtual device (its flat scene:
+/// a plane 1000 mm away), so it runs beside no other camera test.</summary>
+[Collection(nameof(CameraTests))]
+public class MultiCamMergeToolTests
+{
+    [Fact]
+    public void MergeToolRunsItsCamerasAndFusesTheirDepth()
+    {
+        var cams = Enumerable.Range(0, 2).Select(_ => new CameraSourceTool()).ToList();
+        foreach (var cam in cams) cam.Run();  // opens the device
+        var ext = new MultiCamExtrinsics();
+        ext.CamExtrinsics.Add(new ExtrinsicWithID { CameraID = cams[0].OutputImageDepth!.GetCameraID(), ExtrinsicData = new Extrinsic() });
+        var tool = new MultiCamMergeTool { MultiCameraExtrinsics = ext, PixelLength = new Size2d(5, 5), ImageSize = new Size2d(40, 30) };
+        tool.InputCameraList = cams.Select(c => new CameraChannelInfo("", BraviLio.Camera.En_DEVICE_COMPONENT.Depth) { CameraTool = c }).ToList();
+        var block = new ToolBlock("Block");
+        block.AddTool(tool);
+        block.Run();
+        Assert.Equal(RunResult.Success, tool.RunStatus.Result);
+        Assert.Equal(1000, (ushort)System.Runtime.InteropServices.Marshal.ReadInt16(tool.OutputDepthImage.Data() + 15 * tool.OutputDepthImage.Step() + 20 * 2));
+
+        tool.InputCameraList.RemoveAt(1);  // one depth image is too few
+        block.Run();
+        Assert.Equal(RunResult.RunInfoInvalid, tool.RunStatus.Result);
+        block.Dispose();  // closes the cameras in its list
+        cams[1].closeCamera();
+    }
+}
