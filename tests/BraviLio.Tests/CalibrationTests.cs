@@ -101,24 +101,25 @@ public class CalibrationTests
         Assert.Equal(RunResult.Success, Run(tool).Result);
         Assert.False(tool.OutputImage.Empty());
 
-        // The image of board corner (2, 1) maps back to its square position (the finder may
-        // number the corners from the opposite end, where that corner is (4, 3)).
+        // The image of board corner (2, 1) maps back to its square position, and back again.
         var c = Pose(-10, 12, 5, -60, -40, 450);
         double X = c[0, 0] * 2 * Sq + c[0, 1] * Sq + c[0, 3], Y = c[1, 0] * 2 * Sq + c[1, 1] * Sq + c[1, 3], Z = c[2, 0] * 2 * Sq + c[2, 1] * Sq + c[2, 3];
         var real = tool.OriginalImgToRealWorld(F * X / Z + W / 2.0, F * Y / Z + H / 2.0);
-        double near = Math.Min(Math.Abs(real.X - 50) + Math.Abs(real.Y - 25), Math.Abs(real.X - 100) + Math.Abs(real.Y - 75));
-        Assert.InRange(near, 0, 0.3);
-        var p = tool.RealWorldTOriginalImg(real.X, real.Y);
-        Assert.Equal(F * X / Z + W / 2.0, p.X, 0.01);
-        Assert.Equal(F * Y / Z + H / 2.0, p.Y, 0.01);
+        Assert.Equal(50, real.X, 0.3);
+        Assert.Equal(25, real.Y, 0.3);
+        var p = tool.RealWorldTOriginalImg(50, 25);
+        Assert.Equal(F * X / Z + W / 2.0, p.X, 0.3);
+        Assert.Equal(F * Y / Z + H / 2.0, p.Y, 0.3);
 
-        // The rectified output shows the board square-on: corner (2, 1) and (4, 3) lie 2 squares
-        // apart along each output axis.
-        var a = tool.RealWorldToOutputImg(50, 25);
-        var b = tool.RealWorldToOutputImg(100, 75);
-        Assert.Equal(b.X - a.X, b.Y - a.Y, 3);
-        Assert.InRange(a.X, 0, tool.OutputImage.Width);
-        Assert.InRange(b.Y, 0, tool.OutputImage.Height);
+        // The rectified output shows the squares where the real world has them: the square
+        // between corners (0, 0) and (1, 1) is black, its neighbour along x white.
+        byte Out(double x, double y)
+        {
+            var o = tool.RealWorldToOutputImg(x, y);
+            return System.Runtime.InteropServices.Marshal.ReadByte(tool.OutputImage.Data() + (int)o.Y * tool.OutputImage.Step() + (int)o.X);
+        }
+        Assert.InRange(Out(12.5, 12.5), 0, 10);
+        Assert.InRange(Out(37.5, 12.5), 245, 255);
     }
 
     [Fact]
