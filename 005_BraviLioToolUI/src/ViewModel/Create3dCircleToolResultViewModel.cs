@@ -36,12 +36,12 @@ namespace BraviLio.Tool.UI.ViewModel
                     Tool.Pose.Translation.Z = value.Value.OffsetZ;
 
                     var scale = BraviLio.Common.WPF.TransformUtility.ExtractScaleFromTransform(value);
-                    Tool.Radius = scale.x;
+                    Tool.Radius = scale.X;
 
                     var euler = BraviLio.Common.WPF.TransformUtility.ExtractEulerFromTransfrom(value);
-                    Tool.Pose.Euler.X = euler.x;
-                    Tool.Pose.Euler.Y = euler.y;
-                    Tool.Pose.Euler.Z = euler.z;
+                    Tool.Pose.Euler.X = euler.X;
+                    Tool.Pose.Euler.Y = euler.Y;
+                    Tool.Pose.Euler.Z = euler.Z;
 
                     DataChanged?.Invoke();
                 }
@@ -66,7 +66,7 @@ namespace BraviLio.Tool.UI.ViewModel
             // 与算法的公式一致，先缩放、后旋转、再平移。
             Transform3DGroup group = new Transform3DGroup();
             var scaleMat = new ScaleTransform3D(Tool.Radius, Tool.Radius, 1);
-            var rotateMat = Common.WPF.TransformUtility.MakeRotationTransformFromEuler(Tool.Pose.Euler.X, Tool.Pose.Euler.Y, Tool.Pose.Euler.Z);
+            var rotateMat = BraviLio.Common.WPF.TransformUtility.MakeRotationTransformFromEuler(Tool.Pose.Euler.X, Tool.Pose.Euler.Y, Tool.Pose.Euler.Z);
             var translateMat = new TranslateTransform3D(Tool.Pose.Translation.X, Tool.Pose.Translation.Y, Tool.Pose.Translation.Z);
             group.Children.Add(scaleMat);
             group.Children.Add(rotateMat);

@@ -4,6 +4,7 @@ using System.Windows.Media.Media3D;
 using BraviLio.Common.WPF;
 using SharpDX;
 using BraviLio.Core;
+using MeshGeometry3D = HelixToolkit.SharpDX.Core.MeshGeometry3D;
 
 namespace BraviLio.Tool.UI.ViewModel
 {
@@ -100,7 +101,7 @@ namespace BraviLio.Tool.UI.ViewModel
             }
         }
 
-        private int Offset = Common.WPF.Utility.LineOffset;
+        private int Offset = BraviLio.Common.WPF.Utility.LineOffset;
 
         public Create3dLineToolResultViewModel(Create3dLineTool tool)
         {
@@ -134,7 +135,7 @@ namespace BraviLio.Tool.UI.ViewModel
 
         private void UpdateLine()
         {
-            var length = Common.WPF.Utility.LineLength;
+            var length = BraviLio.Common.WPF.Utility.LineLength;
 
             var meshBuilder = new LineBuilder();
 
