@@ -18,6 +18,15 @@ namespace HelixToolkit.Wpf.SharpDX
             set => SetValue(EffectsManagerProperty, value);
         }
 
+        public static readonly DependencyProperty CameraProperty =
+            DependencyProperty.Register(nameof(Camera), typeof(ProjectionCamera), typeof(Viewport3DX), new PropertyMetadata(null));
+
+        public ProjectionCamera? Camera
+        {
+            get => (ProjectionCamera?)GetValue(CameraProperty);
+            set => SetValue(CameraProperty, value);
+        }
+
         /// <summary>The context of the current frame; null, as nothing is rendered.</summary>
         public RenderContext? RenderContext => null;
 
