@@ -5,6 +5,7 @@
  * below it the numbers of the tool's result-info view model. Redraws when the tool has run.
  */
 using System;
+using System.Collections;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -56,7 +57,8 @@ namespace BraviLio.Tool.UI.View
         /// </summary>
         protected void ShowImage(object viewModel, string path, params DragControl[] drawings)
         {
-            MainImage.SetBinding(Image.SourceProperty, new Binding(path) { Source = viewModel });
+            if (viewModel != null)
+                MainImage.SetBinding(Image.SourceProperty, new Binding(path) { Source = viewModel });
             RegisterName("MainImage", MainImage);
             ImageGrid.Children.Add(MainImage);
             foreach (var drawing in drawings)
@@ -100,10 +102,12 @@ namespace BraviLio.Tool.UI.View
             Viewport.Items.Add(model);
         }
 
-        protected void AddLine(object viewModel, string geometry, string color = null)
+        protected void AddLine(object viewModel, string geometry, string color = null, string transform = null)
         {
             var model = new LineGeometryModel3D() { Color = Colors.Yellow };
             model.SetBinding(GeometryModel3D.GeometryProperty, new Binding(geometry) { Source = viewModel });
+            if (transform != null)
+                model.SetBinding(Element3D.TransformProperty, new Binding(transform) { Source = viewModel });
             if (color != null)
                 model.SetBinding(LineGeometryModel3D.ColorProperty, new Binding(color) { Source = viewModel });
             Viewport.Items.Add(model);
@@ -126,6 +130,53 @@ namespace BraviLio.Tool.UI.View
         }
 
         /// <summary>
+        /// Writes the edits of a drawn point, line, segment or circle back into the tool's input
+        /// </summary>
+        protected static void EditPoint(CrossLineControl control, Func<Point2d> point)
+        {
+            control.DataChanged += (name, value) =>
+            {
+                if (point() == null) return;
+                if (name == "X") point().X = (double)value;
+                else if (name == "Y") point().Y = (double)value;
+            };
+        }
+
+        protected static void EditLine(LineControl control, Func<Line2d> line)
+        {
+            control.DataChanged += (name, value) =>
+            {
+                if (line() == null) return;
+                if (name == "X") line().Point.X = (double)value;
+                else if (name == "Y") line().Point.Y = (double)value;
+                else if (name == "Angle") line().Angle = (double)value;
+            };
+        }
+
+        protected static void EditSegment(SegmentControl control, Func<LineSegment2d> segment)
+        {
+            control.DataChanged += (name, value) =>
+            {
+                if (segment() == null) return;
+                if (name == "StartX") segment().StartPoint.X = (double)value;
+                else if (name == "StartY") segment().StartPoint.Y = (double)value;
+                else if (name == "EndX") segment().EndPoint.X = (double)value;
+                else if (name == "EndY") segment().EndPoint.Y = (double)value;
+            };
+        }
+
+        protected static void EditCircle(CircleControl control, Func<Circle2d> circle)
+        {
+            control.DataChanged += (name, value) =>
+            {
+                if (circle() == null) return;
+                if (name == "PointX") circle().Center.X = (double)value;
+                else if (name == "PointY") circle().Center.Y = (double)value;
+                else if (name == "Radius") circle().Radius = (double)value;
+            };
+        }
+
+        /// <summary>
         /// Lists the named numbers of the result-info view model under the image
         /// </summary>
         protected void ShowInfo(object infoViewModel, params string[] names)
@@ -136,6 +187,14 @@ namespace BraviLio.Tool.UI.View
                 text.SetBinding(TextBlock.TextProperty, new Binding(name) { Source = infoViewModel, StringFormat = name + ": {0}" });
                 InfoPanel.Children.Add(text);
             }
+        }
+
+        /// <summary>
+        /// Lists the rows of a result-info view model in a table under the image
+        /// </summary>
+        protected void ShowInfoList(IEnumerable rows)
+        {
+            InfoPanel.Children.Add(new DataGrid() { ItemsSource = rows, IsReadOnly = true, MaxHeight = 200 });
         }
     }
 }

@@ -1,0 +1,35 @@
+using BraviLio.Core;
+using BraviLio.Tool.UI.Components;
+using BraviLio.Tool.UI.ViewModel;
+
+namespace BraviLio.Tool.UI.View
+{
+    public class DistanceCircleCircleToolResultControl : ToolResultControl
+    {
+        private DistanceCircleCircleTool Tool;
+        public DistanceCircleCircleControl _distanceCircleCircleControl = new DistanceCircleCircleControl();
+
+        public DistanceCircleCircleToolResultControl(DistanceCircleCircleTool tool) : base(tool)
+        {
+            Tool = tool;
+                ShowImage(null, null, _distanceCircleCircleControl, _distanceCircleCircleControl.CircleControlA, _distanceCircleCircleControl.CircleControlB);
+                _distanceCircleCircleControl.DataChanged += (name, value) =>
+            {
+                if (name == "CircleA") Tool.CircleA = (Circle2d)value;
+                else if (name == "CircleB") Tool.CircleB = (Circle2d)value;
+            };
+        }
+
+        public override void UpdateResultImage()
+        {
+            MainImage.Source = EditorImage(Tool.InputImage);
+        }
+
+        public override void UpdateResultInfo()
+        {
+            if (Tool.CircleA == null || Tool.CircleB == null) return;
+            _distanceCircleCircleControl.Init(Tool.CircleA, Tool.CircleB);
+            _distanceCircleCircleControl.UpdateResult(Tool.Distance, Tool.PointOnCircleA, Tool.PointOnCircleB);
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using BraviLio.Core;
+using BraviLio.Tool.UI.Components;
+using BraviLio.Tool.UI.ViewModel;
+
+namespace BraviLio.Tool.UI.View
+{
+    public class DistancePointCircleToolResultControl : ToolResultControl
+    {
+        private DistancePointCircleTool Tool;
+        private DistancePointCircleResultViewModel _viewModel;
+        private DistancePointCircleToolResultInfoViewModel _infoViewModel = new DistancePointCircleToolResultInfoViewModel();
+        public DistancePointCircleControl _distancePointCircleControl = new DistancePointCircleControl();
+
+        public DistancePointCircleToolResultControl(DistancePointCircleTool tool) : base(tool)
+        {
+            Tool = tool;
+                _viewModel = new DistancePointCircleResultViewModel(tool);
+                ShowImage(_viewModel, "MainImage", _distancePointCircleControl, _distancePointCircleControl.PointControl, _distancePointCircleControl.CircleControl);
+                ShowInfo(_infoViewModel, "Distance", "CircleX", "CircleY");
+                _distancePointCircleControl.DataChanged += (name, value) =>
+            {
+                if (name == "Point") Tool.Point = (Point2d)value;
+                else if (name == "Circle") Tool.Circle = (Circle2d)value;
+            };
+        }
+
+        public override void UpdateResultImage()
+        {
+            _viewModel.MainImage = EditorImage(Tool.InputImage);
+        }
+
+        public override void UpdateResultInfo()
+        {
+            if (Tool.Point == null || Tool.Circle == null) return;
+            _distancePointCircleControl.Init(Tool.Point, Tool.Circle);
+            if (Tool.PointOnCircle == null) return;
+            _distancePointCircleControl.UpdateResult(Tool.Distance, Tool.Point, Tool.PointOnCircle);
+            _infoViewModel.Distance = Tool.Distance;
+            _infoViewModel.CircleX = Tool.PointOnCircle.X;
+            _infoViewModel.CircleY = Tool.PointOnCircle.Y;
+        }
+    }
+}
