@@ -1,6 +1,5 @@
 using BraviLio.Core;
 using BraviLio.Tool.UI.Components;
-using BraviLio.Tool.UI.ViewModel;
 
 namespace BraviLio.Tool.UI.View
 {

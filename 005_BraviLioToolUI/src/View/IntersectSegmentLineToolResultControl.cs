@@ -1,4 +1,3 @@
-using BraviLio.Core;
 using BraviLio.Tool.UI.Components;
 using BraviLio.Tool.UI.ViewModel;
 

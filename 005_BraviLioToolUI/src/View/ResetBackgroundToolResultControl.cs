@@ -1,5 +1,4 @@
 using BraviLio.Common.WPF.Core;
-using BraviLio.Core;
 using BraviLio.Tool.UI.Components;
 using BraviLio.Tool.UI.ViewModel;
 
