@@ -16,16 +16,7 @@ namespace BraviLio.Tool.UI.View
             _viewModel = new CaliperToolResultViewModel(tool);
             ShowImage(_viewModel, "MainImage", _caliperControl, _caliperControl.InputRectangle);
             ShowInfoList(_infoViewModel.Results);
-            _caliperControl.InputRectangle.DataChanged += (name, value) =>
-            {
-                var region = Tool.Region?.Region;
-                if (region == null) return;
-                if (name == "CenterX") region.Center.X = (double)value;
-                else if (name == "CenterY") region.Center.Y = (double)value;
-                else if (name == "RectWidth") region.Size.Width = (double)value;
-                else if (name == "RectHeight") region.Size.Height = (double)value;
-                else if (name == "Rotate") region.Angle = (double)value;
-            };
+            EditRRect(_caliperControl.InputRectangle, () => Tool.Region?.Region);
         }
 
         public override void UpdateResultImage()

@@ -17,6 +17,7 @@ namespace BraviLio.Tool.UI.View
             ShowImage(_viewModel, "MainImage", _roiControl, _roiControl.SearchRegionRectangle);
             ShowInfo(_infoViewModel, "StdDevMult", "Mean", "Median", "Minimum", "Maximum", "LowTail", "HighTail", "MeanPlusStdDevMult",
                 "NumRegionBoundingBoxPixels", "NumCarePixels", "NumUsedPixels");
+            EditRRect(_roiControl.SearchRegionRectangle, () => Tool.RoiRRect);
         }
 
         public override void UpdateResultImage()

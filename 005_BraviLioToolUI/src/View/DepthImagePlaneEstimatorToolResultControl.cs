@@ -16,16 +16,7 @@ namespace BraviLio.Tool.UI.View
             _viewModel = new DepthImagePlaneEstimatorToolResultViewModel(tool);
             ShowImage(_viewModel, "MainImage", _roiControl, _roiControl.SearchRegionRectangle);
             ShowInfo(_infoViewModel, "Num", "RMSE", "OffSet", "X", "Y", "Z", "Tilt", "Rotation");
-            _roiControl.SearchRegionRectangle.DataChanged += (name, value) =>
-            {
-                var region = Tool.RoiRRect;
-                if (region == null) return;
-                if (name == "CenterX") region.Center.X = (double)value;
-                else if (name == "CenterY") region.Center.Y = (double)value;
-                else if (name == "RectWidth") region.Size.Width = (double)value;
-                else if (name == "RectHeight") region.Size.Height = (double)value;
-                else if (name == "Rotate") region.Angle = (double)value;
-            };
+            EditRRect(_roiControl.SearchRegionRectangle, () => Tool.RoiRRect);
         }
 
         public override void UpdateResultImage()

@@ -16,6 +16,14 @@ namespace BraviLio.Tool.UI.View
             _viewModel = new DepthImageVolumeCalculatorToolResultViewModel(tool);
             ShowImage(_viewModel, "MainImage", _roiControl, _roiControl.SearchRegionRectangle);
             ShowInfo(_infoViewModel, "Volume");
+            _roiControl.SearchRegionRectangle.DataChanged += (name, value) =>
+            {
+                if (Tool.RoiRect == null) return;
+                if (name == "CenterX") Tool.RoiRect.X = (int)(double)value;
+                else if (name == "CenterY") Tool.RoiRect.Y = (int)(double)value;
+                else if (name == "RectWidth") Tool.RoiRect.W = (int)(double)value;
+                else if (name == "RectHeight") Tool.RoiRect.H = (int)(double)value;
+            };
         }
 
         public override void UpdateResultImage()

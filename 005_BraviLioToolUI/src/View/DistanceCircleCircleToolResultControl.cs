@@ -1,4 +1,3 @@
-using BraviLio.Core;
 using BraviLio.Tool.UI.Components;
 
 namespace BraviLio.Tool.UI.View
@@ -11,12 +10,9 @@ namespace BraviLio.Tool.UI.View
         public DistanceCircleCircleToolResultControl(DistanceCircleCircleTool tool) : base(tool)
         {
             Tool = tool;
-                ShowImage(null, null, _distanceCircleCircleControl, _distanceCircleCircleControl.CircleControlA, _distanceCircleCircleControl.CircleControlB);
-                _distanceCircleCircleControl.DataChanged += (name, value) =>
-            {
-                if (name == "CircleA") Tool.CircleA = (Circle2d)value;
-                else if (name == "CircleB") Tool.CircleB = (Circle2d)value;
-            };
+            ShowImage(null, null, _distanceCircleCircleControl, _distanceCircleCircleControl.CircleControlA, _distanceCircleCircleControl.CircleControlB);
+            EditCircle(_distanceCircleCircleControl.CircleControlA, () => Tool.CircleA);
+            EditCircle(_distanceCircleCircleControl.CircleControlB, () => Tool.CircleB);
         }
 
         public override void UpdateResultImage()

@@ -1,4 +1,3 @@
-using BraviLio.Core;
 using BraviLio.Tool.UI.Components;
 using BraviLio.Tool.UI.ViewModel;
 
@@ -14,14 +13,11 @@ namespace BraviLio.Tool.UI.View
         public DistanceLineCircleToolResultControl(DistanceLineCircleTool tool) : base(tool)
         {
             Tool = tool;
-                _viewModel = new DistanceLineCircleResultViewModel(tool);
-                ShowImage(_viewModel, "MainImage", _distanceLineCircleControl, _distanceLineCircleControl.InputLine, _distanceLineCircleControl.CircleControl);
-                ShowInfo(_infoViewModel, "Distance", "LineX", "LineY", "CircleX", "CircleY");
-                _distanceLineCircleControl.DataChanged += (name, value) =>
-            {
-                if (name == "Line") Tool.Line = (Line2d)value;
-                else if (name == "Circle") Tool.Circle = (Circle2d)value;
-            };
+            _viewModel = new DistanceLineCircleResultViewModel(tool);
+            ShowImage(_viewModel, "MainImage", _distanceLineCircleControl, _distanceLineCircleControl.InputLine, _distanceLineCircleControl.CircleControl);
+            ShowInfo(_infoViewModel, "Distance", "LineX", "LineY", "CircleX", "CircleY");
+            EditLine(_distanceLineCircleControl.InputLine, () => Tool.Line);
+            EditCircle(_distanceLineCircleControl.CircleControl, () => Tool.Circle);
         }
 
         public override void UpdateResultImage()

@@ -1,4 +1,3 @@
-using BraviLio.Core;
 using BraviLio.Tool.UI.Components;
 using BraviLio.Tool.UI.ViewModel;
 
@@ -14,14 +13,11 @@ namespace BraviLio.Tool.UI.View
         public DistancePointCircleToolResultControl(DistancePointCircleTool tool) : base(tool)
         {
             Tool = tool;
-                _viewModel = new DistancePointCircleResultViewModel(tool);
-                ShowImage(_viewModel, "MainImage", _distancePointCircleControl, _distancePointCircleControl.PointControl, _distancePointCircleControl.CircleControl);
-                ShowInfo(_infoViewModel, "Distance", "CircleX", "CircleY");
-                _distancePointCircleControl.DataChanged += (name, value) =>
-            {
-                if (name == "Point") Tool.Point = (Point2d)value;
-                else if (name == "Circle") Tool.Circle = (Circle2d)value;
-            };
+            _viewModel = new DistancePointCircleResultViewModel(tool);
+            ShowImage(_viewModel, "MainImage", _distancePointCircleControl, _distancePointCircleControl.PointControl, _distancePointCircleControl.CircleControl);
+            ShowInfo(_infoViewModel, "Distance", "CircleX", "CircleY");
+            EditPoint(_distancePointCircleControl.PointControl, () => Tool.Point);
+            EditCircle(_distancePointCircleControl.CircleControl, () => Tool.Circle);
         }
 
         public override void UpdateResultImage()

@@ -1,4 +1,3 @@
-using BraviLio.Core;
 using BraviLio.Tool.UI.Components;
 using BraviLio.Tool.UI.ViewModel;
 
@@ -14,14 +13,11 @@ namespace BraviLio.Tool.UI.View
         public IntersectCircleCircleToolResultControl(IntersectCircleCircleTool tool) : base(tool)
         {
             Tool = tool;
-                _viewModel = new IntersectCircleCircleToolResultViewModel(tool);
-                ShowImage(_viewModel, "MainImage", _intersectCircleCircleControl, _intersectCircleCircleControl.CircleControlA, _intersectCircleCircleControl.CircleControlB);
-                ShowInfo(_infoViewModel, "Intersects", "NumPionts", "X0", "Y0", "X1", "Y1");
-                _intersectCircleCircleControl.DataChanged += (name, value) =>
-            {
-                if (name == "CircleA") Tool.CircleA = (Circle2d)value;
-                else if (name == "CircleB") Tool.CircleB = (Circle2d)value;
-            };
+            _viewModel = new IntersectCircleCircleToolResultViewModel(tool);
+            ShowImage(_viewModel, "MainImage", _intersectCircleCircleControl, _intersectCircleCircleControl.CircleControlA, _intersectCircleCircleControl.CircleControlB);
+            ShowInfo(_infoViewModel, "Intersects", "NumPionts", "X0", "Y0", "X1", "Y1");
+            EditCircle(_intersectCircleCircleControl.CircleControlA, () => Tool.CircleA);
+            EditCircle(_intersectCircleCircleControl.CircleControlB, () => Tool.CircleB);
         }
 
         public override void UpdateResultImage()

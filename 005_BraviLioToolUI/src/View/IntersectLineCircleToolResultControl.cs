@@ -1,4 +1,3 @@
-using BraviLio.Core;
 using BraviLio.Tool.UI.Components;
 using BraviLio.Tool.UI.ViewModel;
 
@@ -14,14 +13,11 @@ namespace BraviLio.Tool.UI.View
         public IntersectLineCircleToolResultControl(IntersectLineCircleTool tool) : base(tool)
         {
             Tool = tool;
-                _viewModel = new IntersectLineCircleToolResultViewModel(tool);
-                ShowImage(_viewModel, "MainImage", _intersectLineCircleControl, _intersectLineCircleControl.InputLine, _intersectLineCircleControl.CircleControl);
-                ShowInfo(_infoViewModel, "Intersects", "NumPionts", "X0", "Y0", "X1", "Y1");
-                _intersectLineCircleControl.DataChanged += (name, value) =>
-            {
-                if (name == "Line") Tool.Line = (Line2d)value;
-                else if (name == "Circle") Tool.Circle = (Circle2d)value;
-            };
+            _viewModel = new IntersectLineCircleToolResultViewModel(tool);
+            ShowImage(_viewModel, "MainImage", _intersectLineCircleControl, _intersectLineCircleControl.InputLine, _intersectLineCircleControl.CircleControl);
+            ShowInfo(_infoViewModel, "Intersects", "NumPionts", "X0", "Y0", "X1", "Y1");
+            EditLine(_intersectLineCircleControl.InputLine, () => Tool.Line);
+            EditCircle(_intersectLineCircleControl.CircleControl, () => Tool.Circle);
         }
 
         public override void UpdateResultImage()

@@ -176,6 +176,19 @@ namespace BraviLio.Tool.UI.View
             };
         }
 
+        protected static void EditRRect(RectangleCenterRotateControl control, Func<RRect> rect)
+        {
+            control.DataChanged += (name, value) =>
+            {
+                if (rect() == null) return;
+                if (name == "CenterX") rect().Center.X = (double)value;
+                else if (name == "CenterY") rect().Center.Y = (double)value;
+                else if (name == "RectWidth") rect().Size.Width = (double)value;
+                else if (name == "RectHeight") rect().Size.Height = (double)value;
+                else if (name == "Rotate") rect().Angle = (double)value;
+            };
+        }
+
         /// <summary>
         /// Lists the named numbers of the result-info view model under the image
         /// </summary>
