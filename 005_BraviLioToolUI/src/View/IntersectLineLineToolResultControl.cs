@@ -14,7 +14,7 @@ namespace BraviLio.Tool.UI.View
         {
             Tool = tool;
             _viewModel = new IntersectLineLineToolResultViewModel(tool);
-            ShowImage(_viewModel, "MainImage", _intersectLineLineControl, _intersectLineLineControl.LineA, _intersectLineLineControl.LineB);
+            ShowImage(_viewModel, "MainImage", _intersectLineLineControl, _intersectLineLineControl.LineA, _intersectLineLineControl.LineB, _intersectLineLineControl._arcControl);
             ShowInfo(_infoViewModel, "Intersects", "NumPionts", "X", "Y", "Angle");
             EditLine(_intersectLineLineControl.LineA, () => Tool.LineA);
             EditLine(_intersectLineLineControl.LineB, () => Tool.LineB);
