@@ -60,8 +60,9 @@ namespace BraviLio.Studio
             catch (Exception ex)
             {
                 Log.LogShow(ex.ToString(), LogLevel.Error, true, false);
+                result = -1;
             }
-            // When an exception was logged, the initial 0 and the empty message are returned.
+            // When an exception was logged, -1 and the empty message are returned: the check fails.
             return (result, msg);
         }
         public static int CheckLicense(string license, out string msg)

@@ -1232,7 +1232,7 @@ namespace BraviLio.Studio.ViewModel
         /// </summary>
         public bool SaveProject()
         {
-            Log devCore = Log.LogEventEnter("", "SaveProject");
+            Log.LogEventEnter("", "SaveProject");
             bool result = true;
 
             // Checks the field, not CurrentPageViewModel.ToolBlock, so after Clear saving fails
@@ -1352,7 +1352,7 @@ namespace BraviLio.Studio.ViewModel
         /// </summary>
         private bool CanExecuteForMainWindow(object param)
         {
-            Log devCore = Log.LogEventEnter("", "CanExecuteForMainWindow");
+            Log.LogEventEnter("", "CanExecuteForMainWindow");
             return true;
         }
 

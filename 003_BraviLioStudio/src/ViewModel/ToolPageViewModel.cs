@@ -20,7 +20,6 @@ using System.Windows;
 using System.Windows.Media;
 using BraviLio.Common.WPF.Core;
 using BraviLio.Common.WPF.Core.Base;
-using BraviLio.Common.WPF.Core.Enums;
 using BraviLio.Common.WPF.Core.Handler;
 using BraviLio.Common.WPF.Core.Theme;
 using BraviLio.Core;

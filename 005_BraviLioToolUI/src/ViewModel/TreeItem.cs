@@ -32,7 +32,7 @@ namespace BraviLio.Tool.UI.ViewModel
 
         public Rectangle TextBlockRectanle { get; set; } = new Rectangle();
 
-        public TreeItem(bool isChild = true, bool isfakePropertyTool = false)
+        public TreeItem(bool isChildPin = true, bool isFakePropTool = false)
         {
             TextBlockRectanle = new Rectangle();
             this.AddInPutPropertyCommand = new DelegateCommand(this.OnClickAddInPutPropertyBtn, this.CanExecuteForTreeViewItem);
@@ -41,14 +41,14 @@ namespace BraviLio.Tool.UI.ViewModel
             this.DeleteCommand = new DelegateCommand(this.OnClickDeleteBtn, this.CanExecuteForTreeViewItem);
             this.RemoveLinkCommand = new DelegateCommand(this.OnClickRemoveLinkBtn, this.CanExecuteForTreeViewItem);
 
-            IsChildPin = isChild;
-            IsAbleToAddPins = !IsChildPin && !isfakePropertyTool;
+            IsChildPin = isChildPin;
+            IsAbleToAddPins = !IsChildPin && !isFakePropTool;
             if (!IsAbleToEditName)
             {
                 IsAbleToEditName = !IsChildPin && !IsPinList;
             }
 
-            if (isfakePropertyTool)
+            if (isFakePropTool)
             {
                 InitTypes();
             }
