@@ -115,12 +115,28 @@ namespace BraviLio.Studio.View
                     if (_viewPort3DManager == null)
                     {
                         _viewPort3DManager = new ViewPort3DManager(_toolBlock);
-                        ViewPortGrid.Children.Add(_viewPort3DManager.Viewport3DX);
+                        _viewPort3DManager.SetViewPortGrid(Viewport3D);
+                        Viewport3D.EffectsManager = _viewPort3DManager.ToolPage3DViewModel.EffectsManager;
+                        GridModel.Geometry = CreateGrid();
                     }
                     _viewPort3DManager.UpdateGeometry();
                     _viewPort3DManager.ShowViewPortGridContent();
                 }
             }));
+        }
+
+        /// <summary>
+        /// A 200 x 200 grid in the XY plane, one line every 10 units.
+        /// </summary>
+        private static HelixToolkit.SharpDX.Core.LineGeometry3D CreateGrid()
+        {
+            var builder = new HelixToolkit.SharpDX.Core.LineBuilder();
+            for (int i = -10; i <= 10; i++)
+            {
+                builder.AddLine(new SharpDX.Vector3(i * 10, -100, 0), new SharpDX.Vector3(i * 10, 100, 0));
+                builder.AddLine(new SharpDX.Vector3(-100, i * 10, 0), new SharpDX.Vector3(100, i * 10, 0));
+            }
+            return builder.ToLineGeometry3D();
         }
 
         #endregion 运行
