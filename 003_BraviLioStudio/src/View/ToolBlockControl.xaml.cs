@@ -452,7 +452,7 @@ namespace BraviLio.Studio.View
         {
             ITool source = GetPinTool(output);
             ITool destination = GetPinTool(input);
-            if (source == null || destination == null || source == destination)
+            if (source == null || destination == null)
                 return;
 
             _viewModel.RemoveConnection(destination, input.Path);
