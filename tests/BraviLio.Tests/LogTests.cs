@@ -8,7 +8,8 @@ public class LogTests
     public void LogShowWritesThroughNLogAndReachesTheUiHookOnlyWhenAsked()
     {
         var seen = new List<(string, LogLevel)>();
-        Log.LogUpdateAction = (msg, level, _) => seen.Add((msg, level));
+        // Tools run by tests in parallel log to the same hook; only this test's lines are kept.
+        Log.LogUpdateAction = (msg, level, _) => { if (msg is "shown" or "hidden") seen.Add((msg, level)); };
         try
         {
             Log.LogShow("shown", LogLevel.Warning);
