@@ -51,6 +51,7 @@ public class TcpToolsTests
         var block = Block(tool);
 
         block.Run();
+        Assert.True(listener.Server.Poll(5_000_000, SelectMode.SelectRead));  // the tool connected
         using (var peer = listener.AcceptTcpClient())
         using (var reader = new StreamReader(peer.GetStream(), Encoding.UTF8))
             Assert.Equal("héllo", reader.ReadToEnd());
