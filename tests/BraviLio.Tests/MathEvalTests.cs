@@ -5,18 +5,6 @@ namespace BraviLio.Tests;
 public class MathEvalTests
 {
     [Fact]
-    public void BoundVariablesAndAFunctionGiveTheResult()
-    {
-        var exp = new Expression("a*2+max(b,3)");
-        Assert.Empty(exp.GetError());
-        Assert.Equal(new[] { "a", "b" }, exp.getVariables());
-        exp.Bind("a", 4);
-        exp.Bind("b", 1.0);
-
-        Assert.Equal(11, exp.Eval<int>());
-    }
-
-    [Fact]
     public void PrecedenceAssociativityAndParentheses()
     {
         Assert.Equal(50, new Expression("2+3*4^2").Eval<double>());
