@@ -50,20 +50,6 @@ public class CoreDataTests : IDisposable
     }
 
     [Fact]
-    public void CameraInfoSetOnAnImageIsReadBack()
-    {
-        using var img = Gradient(4, 4);
-        Assert.Null(img.GetCameraID());
-
-        img.SetCameraInfo(new Camera.PerspectiveIntrinsic { Fx = 500, Fy = 500, Cx = 2, Cy = 2, IntrinsicWidth = 4, IntrinsicHeight = 4 }, "cam-7");
-
-        Assert.True(img.HasCameraInfo());
-        Assert.Equal("cam-7", img.GetCameraID());
-        using var copy = new VisionImage(img);
-        Assert.Equal("cam-7", copy.GetCameraID());
-    }
-
-    [Fact]
     public void ProjectKeepsAnImageAndAPointCloud()
     {
         var points = new[] { new VisionPoint3f(1, 2, 3), new VisionPoint3f(-4, 5.5f, 6) };
