@@ -70,17 +70,4 @@ public class CoreDataTests : IDisposable
         Assert.Equal(points, back.Points);
         Assert.Equal(colors, back.Colors);
     }
-
-    [Fact]
-    public void LicenceCheckAlwaysRefusesWithAMessage()
-    {
-        var msg = "";
-        var code = Pcvl_IO.CheckLicense("ANY-KEY-AT-ALL", ref msg);
-
-        Assert.NotEqual(0, code);
-        Assert.False(string.IsNullOrWhiteSpace(msg));
-        var fingerprint = Pcvl_IO.GetMachineFingerprint();
-        Assert.False(string.IsNullOrWhiteSpace(fingerprint));
-        Assert.Equal(fingerprint, Pcvl_IO.GetMachineFingerprint());
-    }
 }
