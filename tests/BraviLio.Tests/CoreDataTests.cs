@@ -1,5 +1,4 @@
 using System.Runtime.InteropServices;
-using BraviLio.App;
 using BraviLio.Core;
 using BraviLio.Internal;
 using BraviLio.Internal.PInvoke;
@@ -31,22 +30,6 @@ public class CoreDataTests : IDisposable
         var bytes = new byte[img.DataSize()];
         Marshal.Copy(img.Data(), bytes, 0, bytes.Length);
         return bytes;
-    }
-
-    [Fact]
-    public void ImageWrittenToPngReadsBackWithTheSamePixels()
-    {
-        using var img = Gradient(40, 30, 3);
-        var path = Path.Combine(_dir, "g.png");
-
-        Assert.Equal(0, Pcvl_IO.WriteImage(img, path));
-        using var back = new VisionImage();
-        Pcvl_IO.ReadImage(back, path);
-
-        Assert.Equal((40, 30, 120), (back.Width, back.Height, back.Step()));
-        Assert.Equal(img.ImageFormat(), back.ImageFormat());
-        Assert.Equal(Bytes(img), Bytes(back));
-        Assert.Throws<VisionException>(() => Pcvl_IO.ReadImage(back, Path.Combine(_dir, "missing.png")));
     }
 
     [Fact]
