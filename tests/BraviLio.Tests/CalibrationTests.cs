@@ -2,6 +2,7 @@ using BraviLio.App;
 using BraviLio.Camera;
 using BraviLio.Core;
 using BraviLio.Tool;
+using static BraviLio.Tests.DepthToolsTests;
 
 namespace BraviLio.Tests;
 
@@ -75,14 +76,6 @@ public class CalibrationTests
         var img = new VisionImage(W, H, new ImageType(0), bytes);
         img.SetCameraInfo(Intrinsic, camId);
         return img;
-    }
-
-    private static ToolRunStatus Run(ToolBase tool)
-    {
-        var block = new ToolBlock("Block");
-        block.AddTool(tool);
-        block.Run();
-        return tool.RunStatus;
     }
 
     private static string TempDir() => Directory.CreateTempSubdirectory("calib").FullName;

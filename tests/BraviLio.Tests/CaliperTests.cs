@@ -1,6 +1,7 @@
 using BraviLio.Core;
 using BraviLio.Tool;
 using BraviLio.Tool.Common;
+using static BraviLio.Tests.DepthToolsTests;
 
 namespace BraviLio.Tests;
 
@@ -29,14 +30,6 @@ public class CaliperTests
         Draw(320, 240, (x, y) => (x - 160) * Math.Sin(80 * Math.PI / 180) - (y - 120) * Math.Cos(80 * Math.PI / 180));
 
     private static VisionImage Disk() => Draw(240, 240, (x, y) => 50 - Math.Sqrt((x - 110) * (x - 110) + (y - 125) * (y - 125)));
-
-    private static ToolRunStatus Run(ToolBase tool)
-    {
-        var block = new ToolBlock("Block");
-        block.AddTool(tool);
-        block.Run();
-        return tool.RunStatus;
-    }
 
     private static CaliperTool Caliper(VisionImage img, CaliperToolEdgePattern model, double direction = 0) => new()
     {

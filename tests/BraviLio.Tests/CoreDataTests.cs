@@ -1,4 +1,3 @@
-using System.Runtime.InteropServices;
 using BraviLio.Core;
 using BraviLio.Internal;
 using BraviLio.Internal.PInvoke;
@@ -25,13 +24,6 @@ public class CoreDataTests : IDisposable
         return new VisionImage(width, height, new ImageType(channels == 1 ? 0 : 16), pixels);
     }
 
-    internal static byte[] Bytes(VisionImage img)
-    {
-        var bytes = new byte[img.DataSize()];
-        Marshal.Copy(img.Data(), bytes, 0, bytes.Length);
-        return bytes;
-    }
-
     [Fact]
     public void ProjectKeepsAnImageAndAPointCloud()
     {
@@ -48,7 +40,7 @@ public class CoreDataTests : IDisposable
         var opened = Project.OpenProject(path);
 
         var img = Assert.IsType<VisionImage>(opened.GetValueForFakeProperty("Image"));
-        Assert.Equal(Bytes(Gradient(8, 5)), Bytes(img));
+        Assert.Equal(ImageTests.Pixels(Gradient(8, 5)), ImageTests.Pixels(img));
         var back = Assert.IsType<PointCloud>(opened.GetValueForFakeProperty("Cloud"));
         Assert.Equal(points, back.Points);
         Assert.Equal(colors, back.Colors);

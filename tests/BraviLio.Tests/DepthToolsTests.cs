@@ -36,7 +36,7 @@ public class DepthToolsTests
     /// <summary>A floor tilted about the image's y axis: z = 1000 + 0.5 X in camera coordinates.</summary>
     private static VisionImage TiltedFloor() => Depth((x, y) => 1000 / (1 - 0.5 * (x - W / 2.0) / F));
 
-    private static ToolRunStatus Run(ToolBase tool)
+    internal static ToolRunStatus Run(ToolBase tool)
     {
         var block = new ToolBlock("Block");
         block.AddTool(tool);

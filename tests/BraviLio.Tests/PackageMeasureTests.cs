@@ -3,6 +3,7 @@ using BraviLio.App;
 using BraviLio.Camera;
 using BraviLio.Core;
 using BraviLio.Tool;
+using static BraviLio.Tests.DepthToolsTests;
 
 namespace BraviLio.Tests;
 
@@ -44,14 +45,6 @@ public class PackageMeasureTests
     private static VisionImage Color() => new(W, H, new ImageType(16), new byte[W * H * 3]);
 
     private static ushort At(VisionImage img, int u, int v) => (ushort)Marshal.ReadInt16(img.Data() + v * img.Step() + u * 2);
-
-    private static ToolRunStatus Run(ToolBase tool)
-    {
-        var block = new ToolBlock("Block");
-        block.AddTool(tool);
-        block.Run();
-        return tool.RunStatus;
-    }
 
     private static void AssertPlane(Plane3d p, double d)
     {
