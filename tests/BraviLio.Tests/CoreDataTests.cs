@@ -1,3 +1,4 @@
+using BraviLio.App;
 using BraviLio.Core;
 using BraviLio.Internal;
 using BraviLio.Internal.PInvoke;
@@ -22,6 +23,36 @@ public class CoreDataTests : IDisposable
         for (int i = 0; i < pixels.Length; ++i)
             pixels[i] = (byte)(i * 7 % 251);
         return new VisionImage(width, height, new ImageType(channels == 1 ? 0 : 16), pixels);
+    }
+
+    [Fact]
+    public void ImageWrittenToPngReadsBackWithTheSamePixels()
+    {
+        using var img = Gradient(40, 30, 3);
+        var path = Path.Combine(_dir, "g.png");
+
+        Assert.Equal(0, Pcvl_IO.WriteImage(img, path));
+        using var back = new VisionImage();
+        Pcvl_IO.ReadImage(back, path);
+
+        Assert.Equal((40, 30, 120), (back.Width, back.Height, back.Step()));
+        Assert.Equal(img.ImageFormat(), back.ImageFormat());
+        Assert.Equal(ImageTests.Pixels(img), ImageTests.Pixels(back));
+        Assert.Throws<VisionException>(() => Pcvl_IO.ReadImage(back, Path.Combine(_dir, "missing.png")));
+    }
+
+    [Fact]
+    public void LicenceCheckAlwaysRefusesWithAMessage()
+    {
+        var msg = "";
+        var code = Pcvl_IO.CheckLicense("ANY-KEY-AT-ALL", ref msg);
+
+        Assert.NotEqual(0, code);
+        Assert.False(string.IsNullOrWhiteSpace(msg));
+        Assert.NotEqual(0, Pcvl_IO.GetlicenseInfo("ANY-KEY-AT-ALL").status);
+        var fingerprint = Pcvl_IO.GetMachineFingerprint();
+        Assert.False(string.IsNullOrWhiteSpace(fingerprint));
+        Assert.Equal(fingerprint, Pcvl_IO.GetMachineFingerprint());
     }
 
     [Fact]
