@@ -5,7 +5,7 @@ using BraviLio.Common.WPF.Editor.VisualDesigner.ObjectModel;
 using BraviLio.Tool.UI.VisualDesigner.UI.Controls;
 namespace BraviLio.Tool.UI.VisualDesigner.UI
 {
-    public class BasaltFrameworkElementFactory : FrameworkElementFactory
+    public class BasaltFrameworkElementFactory : BraviLio.Common.WPF.Editor.VisualDesigner.ObjectModel.FrameworkElementFactory
     {
         protected override void SetupElement(FrameworkElement el) {
             switch (el) {

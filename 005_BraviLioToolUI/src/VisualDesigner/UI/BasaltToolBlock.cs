@@ -170,7 +170,7 @@ namespace BraviLio.Tool.UI.VisualDesigner.UI
             }
 
             Project.SaveProject(_toolBlock);
-            MessageBox.Show(Common.WPF.Core.Theme.LanguageManage.GetString("Designer_Save_Success"));
+            MessageBox.Show(BraviLio.Common.WPF.Core.Theme.LanguageManage.GetString("Designer_Save_Success"));
             return true;
         }
     }

@@ -5,13 +5,11 @@
  * assembly-qualified name. Object and PropertyChanged are excluded from serialization, so after a
  * round trip the model has to be attached again through AttachObject.
  */
-using ICSharpCode.AvalonEdit.Document;
 using Microsoft.CodeAnalysis.Scripting;
 using Microsoft.CodeAnalysis.Text;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Windows.Data;
-using BraviLio.Common.Tool.MathUtils;
 using BraviLio.Common.WPF.Editor.VisualDesigner.Components;
 using BraviLio.Common.WPF.Editor.VisualDesigner.ObjectModel;
 using BraviLio.Tool.UI.VisualDesigner.UI.Controls;
