@@ -338,32 +338,14 @@ namespace BraviLio.Studio.View
         /// Adds a block input of the type to this page and, for a nested block, to its item in the
         /// parent page.
         /// </summary>
-        public void AddInputPin(Type type, bool isAbleToEditName)
-        {
-            string name = GetUniquePinName(type);
-            TreeItem item = new TreeItem(isChildPin: true, isFakePropTool: false)
-            {
-                TextName = name,
-                PinType = type,
-                IsAbleToEditName = isAbleToEditName
-            };
-            _viewModel.AddToolBlockInput(type, item);
-            if (_toolBlock.InputPins.Any(pin => pin.Name == name))
-            {
-                ParentToolBlockItem?.AddInPutPropertyCommand.Execute(new TreeItem(isChildPin: true, isFakePropTool: false)
-                {
-                    TextName = name,
-                    Path = name,
-                    PinType = type
-                });
-            }
-            RefreshLinkLine();
-        }
+        public void AddInputPin(Type type, bool isAbleToEditName) => AddPin(type, isAbleToEditName, true);
 
         /// <summary>
         /// Output counterpart of AddInputPin.
         /// </summary>
-        public void AddOutputPin(Type type, bool isAbleToEditName)
+        public void AddOutputPin(Type type, bool isAbleToEditName) => AddPin(type, isAbleToEditName, false);
+
+        private void AddPin(Type type, bool isAbleToEditName, bool isInput)
         {
             string name = GetUniquePinName(type);
             TreeItem item = new TreeItem(isChildPin: true, isFakePropTool: false)
@@ -372,10 +354,14 @@ namespace BraviLio.Studio.View
                 PinType = type,
                 IsAbleToEditName = isAbleToEditName
             };
-            _viewModel.AddToolBlockOutput(type, item);
-            if (_toolBlock.OutputPins.Any(pin => pin.Name == name))
+            if (isInput)
+                _viewModel.AddToolBlockInput(type, item);
+            else
+                _viewModel.AddToolBlockOutput(type, item);
+            if ((isInput ? _toolBlock.InputPins : _toolBlock.OutputPins).Any(pin => pin.Name == name))
             {
-                ParentToolBlockItem?.AddOutPutPropertyCommand.Execute(new TreeItem(isChildPin: true, isFakePropTool: false)
+                var command = isInput ? ParentToolBlockItem?.AddInPutPropertyCommand : ParentToolBlockItem?.AddOutPutPropertyCommand;
+                command?.Execute(new TreeItem(isChildPin: true, isFakePropTool: false)
                 {
                     TextName = name,
                     Path = name,

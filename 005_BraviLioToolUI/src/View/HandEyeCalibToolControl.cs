@@ -13,6 +13,8 @@ using BraviLio.Common.WPF.Core.Base;
 using BraviLio.Core;
 using BraviLio.Tool.UI.ViewModel;
 
+using static BraviLio.Tool.UI.View.PanelBuilder;
+
 namespace BraviLio.Tool.UI.View
 {
     public class HandEyeCalibToolControl : BaseToolView
@@ -88,14 +90,6 @@ namespace BraviLio.Tool.UI.View
                     _resultInfoControl.ReNew();
                     break;
             }
-        }
-
-        private static void AddTextBox(Panel panel, string path)
-        {
-            panel.Children.Add(new TextBlock { Text = path });
-            var textBox = new TextBox();
-            textBox.SetBinding(TextBox.TextProperty, new Binding(path));
-            panel.Children.Add(textBox);
         }
 
         private static void AddComboBox(Panel panel, string path, System.Collections.IEnumerable items)

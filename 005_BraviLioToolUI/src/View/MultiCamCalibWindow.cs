@@ -14,6 +14,8 @@ using BraviLio.Common.WPF;
 using BraviLio.Serialization;
 using BraviLio.Tool.UI.ViewModel;
 
+using static BraviLio.Tool.UI.View.PanelBuilder;
+
 namespace BraviLio.Tool.UI.View
 {
     public class MultiCamCalibWindow : Window
@@ -64,14 +66,6 @@ namespace BraviLio.Tool.UI.View
             BasaltSerializer.SaveObjectToFile(_tool, Path.Combine(Utility.TempToolsPath, Utility.TempToolsName_MultiCamCalib));
 
             Closed -= MultiCamCalibWindow_Closed;
-        }
-
-        private static void AddTextBox(Panel panel, string path)
-        {
-            panel.Children.Add(new TextBlock { Text = path });
-            var textBox = new TextBox();
-            textBox.SetBinding(TextBox.TextProperty, new Binding(path));
-            panel.Children.Add(textBox);
         }
 
         private static void AddButton(Panel panel, string content, Action action)
