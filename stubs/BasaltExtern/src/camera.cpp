@@ -31,11 +31,14 @@
 #include <cctype>
 #include <condition_variable>
 #include <cstdio>
-#include <dirent.h>
+#include <filesystem>
 #include <map>
 #include <mutex>
+#ifdef _WIN32
+#define strcasecmp _stricmp
+#else
 #include <strings.h>
-#include <sys/stat.h>
+#endif
 
 namespace {
 
@@ -188,8 +191,8 @@ const char* cameraDir() {
 
 bool reachable() {
   const char* d = cameraDir();
-  struct stat st;
-  return d == nullptr || (stat(d, &st) == 0 && S_ISDIR(st.st_mode));
+  std::error_code ec;
+  return d == nullptr || std::filesystem::is_directory(d, ec);
 }
 
 VisionDeviceBaseInfo baseInfo() {
@@ -212,14 +215,12 @@ VisionDeviceBaseInfo baseInfo() {
 // The folder's PNG files sorted by name, split into depth (16-bit grey) and colour frames.
 void listFrames(const std::string& dir, std::vector<std::string>& depth, std::vector<std::string>& color) {
   std::vector<std::string> names;
-  if (DIR* d = opendir(dir.c_str())) {
-    while (dirent* e = readdir(d)) {
-      std::string n = e->d_name;
-      std::string ext = n.size() > 4 ? n.substr(n.size() - 4) : "";
-      std::transform(ext.begin(), ext.end(), ext.begin(), ::tolower);
-      if (ext == ".png") names.push_back(n);
-    }
-    closedir(d);
+  std::error_code ec;
+  for (const auto& e : std::filesystem::directory_iterator(dir, ec)) {
+    std::string n = e.path().filename().string();
+    std::string ext = n.size() > 4 ? n.substr(n.size() - 4) : "";
+    std::transform(ext.begin(), ext.end(), ext.begin(), ::tolower);
+    if (ext == ".png") names.push_back(n);
   }
   std::sort(names.begin(), names.end());
   for (const std::string& n : names) {

@@ -2,18 +2,33 @@
 #include "common.h"
 
 #include <cmath>
+#ifdef _WIN32
+#include <objbase.h>
+#endif
 
 namespace bx {
 
 char* dupString(const std::string& s) {
+#ifdef _WIN32
+  char* out = static_cast<char*>(CoTaskMemAlloc(s.size() + 1));
+#else
   char* out = static_cast<char*>(std::malloc(s.size() + 1));
+#endif
   if (out != nullptr) std::memcpy(out, s.c_str(), s.size() + 1);
   return out;
 }
 
+void freeString(char* s) {
+#ifdef _WIN32
+  CoTaskMemFree(s);
+#else
+  std::free(s);
+#endif
+}
+
 void setError(PcvlError* error, int code, const std::string& message) {
   if (error == nullptr) return;
-  if (error->msg != nullptr) std::free(error->msg);
+  if (error->msg != nullptr) freeString(error->msg);
   error->errorCode = code;
   error->msg = dupString(message);
 }

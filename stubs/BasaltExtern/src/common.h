@@ -14,7 +14,11 @@
 
 #include "types.h"
 
+#ifdef _WIN32
+#define BX_API extern "C" __declspec(dllexport)
+#else
 #define BX_API extern "C" __attribute__((visibility("default")))
+#endif
 
 namespace bx {
 
@@ -50,10 +54,13 @@ struct PointCloud {
   std::vector<cv::Vec3b> colors;  // b, g, r
 };
 
-// malloc'ed copy of s (the .NET marshaller frees returned strings with free()).
+// Copy of s that the .NET marshaller may free: CoTaskMemAlloc on Windows, malloc elsewhere.
 char* dupString(const std::string& s);
 
-// Sets errorCode and replaces msg by a malloc'ed copy of message (freeing the old one).
+// Frees a string made by dupString.
+void freeString(char* s);
+
+// Sets errorCode and replaces msg by a dupString copy of message (freeing the old one).
 void setError(PcvlError* error, int code, const std::string& message);
 
 // Runs f; an exception becomes an error in *error. Returns true when f ran without one.

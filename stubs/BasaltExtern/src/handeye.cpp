@@ -21,7 +21,7 @@
 
 #include <cmath>
 #include <stdexcept>
-#include <sys/stat.h>
+#include <filesystem>
 
 namespace bx {
 bool findBoardCorners(const cv::Mat& m, cv::Size grid, std::vector<cv::Point2f>& corners);
@@ -146,8 +146,8 @@ BX_API void HandEyeCalib_saveFrame(void* p, void* img, VisionPoint3f xyz, Vision
     cv::drawChessboardCorners(out->mat, grid, f.corners, true);
     if (!h->dir.empty()) {
       std::string images = h->dir + "/images";
-      ::mkdir(h->dir.c_str(), 0755);
-      ::mkdir(images.c_str(), 0755);
+      std::error_code ec;
+      std::filesystem::create_directories(images, ec);
       f.file = images + "/color_" + std::to_string(f.index) + ".png";
       if (!cv::imwrite(f.file, im->mat)) f.file.clear();
     }

@@ -30,7 +30,7 @@
 #include <cstdio>
 #include <map>
 #include <stdexcept>
-#include <sys/stat.h>
+#include <filesystem>
 
 namespace bx {
 bool findBoardCorners(const cv::Mat& m, cv::Size grid, std::vector<cv::Point2f>& corners);
@@ -151,8 +151,8 @@ BX_API void MultiCamCalib_saveFrame(void* p, void** imgs, int n, PcvlError* erro
     }
     if (!c->dir.empty()) {
       std::string images = c->dir + "/images";
-      ::mkdir(c->dir.c_str(), 0755);
-      ::mkdir(images.c_str(), 0755);
+      std::error_code ec;
+      std::filesystem::create_directories(images, ec);
       char num[16];
       std::snprintf(num, sizeof(num), "%03d", int(c->groups.size()));
       for (int i = 0; i < n; i++) cv::imwrite(images + "/" + num + "-" + group[size_t(i)].cameraId + ".png", bx::asImage(imgs[i])->mat);

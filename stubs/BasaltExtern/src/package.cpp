@@ -185,7 +185,7 @@ int compute(PackageMeasure& pm, void* depthHandle, void* colorHandle, Result_C* 
   PcvlError err{0, nullptr};
   const bx::Image* img = bx::depthInput(depthHandle, &err);
   if (img == nullptr) {
-    std::free(err.msg);
+    bx::freeString(err.msg);
     return err.errorCode;
   }
   const VisionPlane& bp = pm.bgPlane;
@@ -358,7 +358,7 @@ BX_API int genBgDepthFromSingleImage(void* p, void* depth, void* color, VisionRe
   PcvlError err{0, nullptr};
   const bx::Image* img = bx::depthInput(depth, &err);
   if (img == nullptr) {
-    std::free(err.msg);
+    bx::freeString(err.msg);
     return err.errorCode;
   }
   cv::Mat mask = cv::Mat::zeros(img->mat.size(), CV_8UC1);

@@ -9,8 +9,9 @@
  * Conventions of the managed side:
  *  - bool fields are one byte (C# [MarshalAs(UnmanagedType.U1/I1)]).
  *  - char name[N] fields are C# ByValTStr strings: NUL-terminated, at most N-1 characters.
- *  - PcvlError.msg is a C string that native code allocates with malloc(); the managed
- *    marshaller copies it and frees it with free(). On entry msg is NULL (managed default);
+ *  - PcvlError.msg is a C string that native code allocates with malloc() (CoTaskMemAlloc on
+ *    Windows); the managed marshaller copies it and frees it with free() (CoTaskMemFree on
+ *    Windows). On entry msg is NULL (managed default);
  *    native code must not free what it finds there.
  *  - Matrices and extrinsics are row-major.
  *  - void* fields hold native handles/pointers (images, native vectors) owned by the native side.
@@ -31,7 +32,7 @@ extern "C" {
 /* BraviLio.Internal.PcvlError: errorCode 0 (PCVL_ERR_OK) = success. */
 typedef struct PcvlError {
     int32_t errorCode;
-    char*   msg;            /* malloc'd by native code, or NULL */
+    char*   msg;            /* allocated by native code (bx::dupString), or NULL */
 } PcvlError;
 
 #define PCVL_ERR_OK 0
