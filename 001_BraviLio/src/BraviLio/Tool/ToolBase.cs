@@ -59,7 +59,7 @@ namespace BraviLio.Tool
             }
             catch (Exception ex)
             {
-                status = new ToolRunStatus { Result = RunResult.Failure, Message = ex.Message };
+                status = new ToolRunStatus { Result = RunResult.Failure, Message = ex is VisionException v ? $"{v.Msg} code: {v.Status}" : ex.Message };
             }
             Complete(status, s);
         }
@@ -74,7 +74,7 @@ namespace BraviLio.Tool
             }
             catch (Exception ex)
             {
-                status = new ToolRunStatus { Result = RunResult.Failure, Message = ex.Message };
+                status = new ToolRunStatus { Result = RunResult.Failure, Message = ex is VisionException v ? $"{v.Msg} code: {v.Status}" : ex.Message };
             }
             Complete(status, s);
         }
@@ -82,9 +82,8 @@ namespace BraviLio.Tool
         private void Complete(ToolRunStatus status, Stopwatch s)
         {
             s.Stop();
-            RunStatus = status;
-            RunStatus.RunTime = s.ElapsedMilliseconds;
-            RunStatus.AllTime = s.ElapsedMilliseconds;
+            RunStatus = new ToolRunStatus { Message = status.Message, Result = status.Result, RunTime = s.ElapsedMilliseconds, AllTime = s.ElapsedMilliseconds };
+            (this as ToolBlock)?.CalibrateRunTime();
             DataUpdatedFlag = !DataUpdatedFlag;
             RunCompleted?.Invoke(this, EventArgs.Empty);
         }
