@@ -98,7 +98,7 @@ namespace BraviLio.Tool
 		/// <summary>
 		/// <inheritdoc/>
 		/// </summary>
-		protected override async Task<ToolRunStatus> InternalRunAsync(CancellationToken cancellationToken = default)
+		protected override ToolRunStatus InternalRun()
 		{
 			ToolRunStatus rs = new ToolRunStatus();
 
@@ -115,7 +115,7 @@ namespace BraviLio.Tool
 				PassParameterToNative();
 			}
 
-			var re = await Task.Run(ComputeSetup);
+			var re = ComputeSetup();
 			OutputImage = re.Item1;
 			Core.Plane3d center_plane = re.Item2;
 			ushort center_depth = re.Item4;
