@@ -105,6 +105,7 @@ namespace BraviLio.Tool
         /// </summary>
         void GetFileList()
         {
+            FileList = null;
             if (Folder == null)
                 return;
 
