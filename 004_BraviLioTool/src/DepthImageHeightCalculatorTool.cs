@@ -117,6 +117,10 @@ namespace BraviLio.Tool
                 app.StdDevMult = StdDevMult;
                 app.RoiMode = RoiMode;
                 app.RoiRRect = RoiRRect;
+                if (RoiMode == App.DepthImageHeightCalculator.EnSelectRoiMode.ROI_RECT) app.RoiRect = RoiRect;
+                if (RoiMode == App.DepthImageHeightCalculator.EnSelectRoiMode.ROI_POLYGON) app.RoiPolygon = RoiPolygon;
+                if (RoiMode == App.DepthImageHeightCalculator.EnSelectRoiMode.ROI_CIRCLE) app.RoiCircle = RoiCircle;
+                if (RoiMode == App.DepthImageHeightCalculator.EnSelectRoiMode.ROI_ELLIPSE) app.RoiEllipse = RoiEllipse;
                 app.BasePlane = BasePlane;
                 app.RegionMode = RegionMode;
                 app.HeightRangeFilterEnabled = HeightRangeFilterEnabled;
