@@ -65,6 +65,16 @@ public class DepthToolsTests
         Assert.Equal(100, tool.Result.Mean, 6);
         Assert.Equal(100, tool.Result.Median, 6);
         Assert.Equal(256, tool.Result.NumUsedPixels);
+
+        tool.RoiMode = DepthImageHeightCalculator.EnSelectRoiMode.Rectangle;
+        tool.RoiRect = new Rect2i(22, 16, 16, 16);
+        Assert.Equal(RunResult.kSucceed, Run(tool).Result);
+        Assert.Equal((100.0, 256), (tool.Result.Mean, tool.Result.NumUsedPixels));
+
+        tool.RoiMode = DepthImageHeightCalculator.EnSelectRoiMode.ROI_CIRCLE;
+        tool.RoiCircle = new Circle2d(new Point2d(29.5, 23.5), 8);
+        Assert.Equal(RunResult.kSucceed, Run(tool).Result);
+        Assert.Equal(100, tool.Result.Mean, 6);
     }
 
     [Fact]
@@ -210,14 +220,16 @@ public class DepthToolsTests
         Assert.NotEqual(Pixel(tool.OutputImage, 2, 10, 3), Pixel(tool.OutputImage, W - 3, 10, 3));
     }
 
-    [Fact]
-    public async Task SetupHelperGivesTheCentrePlaneAndDepth()
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public async Task SetupHelperGivesTheCentrePlaneAndDepth(bool async)
     {
         var tool = new SetupHelperTool { InputImage = TiltedFloor() };
         var block = new ToolBlock("Block");
         block.AddTool(tool);
 
-        await block.RunAsync();
+        if (async) await block.RunAsync(); else block.Run();
 
         Assert.Equal(RunResult.Succeeded, tool.RunStatus.Result);
         Assert.Equal(1000, tool.CenterPlaneDepth);

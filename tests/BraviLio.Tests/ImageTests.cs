@@ -63,6 +63,7 @@ public class ImageTests : IDisposable
         var load = new ImageLoadTool { ImageFilePath = Path.Combine(_dir, "missing.png") };
         Assert.Equal(RunResult.Failure, Run(load));
         Assert.Null(load.OutputImage);
+        Assert.Contains("missing.png", load.RunStatus.Message);
     }
 
     [Theory]
@@ -84,6 +85,9 @@ public class ImageTests : IDisposable
 
         Assert.Equal(new[] { 10, 20, 30 }, widths.Take(3).Order());
         Assert.Equal(loop ? widths[0] : widths[2], widths[3]);
+
+        source.Folder = Path.Combine(_dir, "no");
+        Assert.Equal(RunResult.Failed, Run(source));
     }
 
     [Fact]
