@@ -330,6 +330,7 @@ public class PMAlignTool : ToolBase, IDeserializationCallback
         try
         {
             _pMAlign.CreatePattern(img);
+            PatternImage = img;
         }
         catch (VisionException ex)
         {

@@ -213,6 +213,43 @@ public class PatternTests : IDisposable
     }
 
     [Fact]
+    public void PMAlignSettlesOnTheBestAngleWithinItsRange()
+    {
+        var (block, tool) = TrainedPMAlign();
+        tool.InputImage = Scene(0, (90, 66)); // an exact shifted copy
+        foreach (var range in new[] { 5, 8, 13, 20, 30, 45 })
+        {
+            tool.AngleRange = range;
+            block.Run();
+            var r = Assert.Single(tool.Results);
+            Assert.True(Math.Abs(r.Angle) <= 0.3, $"range {range}: angle {r.Angle}");
+            AssertAt(90, 66, r.RRect.Center);
+        }
+
+        tool.InputImage = Scene(-15, (90, 66));
+        block.Run();
+        Assert.InRange(Assert.Single(tool.Results).Angle, -15.3, -14.7);
+    }
+
+    [Fact]
+    public void PMAlignPatternSurvivesProjectSaveAndOpen()
+    {
+        var path = Path.Combine(_dir, "pma.visionproj");
+        Project.CreateProject(path);
+        var (block, _) = TrainedPMAlign();
+        Project.SaveProject(block);
+        Project.CloseProject();
+
+        var opened = Project.OpenProject(path);
+        var tool = Assert.IsType<PMAlignTool>(Assert.Single(opened.Tools));
+        tool.InputImage = Scene(0, (90, 66));
+        opened.Run();
+
+        Assert.Equal(RunResult.Success, tool.RunStatus.Result);
+        AssertAt(90, 66, Assert.Single(tool.Results).RRect.Center);
+    }
+
+    [Fact]
     public void PMAlignSearchesOnlyItsRegion()
     {
         var (block, tool) = TrainedPMAlign();

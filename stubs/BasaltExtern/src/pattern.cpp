@@ -49,8 +49,10 @@ double peak(double a, double b, double c, double* value) {
 void correlate(const cv::Mat& img, const cv::Mat& templ, double theta, const std::vector<double>& scales,
                double minScore, int n, bool subPixel, std::vector<Match>& out) {
   double c = std::cos(theta * kD2R), sn = std::sin(theta * kD2R);
-  int W = int(std::ceil(std::abs(img.cols * c) + std::abs(img.rows * sn) - 1e-6));
-  int H = int(std::ceil(std::abs(img.cols * sn) + std::abs(img.rows * c) - 1e-6));
+  // turned size, changed by whole pixels a side so that the centre keeps its sub-pixel place
+  auto fit = [](double need, int side) { return side + 2 * int(std::ceil((need - side) / 2 - 1e-6)); };
+  int W = fit(std::abs(img.cols * c) + std::abs(img.rows * sn), img.cols);
+  int H = fit(std::abs(img.cols * sn) + std::abs(img.rows * c), img.rows);
   cv::Point2d ci((img.cols - 1) / 2.0, (img.rows - 1) / 2.0), cw((W - 1) / 2.0, (H - 1) / 2.0);
   cv::Matx23d m(c, sn, cw.x - (c * ci.x + sn * ci.y), -sn, c, cw.y - (-sn * ci.x + c * ci.y));
   cv::Mat warped, res;
@@ -102,7 +104,9 @@ std::vector<Match> nearSuppress(std::vector<Match> v, const cv::Size& t, double 
 }
 
 // Best match near m on a finer grid (angle +-aStep, scale +-sStep, 2 steps a side) in a window
-// around it, moved to the top of a parabola through the best scores; m itself when none.
+// around it, moved to the top of a parabola through the best scores; m itself when none. Scores
+// are compared at the sub-pixel top of each correlation peak (fine), so that where an instance
+// falls between pixels does not pull the angle.
 Match refine(const cv::Mat& img, const cv::Mat& templ, const Match& m, double aStep, double sStep,
              double a0, double a1, double s0, double s1, bool subPixel) {
   int r = int(std::ceil(0.5 * std::hypot(templ.cols, templ.rows) * (m.scale + sStep))) + 4;
@@ -113,18 +117,18 @@ Match refine(const cv::Mat& img, const cv::Mat& templ, const Match& m, double aS
   double as[2 * K + 1], ss[2 * K + 1], sc[2 * K + 1][2 * K + 1];
   int bi = K, bj = K;
   Match best = m;
-  best.score = -2;
+  best.fine = -2;
   for (int j = 0; j <= 2 * K; ++j) ss[j] = std::clamp(m.scale + (j - K) * sStep / K, s0, s1);
   for (int i = 0; i <= 2 * K; ++i) {
     as[i] = std::clamp(m.angle + (i - K) * aStep / K, a0, a1);
     for (int j = 0; j <= 2 * K; ++j) {
       std::vector<Match> one;
       correlate(local, templ, as[i], {ss[j]}, -1, 1, subPixel, one);
-      sc[i][j] = one.empty() ? -2 : one[0].score;
-      if (sc[i][j] > best.score) best = one[0], bi = i, bj = j;
+      sc[i][j] = one.empty() ? -2 : one[0].fine;
+      if (sc[i][j] > best.fine) best = one[0], bi = i, bj = j;
     }
   }
-  if (best.score < -1) return m;
+  if (best.fine < -1) return m;
   double v, a = best.angle, s = best.scale;
   if (bi > 0 && bi < 2 * K && as[bi - 1] < as[bi] && as[bi] < as[bi + 1])
     a += peak(sc[bi - 1][bj], sc[bi][bj], sc[bi + 1][bj], &v) * (as[bi + 1] - as[bi - 1]) / 2;
@@ -132,7 +136,7 @@ Match refine(const cv::Mat& img, const cv::Mat& templ, const Match& m, double aS
     s += peak(sc[bi][bj - 1], sc[bi][bj], sc[bi][bj + 1], &v) * (ss[bj + 1] - ss[bj - 1]) / 2;
   std::vector<Match> one;
   correlate(local, templ, a, {s}, -1, 1, subPixel, one);
-  if (!one.empty() && one[0].score >= best.score) best = one[0];
+  if (!one.empty() && one[0].fine >= best.fine) best = one[0];
   best.center += cv::Point2d(win.x, win.y);
   return best;
 }
@@ -168,8 +172,8 @@ std::vector<Match> search(const cv::Mat& img, const cv::Mat& templ, double a0, d
   coarse = nearSuppress(coarse, templ.size(), 0.25);
   if (coarse.size() > size_t(count + 2)) coarse.resize(count + 2);
   for (const Match& m : coarse) {
-    Match best = refine(img, templ, m, aStep, sStep, a0, a1, s0, s1, false);
-    best = refine(img, templ, best, aStep / 2, sStep / 2, a0, a1, s0, s1, false);
+    Match best = refine(img, templ, m, aStep, sStep, a0, a1, s0, s1, subPixel);
+    best = refine(img, templ, best, aStep / 2, sStep / 2, a0, a1, s0, s1, subPixel);
     best = refine(img, templ, best, aStep / 8, sStep / 8, a0, a1, s0, s1, subPixel);
     if (best.score >= minScore) found.push_back(best);
   }
