@@ -185,6 +185,7 @@ namespace BraviLio.Tool {
 
             try {
                 _calibCheckerboard.BoardSize = boardSize;
+                _calibCheckerboard.SquareSize = squareSize;
 
                 SetRoi();
 
@@ -286,6 +287,11 @@ namespace BraviLio.Tool {
             SetRoi();
             _calibCheckerboard.OriginX = originX;
             _calibCheckerboard.OriginY = originY;
+            _calibCheckerboard.CalibrationMode = calibrationMode;
+            _calibCheckerboard.Rotation = rotation;
+            _calibCheckerboard.Skew = skew;
+            _calibCheckerboard.WarpingScale = warpingScale;
+            _calibCheckerboard.WarpingRotation = warpingRotation;
         }
 
     }

@@ -91,18 +91,18 @@ public class CalibrationTests
         Assert.True(tool.Calibration());
         Assert.Equal(NX * NY, tool.Uncalib.Count);
 
-        Assert.Equal(RunResult.Success, Run(tool).Result);
-        Assert.False(tool.OutputImage.Empty());
-
-        // The image of board corner (2, 1) maps back to its square position, and back again.
-        var c = Pose(-10, 12, 5, -60, -40, 450);
-        double X = c[0, 0] * 2 * Sq + c[0, 1] * Sq + c[0, 3], Y = c[1, 0] * 2 * Sq + c[1, 1] * Sq + c[1, 3], Z = c[2, 0] * 2 * Sq + c[2, 1] * Sq + c[2, 3];
-        var real = tool.OriginalImgToRealWorld(F * X / Z + W / 2.0, F * Y / Z + H / 2.0);
+        // Right after the calibration the image of board corner (2, 1) maps back to its square
+        // position, and back again.
+        var (u, v) = Corner21();
+        var real = tool.OriginalImgToRealWorld(u, v);
         Assert.Equal(50, real.X, 0.3);
         Assert.Equal(25, real.Y, 0.3);
         var p = tool.RealWorldTOriginalImg(50, 25);
-        Assert.Equal(F * X / Z + W / 2.0, p.X, 0.3);
-        Assert.Equal(F * Y / Z + H / 2.0, p.Y, 0.3);
+        Assert.Equal(u, p.X, 0.3);
+        Assert.Equal(v, p.Y, 0.3);
+
+        Assert.Equal(RunResult.Success, Run(tool).Result);
+        Assert.False(tool.OutputImage.Empty());
 
         // The rectified output shows the squares where the real world has them: the square
         // between corners (0, 0) and (1, 1) is black, its neighbour along x white.
@@ -113,6 +113,32 @@ public class CalibrationTests
         }
         Assert.InRange(Out(12.5, 12.5), 0, 10);
         Assert.InRange(Out(37.5, 12.5), 245, 255);
+    }
+
+    /// <summary>Image point of board corner (2, 1) in the view the checkerboard tests use.</summary>
+    private static (double, double) Corner21()
+    {
+        var c = Pose(-10, 12, 5, -60, -40, 450);
+        double X = c[0, 0] * 2 * Sq + c[0, 1] * Sq + c[0, 3], Y = c[1, 0] * 2 * Sq + c[1, 1] * Sq + c[1, 3], Z = c[2, 0] * 2 * Sq + c[2, 1] * Sq + c[2, 3];
+        return (F * X / Z + W / 2.0, F * Y / Z + H / 2.0);
+    }
+
+    [Fact]
+    public void ReopenedCheckerboardToolKeepsItsSettings()
+    {
+        var tool = new CalibCheckerboardTool { InputImage = Board(Pose(-10, 12, 5, -60, -40, 450)), BoardSize = new Size2i(NX, NY), SquareSize = new Size2i(25, 25), Rotation = 90 };
+        tool.GrabCalibrationImage();
+        var block = new ToolBlock("Block");
+        block.AddTool(tool);
+        var path = Path.Combine(TempDir(), "calib.visionproj");
+        BraviLio.Serialization.BasaltSerializer.SaveObjectToFile(block, path);
+
+        var opened = (CalibCheckerboardTool)((ToolBlock)BraviLio.Serialization.BasaltSerializer.LoadObjectFromFile(path)).Tools[0];
+        Assert.True(opened.Calibration());
+        var (u, v) = Corner21();
+        var real = opened.OriginalImgToRealWorld(u, v);  // (50, 25) turned by 90 degrees
+        Assert.Equal(-25, real.X, 0.3);
+        Assert.Equal(50, real.Y, 0.3);
     }
 
     [Fact]
