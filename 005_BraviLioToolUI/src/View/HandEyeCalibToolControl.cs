@@ -1,7 +1,8 @@
 /*
  * Settings view of the hand-eye calibration tool: the calibration settings and the robot pose of
- * the current frame on the left, the saved frames and the result on the right. "Start" starts a
- * new calibration, "SaveFrame" stores the current image with the pose; running the view computes
+ * the current frame on the left, the saved frames and the result on the right. "CameraSetting"
+ * opens the settings of the tool's camera, "Start" starts a new calibration, "SaveFrame" grabs a
+ * frame from that camera and stores its colour image with the pose; running the view computes
  * the calibration from the saved frames.
  */
 using System.Windows;
@@ -10,7 +11,9 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Input;
 using BraviLio.Common.WPF.Core.Base;
+using BraviLio.Common.WPF.Core.Theme;
 using BraviLio.Core;
+using BraviLio.Tool.UI.Common;
 using BraviLio.Tool.UI.ViewModel;
 
 using static BraviLio.Tool.UI.View.PanelBuilder;
@@ -45,6 +48,7 @@ namespace BraviLio.Tool.UI.View
             AddTextBox(settings, nameof(_viewModel.RotZ));
             AddTextBox(settings, nameof(_viewModel.ThreshRmsT));
             AddTextBox(settings, nameof(_viewModel.ThreshRmsR));
+            AddButton(settings, "CameraSetting");
             AddButton(settings, "Start");
             AddButton(settings, "SaveFrame");
 
@@ -69,14 +73,24 @@ namespace BraviLio.Tool.UI.View
         {
             await _tool.RunAsync();
             SetRunMessage(_tool.RunStatus.Message, _tool.RunStatus.Result);
-            _resultInfoControl.Clear();
             _resultInfoControl.ReNew();
         }
 
-        private void ButtonClickCommandHandler(object sender, ExecutedRoutedEventArgs e)
+        private async void ButtonClickCommandHandler(object sender, ExecutedRoutedEventArgs e)
         {
             switch (e.Parameter as string)
             {
+                case "CameraSetting":
+                    Window propertyWindow = new Window();
+                    propertyWindow.Width = ToolWindowSize.WindowWidth;
+                    propertyWindow.Height = ToolWindowSize.WindowHeight;
+                    propertyWindow.WindowStartupLocation = WindowStartupLocation.CenterScreen;
+                    propertyWindow.Content = new CameraSourceToolControl(_tool.CameraSourceTool);
+                    propertyWindow.Title = LanguageManage.GetString(_tool.CameraSourceTool.GetType().Name + "_Name");
+                    propertyWindow.Tag = _tool.CameraSourceTool.Identity;
+                    propertyWindow.Owner = ParentWindow;
+                    _ = propertyWindow.ShowDialog();
+                    break;
                 case "Start":
                     if (!_tool.Start())
                         SetRunMessage("Start failed", RunResult.Failure);
@@ -84,9 +98,18 @@ namespace BraviLio.Tool.UI.View
                     _resultInfoControl.ReNew();
                     break;
                 case "SaveFrame":
-                    var (groupIndex, _) = _tool.SaveFrame();
+                    await _tool.CameraSourceTool.RunAsync();
+                    if (_tool.CameraSourceTool.RunStatus.Result != RunResult.Success)
+                    {
+                        SetRunMessage(_tool.CameraSourceTool.RunStatus.Message, RunResult.Failure);
+                        break;
+                    }
+                    _tool.InputImage = _tool.CameraSourceTool.OutputImageColor;
+                    var (groupIndex, savedImage) = _tool.SaveFrame();
                     if (groupIndex < 0)
                         SetRunMessage("Save frame failed", RunResult.Failure);
+                    else
+                        ((HandEyeCalibToolResultInfoViewModel)_resultInfoControl.DataContext).AddImg(groupIndex, savedImage);
                     _resultInfoControl.ReNew();
                     break;
             }
