@@ -1,15 +1,19 @@
 /*
- * Window of the multi-camera calibration tool: the calibration settings, buttons to start a
- * calibration, save the current frames, compute and stop, and the run message. On closing it
+ * Window of the multi-camera calibration tool: the calibration settings, the camera set (the
+ * tool's OutputCameraList), buttons to start a calibration, save the current frames (one frame of
+ * each camera's channel into InputImages), compute and stop, and the run message. On closing it
  * closes the cameras of the tool and keeps the tool in the temporary tools folder, where the
  * studio offers to restore it next time.
  */
 using System;
 using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
+using BraviLio.Camera;
 using BraviLio.Common.WPF;
 using BraviLio.Serialization;
 using BraviLio.Tool.UI.ViewModel;
@@ -43,8 +47,11 @@ namespace BraviLio.Tool.UI.View
             var checkboardType = new ComboBox { ItemsSource = _viewModel.CheckboardTypeList };
             checkboardType.SetBinding(Selector.SelectedIndexProperty, new Binding(nameof(_viewModel.CheckboardType)));
             panel.Children.Add(checkboardType);
+            panel.Children.Add(new ComboBox { ItemsSource = _viewModel.CalibTypeList, SelectedIndex = 0 });
+            panel.Children.Add(new ComboBox { ItemsSource = _viewModel.RotationTypeList, SelectedIndex = 0 });
+            panel.Children.Add(new MultiCameraSetControl(_viewModel.SetViewModel, _tool.OutputCameraList));
             AddButton(panel, "Start", () => _tool.Start());
-            AddButton(panel, "SaveFrame", () => _message.Text = $"SaveFrame: {_tool.SaveFrame()}");
+            AddButton(panel, "SaveFrame", SaveFrame);
             AddButton(panel, "Compute", () => _message.Text = $"Compute: {_tool.Compute()}");
             AddButton(panel, "Stop", () => _tool.Stop());
             panel.Children.Add(_message);
@@ -52,6 +59,22 @@ namespace BraviLio.Tool.UI.View
 
             Tag = _tool.Identity;
             Closed += MultiCamCalibWindow_Closed;
+        }
+
+        /// <summary>
+        /// 每台相机取一帧，按其通道放入 InputImages 后保存
+        /// </summary>
+        private async void SaveFrame()
+        {
+            await Task.WhenAll(_tool.OutputCameraList.Select(camera => camera.CameraTool.RunAsync()));
+            _tool.InputImages = _tool.OutputCameraList.Select(camera => camera.Channel switch
+            {
+                En_DEVICE_COMPONENT.Depth => camera.CameraTool.OutputImageDepth,
+                En_DEVICE_COMPONENT.IR_Left => camera.CameraTool.OutputImageIRLeft,
+                En_DEVICE_COMPONENT.IR_Right => camera.CameraTool.OutputImageIRRight,
+                _ => camera.CameraTool.OutputImageColor,
+            }).ToList();
+            _message.Text = $"SaveFrame: {_tool.SaveFrame()}";
         }
 
         private void MultiCamCalibWindow_Closed(object sender, EventArgs e)

@@ -1,6 +1,7 @@
 /*
- * Window of the multi-camera merge tool: the merge settings, a button that runs the tool, and the
- * run message. On closing it closes the cameras of the tool and keeps the tool in the temporary
+ * Window of the multi-camera merge tool: the merge settings, the camera set (the tool's
+ * InputCameraList, whose cameras the tool runs), a button that runs the tool, and the run
+ * message. On closing it closes the cameras of the tool and keeps the tool in the temporary
  * tools folder, where the studio offers to restore it next time.
  */
 using System;
@@ -45,6 +46,7 @@ namespace BraviLio.Tool.UI.View
             var includeColor = new CheckBox { Content = nameof(_viewModel.IncludeColor) };
             includeColor.SetBinding(CheckBox.IsCheckedProperty, new Binding(nameof(_viewModel.IncludeColor)));
             panel.Children.Add(includeColor);
+            panel.Children.Add(new MultiCameraSetControl(_viewModel.SetViewModel, _tool.InputCameraList));
             var runButton = new Button { Content = "Run", Margin = new Thickness(0, 4, 0, 0) };
             runButton.Click += async (sender, e) =>
             {
