@@ -141,6 +141,9 @@ namespace BraviLio.Studio.View {
             // so it draws over the main line.
             _grid.Children.Add(_lineMain);
             _grid.Children.Add(_lineArrow);
+
+            // A click on either polyline selects the line.
+            MouseLeftButtonDown += LinkLine_MouseLeftButtonDown;
         }
 
         /// <summary>

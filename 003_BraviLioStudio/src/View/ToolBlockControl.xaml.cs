@@ -164,7 +164,6 @@ namespace BraviLio.Studio.View
 
             _selectedTool = tool;
             bool is3D = tool is Tool3D;
-            ResultGrid.Visibility = is3D ? Visibility.Collapsed : Visibility.Visible;
             ViewPortGrid.Visibility = is3D ? Visibility.Visible : Visibility.Collapsed;
             ShowResult(tool);
         }
