@@ -231,6 +231,7 @@ namespace BraviLio.Studio.ViewModel
             ToolList.Add(new(this.MainWindowToolCommand, LanguageManage.GetString("CSharpScriptTool_Name"), "LanguageCsharp", false));
             ToolList.Add(new(this.MainWindowToolCommand, LanguageManage.GetString("TcpServerTool_Name"), "ServerNetwork", false));
             ToolList.Add(new(this.MainWindowToolCommand, LanguageManage.GetString("TcpClientTool_Name"), "DesktopClassic", false));
+            ToolList.Add(new(this.MainWindowToolCommand, LanguageManage.GetString("TcpTool_Name"), "LanConnect", false));
             ToolList.Add(new(this.MainWindowToolCommand, LanguageManage.GetString("ToolBlockTool_Name"), "FileImagePlus", false));
             ToolList.Add(new(this.MainWindowToolCommand, LanguageManage.GetString("StringTemplateTool_Name"), "FormatListGroup", false));
             
@@ -272,6 +273,7 @@ namespace BraviLio.Studio.ViewModel
             tool7.Tools.Add(new(this.MainWindowToolCommand, LanguageManage.GetString("FindCircleTool_Name"), "DiameterVariant", false));
             tool7.Tools.Add(new(this.MainWindowToolCommand, LanguageManage.GetString("FitLineTool_Name"), "BookOffOutline", false));
             tool7.Tools.Add(new(this.MainWindowToolCommand, LanguageManage.GetString("FitCircleTool_Name"), "CircleEditOutline", false));
+            tool7.Tools.Add(new(this.MainWindowToolCommand, LanguageManage.GetString("FitEllipseTool_Name"), "EllipseOutline", false));
 
             //--------------------------------众多Distances & Angles--------------------------------
             ToolBoxViewModel tool5 = new(null, LanguageManage.GetString("MeasurementTool_Name"), "FolderOpenOutline", true);
@@ -386,13 +388,13 @@ namespace BraviLio.Studio.ViewModel
             tool10.Tools.Add(extractToolBox);
             tool10.Tools.Add(itscToolBox3d);
 
-            // 3D folder goes after the nine top-level leaves.
+            // 3D folder goes after the ten top-level leaves.
             ToolList.Add(tool10);
 
             #endregion
 
             // The 2D folder is built last and appended after the 3D folder, so the final ToolList
-            // order is the nine leaves, then 3D, then 2D.
+            // order is the ten leaves, then 3D, then 2D.
             ToolBoxViewModel tool2 = new(null, LanguageManage.GetString("2DTool_Name"), "FolderOpenOutline", true);
             tool2.Tools.Add(new(this.MainWindowToolCommand, LanguageManage.GetString("ImageSourceTool_Name"), "VideoMinus", false));
             tool2.Tools.Add(new(this.MainWindowToolCommand, LanguageManage.GetString("ImageLoadTool_Name"), "FileImagePlusOutline", false));
@@ -401,6 +403,7 @@ namespace BraviLio.Studio.ViewModel
             tool2.Tools.Add(new(this.MainWindowToolCommand, LanguageManage.GetString("CaliperTool_Name"), "Ruler", false));
             tool2.Tools.Add(new(this.MainWindowToolCommand, LanguageManage.GetString("BlobTool_Name"), "LiquidSpot", false));
             tool2.Tools.Add(new(this.MainWindowToolCommand, LanguageManage.GetString("PM2dTool_Name"), "TabSearch", false));
+            tool2.Tools.Add(new(this.MainWindowToolCommand, LanguageManage.GetString("PMAlignTool_Name"), "ImageSearchOutline", false));
             tool2.Tools.Add(new(this.MainWindowToolCommand, LanguageManage.GetString("CalibCheckerboardTool_Name"), "CheckerboardPlus", false));
             tool2.Tools.Add(new(this.MainWindowToolCommand, LanguageManage.GetString("BgBuilderTool_Name"), "FileImagePlus", false));
             tool2.Tools.Add(new(this.MainWindowToolCommand, LanguageManage.GetString("PackageMeasureTool_Name"), "FileImagePlus", false));
@@ -448,6 +451,7 @@ namespace BraviLio.Studio.ViewModel
                 { LanguageManage.GetString("DistancePointCircleTool_Name"), i => DistancePointCircleToolAdd(i) },
                 { LanguageManage.GetString("FitLineTool_Name"), i => FitLineToolAdd(i) },
                 { LanguageManage.GetString("FitCircleTool_Name"), i => FitCircleToolAdd(i) },
+                { LanguageManage.GetString("FitEllipseTool_Name"), i => FitEllipseToolAdd(i) },
                 { LanguageManage.GetString("CreateLineTool_Name"), i => CreateLineToolAdd(i) },
                 { LanguageManage.GetString("CreateLinePerpendicularTool_Name"), i => CreateLinePerpendicularToolAdd(i) },
                 { LanguageManage.GetString("CreateLineParallelTool_Name"), i => CreateLineParallelToolAdd(i) },
@@ -464,6 +468,7 @@ namespace BraviLio.Studio.ViewModel
                 { LanguageManage.GetString("IntersectSegmentCircleTool_Name"), i => IntersetSegmentCircleToolAdd(i) },
                 { LanguageManage.GetString("IntersectSegmentSegmentTool_Name"), i => IntersetSegmentSegmentToolAdd(i) },
                 { LanguageManage.GetString("PM2dTool_Name"), i => PMAlignToolAdd(i) },
+                { LanguageManage.GetString("PMAlignTool_Name"), i => PMAlignToolToolAdd(i) },
                 { LanguageManage.GetString("BlobTool_Name"), i => BlobToolAdd(i) },
                 { LanguageManage.GetString("CalibCheckerboardTool_Name"), i => CalibCheckerboardToolAdd(i) },
                 { LanguageManage.GetString("TcpServerTool_Name"), i => TcpServerToolAdd(i) },
@@ -843,6 +848,14 @@ namespace BraviLio.Studio.ViewModel
             CurrentPageViewModel?.AddTool(new PM2dTool(), i);
         }
 
+        /// <summary>
+        /// The PMAlignTool_Name key leads here (PMAlignToolAdd above adds a PM2dTool).
+        /// </summary>
+        private void PMAlignToolToolAdd(int i)
+        {
+            CurrentPageViewModel?.AddTool(new PMAlignTool(), i);
+        }
+
 
         /// <summary>
         /// Mapped from IntersectSegmentSegmentTool_Name; the method names in this group are used as
@@ -925,6 +938,11 @@ namespace BraviLio.Studio.ViewModel
         private void CreateLineToolAdd(int i)
         {
             CurrentPageViewModel?.AddTool(new CreateLineTool(), i);
+        }
+
+        private void FitEllipseToolAdd(int i)
+        {
+            CurrentPageViewModel?.AddTool(new FitEllipseTool(), i);
         }
 
         private void FitCircleToolAdd(int i)
