@@ -103,7 +103,9 @@ namespace BraviLio.Studio
         {
             InitializeComponent();
 
-            CheckLicense();
+            // A refused licence asks the application to shut down; nothing else is set up then.
+            if (!CheckLicense())
+                return;
 
             // Installed before the first log line, so "Start" and the command-line arguments
             // already reach the Output list.
@@ -171,7 +173,7 @@ namespace BraviLio.Studio
             Global.var.MessageHandler?.RegisterMessage(eMessageID.RenameTabPage, RenameTabPageCallback);
         }
 
-        private void CheckLicense()
+        private bool CheckLicense()
         {
             // Item1 is a status code where any non-zero value sends the user to the licence
             // dialog. Item2 is handed to that dialog.
@@ -185,8 +187,10 @@ namespace BraviLio.Studio
                 if (!licenseWindow.Result)
                 {
                     Application.Current.Shutdown();
+                    return false;
                 }
             }
+            return true;
         }
 
         private void MenuItemCommandHandler(object sender, ExecutedRoutedEventArgs e)
