@@ -71,7 +71,7 @@ namespace BraviLio.Tool.UI.VisualDesigner.UI
                         if (visual.element is BoolLampControl boolLampControl) boolLampControl.Foreground = (component.Element as BoolLampControl)?.Foreground;
                         break;
                     }
-                case PointCloudDisplayControlViewModel _:
+                case PointCloudDisplayControlVisualModel _:
                     {
                         if (visual.element is PointCloudDisplayControl pointCloudDisplayControl)
                         {
