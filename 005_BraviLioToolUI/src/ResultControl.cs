@@ -1,7 +1,7 @@
 /*
  * A WPF control that, when its Tool property is set, replaces its content with the view a
- * DefaultResultControlFactory builds for that tool, and that asks that view to redraw its result
- * image and details whenever DataUpdated changes.
+ * DefaultResultControlFactory builds for that tool (none when it has no view), and that asks
+ * that view to redraw its result image and details whenever DataUpdated changes.
  */
 using System.Windows;
 using System.Windows.Controls;
@@ -35,12 +35,8 @@ namespace BraviLio.Tool.UI
             {
                 var resultcontrolfactory = new DefaultResultControlFactory();
 
-                var result = resultcontrolfactory.GetResultControl(tool);
-                // If the factory has no view for this tool, the old content stays shown.
-                if (result != null)
-                {
-                    control.Content = result;
-                }
+                // A tool the factory has no view for clears the previous tool's view.
+                control.Content = resultcontrolfactory.GetResultControl(tool);
             }
         }
 

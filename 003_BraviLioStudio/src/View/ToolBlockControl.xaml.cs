@@ -7,7 +7,9 @@
  * move, rename, link and add block pins. The tree items' own commands arrive as messages (add
  * pins, delete, remove link, refresh). Run, continuous run and stop go through the page view
  * model; after each run of the block the selected tool's result and the 3D view are refreshed.
- * Double-clicking a nested tool block asks the main window to open it as a tab.
+ * Double-clicking a nested tool block asks the main window to open it as a tab; double-clicking
+ * another tool opens its settings window, and the Inputs or Outputs head the block's own script
+ * (ToolSettings).
  */
 using System;
 using System.Collections.Generic;
@@ -186,12 +188,22 @@ namespace BraviLio.Studio.View
         private void ToolTreeView_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             var item = ToolTreeView.SelectedItem as TreeItem;
-            if (item == null || item.IsChildPin || item.IsPinList)
+            if (item == null || item.IsChildPin)
                 return;
 
-            if (GetTool(item) is ToolBlock toolBlock)
+            // A nested block's row opens its tab; the block's own Inputs and Outputs heads open
+            // its script, any other tool row its settings window.
+            ITool tool = GetTool(item);
+            if (tool is ToolBlock toolBlock && !item.IsPinList)
             {
                 Global.var.MessageHandler?.SendMessage(eMessageID.OpenOrSaveAboutToolBlockTabPage, new Tuple<TreeItem, ToolBlock>(item, toolBlock));
+                e.Handled = true;
+            }
+            else if (tool != null && BraviLio.Tool.UI.View.ToolSettings.ShowWindow(tool, item, Window.GetWindow(this)))
+            {
+                // The settings may have changed the tool's pins.
+                _viewModel.InitLinkableList();
+                RefreshLinkLine();
                 e.Handled = true;
             }
         }
