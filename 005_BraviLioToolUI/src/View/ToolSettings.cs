@@ -1,12 +1,21 @@
 /*
  * The one place that knows which settings control a tool opens in, and the window it opens in:
  * the tool's own control where there is one, the script editor for a script tool and for a tool
- * block's own script. The window is built as SetupHelperWindow.BtnCameraSetting_Click builds the
- * camera's.
+ * block's own script, else the shared ToolSettingsView over the tool's settings view model (the
+ * view model of this assembly whose constructor takes the tool) with its description: the list
+ * behind each index property, and the first commit's sub-control where the view model holds one.
+ * A tool without a settings view model opens no window. The window is built as
+ * SetupHelperWindow.BtnCameraSetting_Click builds the camera's.
  */
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
 using BraviLio.Common.WPF.Core.Theme;
+using BraviLio.Core;
 using BraviLio.Tool.UI.Common;
+using BraviLio.Tool.UI.Components;
 using BraviLio.Tool.UI.ViewModel;
 
 namespace BraviLio.Tool.UI.View
@@ -30,8 +39,105 @@ namespace BraviLio.Tool.UI.View
                     var script = new CSharpScriptControl(scriptTool);
                     script.SetDeleteVisibile(scriptTool.SupportRemoveCode ? Visibility.Visible : Visibility.Collapsed);
                     return script;
-                default: return null;
+                case HandEyeCalibTool handEyeCalibTool: return new HandEyeCalibToolControl(handEyeCalibTool);
+                // Opened from the Tools menu in their own windows.
+                case MultiCamCalibTool: case MultiCamMergeTool: return null;
             }
+
+            var viewModelType = typeof(ToolSettings).Assembly.GetTypes().FirstOrDefault(type => type.Namespace == typeof(TreeItem).Namespace
+                && type.Name.EndsWith("ViewModel") && !type.Name.Contains("Result") && type.GetConstructor(new[] { tool.GetType() }) != null);
+            if (viewModelType == null)
+                return null;
+            var viewModel = Activator.CreateInstance(viewModelType, tool);
+            var view = new ToolSettingsView(tool, viewModel, Lists.GetValueOrDefault(tool.GetType().Name, ""));
+            switch (viewModel)
+            {
+                case CaliperToolViewModel caliper: AddEdgeSettings(view, caliper.SetViewModel, tool); break;
+                case FindLineViewModel findLine: AddEdgeSettings(view, findLine._CaliperToolSetViewModel, tool); break;
+                case FindCircleToolViewModel findCircle: AddEdgeSettings(view, findCircle._CaliperToolSetViewModel, tool); break;
+                case PMAlignToolViewModel pmAlign: AddTraining(view, pmAlign, (PM2dTool)tool); break;
+            }
+            if (tool is Tool3D)
+            {
+                var top = new Viewport3DTopControl();
+                DockPanel.SetDock(top, Dock.Top);
+                view.ResultPanel.Children.Insert(0, top);
+            }
+            return view;
+        }
+
+        /// <summary>
+        /// The view model's list behind each index property, by tool.
+        /// </summary>
+        private static readonly Dictionary<string, string> Lists = new()
+        {
+            [nameof(BlobTool)] = "SegmentationMethodIndex=SegmentationMethodList Shape=RegionShapeList Polar_HardIndex=PolarList Polar_SoftIndex=PolarList "
+                + "Polar_RelativeHardIndex=PolarList Polar_HardDynamicIndex=PolarList Polar_RelativeSoftIndex=PolarList Polar_PixelMappingIndex=PolarList Polar_SubtractImageIndex=PolarList",
+            [nameof(CaliperTool)] = "RegionShapeIndex=RegionShapeList",
+            [nameof(PM2dTool)] = "TrainRegionShapeIndex=RegionShapeList SearchRegionShapeIndex=RegionShapeList",
+            [nameof(DepthImageVolumeCalculatorTool)] = "ROIModeIndex=ROIModeList",
+            [nameof(DepthRenderTool)] = "ColorTypeIndex=ColorTypes RangeModeIndex=RegionModes",
+            [nameof(ImageLoadTool)] = "ColorTypeIndex=ColorTypes RangeModeIndex=RegionModes",
+            [nameof(ImageSourceTool)] = "ColorTypeIndex=ColorTypes RangeModeIndex=RegionModes",
+            [nameof(Extract3dCylinderTool)] = "ExtractMethodTypeIndex=ExtractMethodTypeList",
+            [nameof(Extract3dPlaneTool)] = "ExtractMethodTypeIndex=ExtractMethodTypeList",
+            [nameof(Extract3dSphereTool)] = "ExtractMethodTypeIndex=ExtractMethodTypeList",
+            [nameof(PointCloudDownSampleTool)] = "DownSampleMethodIndex=DownSampleMethodTypeList",
+        };
+
+        /// <summary>
+        /// The caliper edge settings in the first commit's CaliperToolSetControl; what is set there
+        /// goes to the tool's edge model (FindCircleTool keeps no pair width).
+        /// </summary>
+        private static void AddEdgeSettings(ToolSettingsView view, CaliperToolSetViewModel set, dynamic tool)
+        {
+            var control = new CaliperToolSetControl(set);
+            ((Panel)control.Content).Children.Add(ToolSettingsView.CreateFields(set));
+            view.Fields.Children.Add(control);
+            set.PropertyChageAction = (name, value) =>
+            {
+                switch (name)
+                {
+                    case nameof(set.ContrastThreshold): tool.ContrastThreshold = set.ContrastThreshold; break;
+                    case nameof(set.FilterHalfSizePixels): tool.FilterSize = set.FilterHalfSizePixels; break;
+                    case nameof(set.ScoreThreshold): tool.ScoreThreshold = set.ScoreThreshold; break;
+                    case nameof(set.EdgePolarity0): tool.ExpectedEdgeModel.Polarity1 = (int)set.EdgePolarity0; break;
+                    case nameof(set.EdgePolarity1): tool.ExpectedEdgeModel.Polarity2 = (int)set.EdgePolarity1; break;
+                    case nameof(set.IsSingleEdge): tool.ExpectedEdgeModel.SingleEdge = set.IsSingleEdge == EdgeType.SingleEdge; break;
+                    case nameof(set.EdgePairWidth): if (!(tool is FindCircleTool)) tool.EdgePairWidth = set.EdgePairWidth; break;
+                }
+            };
+        }
+
+        /// <summary>
+        /// The training region and anchor (PMAlignTrainControl) drawn over the image into the view
+        /// model; the view model's ButtonClickCommand trains on the tool's input image.
+        /// </summary>
+        private static void AddTraining(ToolSettingsView view, PMAlignToolViewModel pmAlign, PM2dTool tool)
+        {
+            var train = new PMAlignTrainControl();
+            train.Init(pmAlign.TrainOriginX, pmAlign.TrainOriginY, pmAlign.TrainRegionOriginX, pmAlign.TrainRegionOriginY, pmAlign.TrainRegionLengthX, pmAlign.TrainRegionLengthY, 0);
+            train.OrthLine.DataChanged += (name, value) =>
+            {
+                if (name == "X") pmAlign.TrainOriginX = (double)value;
+                else if (name == "Y") pmAlign.TrainOriginY = (double)value;
+            };
+            train.TrainRegionRectangle.DataChanged += (name, value) =>
+            {
+                if (name == "TopLeftX") pmAlign.TrainRegionOriginX = (int)(double)value;
+                else if (name == "TopLeftY") pmAlign.TrainRegionOriginY = (int)(double)value;
+                else if (name == "RectWidth") pmAlign.TrainRegionLengthX = (int)(double)value;
+                else if (name == "RectHeight") pmAlign.TrainRegionLengthY = (int)(double)value;
+            };
+            view.ResultControl._Editor.AddControl(train);
+            view.ResultControl._Editor.AddControl(train.OrthLine);
+            view.ResultControl._Editor.AddControl(train.TrainRegionRectangle);
+            view.CommandBindings.Add(new CommandBinding(pmAlign.ButtonClickCommand, (sender, e) =>
+            {
+                tool.FullTrainingImage = tool.InputImage;
+                var (r, msg, _) = tool.Train();
+                view.SetRunMessage(msg, r ? RunResult.Success : RunResult.Error);
+            }));
         }
 
         /// <summary>
