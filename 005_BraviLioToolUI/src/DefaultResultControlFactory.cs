@@ -14,6 +14,7 @@ namespace BraviLio.Tool.UI
             else if (tool is CreateLineParallelTool createLineParallelTool) return new CreateLineParallelToolResultControl(createLineParallelTool);
             else if (tool is CreateSegmentTool createSegmentTool) return new CreateSegmentToolResultControl(createSegmentTool);
             else if (tool is AngleLineLineTool angleLineLineTool) return new AngleLineLineToolResultControl(angleLineLineTool);
+            else if (tool is AnglePointPointTool anglePointPointTool) return new AnglePointPointToolResultControl(anglePointPointTool);
             else if (tool is BgBuilderTool bgBuilderTool) return new ResetBackgroundToolResultControl(bgBuilderTool);            
             else if (tool is BlobTool blobTool) return new BlobToolResultControl(blobTool);
             else if (tool is CaliperTool caliperTool) return new CaliperToolResultControl(caliperTool);            

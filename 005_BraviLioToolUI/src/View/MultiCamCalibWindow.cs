@@ -1,7 +1,8 @@
 /*
  * Window of the multi-camera calibration tool: the calibration settings, the camera set (the
  * tool's OutputCameraList), buttons to start a calibration, save the current frames (one frame of
- * each camera's channel into InputImages), compute and stop, and the run message. On closing it
+ * each camera's channel into InputImages), compute and stop, the run message and the computed
+ * extrinsic of camera 0 to the ground camera (CameraExtrinsicControl). On closing it
  * closes the cameras of the tool and keeps the tool in the temporary tools folder, where the
  * studio offers to restore it next time.
  */
@@ -52,9 +53,16 @@ namespace BraviLio.Tool.UI.View
             panel.Children.Add(new MultiCameraSetControl(_viewModel.SetViewModel, _tool.OutputCameraList));
             AddButton(panel, "Start", () => _tool.Start());
             AddButton(panel, "SaveFrame", SaveFrame);
-            AddButton(panel, "Compute", () => _message.Text = $"Compute: {_tool.Compute()}");
+            // 计算后显示相机 0 到地面相机的外参
+            var groundExtrinsic = new CameraExtrinsicControl();
+            AddButton(panel, "Compute", () =>
+            {
+                _message.Text = $"Compute: {_tool.Compute()}";
+                groundExtrinsic.SetData(_tool.MultiCameraExtrinsics?.GroundExtrinsic);
+            });
             AddButton(panel, "Stop", () => _tool.Stop());
             panel.Children.Add(_message);
+            panel.Children.Add(groundExtrinsic);
             Content = new ScrollViewer { Content = panel };
 
             Tag = _tool.Identity;
