@@ -11,9 +11,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Input;
 using BraviLio.Common.WPF.Core.Base;
-using BraviLio.Common.WPF.Core.Theme;
 using BraviLio.Core;
-using BraviLio.Tool.UI.Common;
 using BraviLio.Tool.UI.ViewModel;
 
 using static BraviLio.Tool.UI.View.PanelBuilder;
@@ -81,15 +79,8 @@ namespace BraviLio.Tool.UI.View
             switch (e.Parameter as string)
             {
                 case "CameraSetting":
-                    Window propertyWindow = new Window();
-                    propertyWindow.Width = ToolWindowSize.WindowWidth;
-                    propertyWindow.Height = ToolWindowSize.WindowHeight;
-                    propertyWindow.WindowStartupLocation = WindowStartupLocation.CenterScreen;
-                    propertyWindow.Content = new CameraSourceToolControl(_tool.CameraSourceTool);
-                    propertyWindow.Title = LanguageManage.GetString(_tool.CameraSourceTool.GetType().Name + "_Name");
-                    propertyWindow.Tag = _tool.CameraSourceTool.Identity;
-                    propertyWindow.Owner = ParentWindow;
-                    _ = propertyWindow.ShowDialog();
+                    // CameraSourceToolControl in the tool settings window
+                    ToolSettings.ShowWindow(_tool.CameraSourceTool, null, ParentWindow);
                     break;
                 case "Start":
                     if (!_tool.Start())
