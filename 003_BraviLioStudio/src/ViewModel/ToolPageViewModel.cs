@@ -222,6 +222,7 @@ namespace BraviLio.Studio.ViewModel
             {
                 TreeItemlist[i].Index = i - 1;
             }
+            InitToolMoveStatus();
 
             //infrom update tool list
             InitLinkableList();
@@ -346,6 +347,7 @@ namespace BraviLio.Studio.ViewModel
             }
             else
                 TreeItemlist?.Insert((TreeItemlist.Count - 1), item);
+            InitToolMoveStatus();
 
             InitLinkableList();
 
@@ -875,6 +877,7 @@ namespace BraviLio.Studio.ViewModel
                 TreeItemlist?.Add(lastItem);
 
                 TreeItem.InitItemListMoveStatus(lastItem.Childern);
+                InitToolMoveStatus();
 
                 //find all the choosable and enable
                 Task.Factory.StartNew(() =>
@@ -1036,7 +1039,7 @@ namespace BraviLio.Studio.ViewModel
 
         /// <summary>
         /// Renumbers every item as position - 1, giving Inputs -1, each tool its tool index and
-        /// Outputs the tool count.
+        /// Outputs the tool count, and refreshes the tool rows' move flags.
         /// </summary>
         public void ReSortItemList()
         {
@@ -1044,6 +1047,16 @@ namespace BraviLio.Studio.ViewModel
             {
                 TreeItemlist[i].Index = i - 1;
             }
+            InitToolMoveStatus();
+        }
+
+        /// <summary>
+        /// Sets the move flags of the tool rows (between the two heads): the first can't move up,
+        /// the last can't move down.
+        /// </summary>
+        public void InitToolMoveStatus()
+        {
+            TreeItem.InitItemListMoveStatus(TreeItemlist.Skip(1).Take(TreeItemlist.Count - 2).ToList());
         }
 
         /// <summary>
