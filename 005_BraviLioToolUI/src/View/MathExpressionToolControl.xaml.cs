@@ -210,12 +210,24 @@ namespace BraviLio.Tool.UI.View
 
         private void AddInPut(Type type)
         {
+            AddInPut(_tool, _viewModel, type, name =>
+            {
+                InputListView.SelectedIndex = InputListView.Items.Count - 1;
+                InputDeleteBtn.IsEnabled = true;
+            });
+        }
+
+        /// <summary>
+        /// 输入名称后在行与工具上新增该类型的输入；added 得到新输入的名称（StringTemplateTool 的设置也由此新增参数）
+        /// </summary>
+        internal static void AddInPut(FakePropertyTool tool, TreeItem? row, Type type, Action<string> added)
+        {
             var ins = new TreeItem(true, true)
             {
                 PinType = type
             };
 
-            ins.TextName = _viewModel?.GetInputUniqueName("Input");
+            ins.TextName = row?.GetInputUniqueName("Input");
             var window = new AddToolBlockPinWindow(ins.TextName);
 
             window.EditPinNameAction = (name) =>
@@ -226,7 +238,7 @@ namespace BraviLio.Tool.UI.View
                     return;
                 }
 
-                if (_tool.InputPins.Any(pin => pin.Name == name))
+                if (tool.InputPins.Any(pin => pin.Name == name))
                 {
                     MessageBox.Show(LanguageManage.GetString("ToolBlock_ContextMenu_Rename_Pin_ErrorMsg2"));
                     return;
@@ -235,10 +247,9 @@ namespace BraviLio.Tool.UI.View
                 ins.TextName = name;
                 window.Close();
 
-                _viewModel?.AddInPutPropertyCommand?.Execute(ins);
-                _tool.AddInput(ins.TextName ?? "Input", type);
-                InputListView.SelectedIndex = InputListView.Items.Count - 1;
-                InputDeleteBtn.IsEnabled = true;
+                row?.AddInPutPropertyCommand?.Execute(ins);
+                tool.AddInput(ins.TextName ?? "Input", type);
+                added(ins.TextName);
             };
 
             window.ShowDialog();

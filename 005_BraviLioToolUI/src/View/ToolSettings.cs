@@ -7,6 +7,7 @@
  * A tool without a settings view model opens no window. The window is built as
  * SetupHelperWindow.BtnCameraSetting_Click builds the camera's.
  */
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
@@ -40,22 +41,50 @@ namespace BraviLio.Tool.UI.View
                     script.SetDeleteVisibile(scriptTool.SupportRemoveCode ? Visibility.Visible : Visibility.Collapsed);
                     return script;
                 case HandEyeCalibTool handEyeCalibTool: return new HandEyeCalibToolControl(handEyeCalibTool);
-                // Opened from the Tools menu in their own windows.
+                // ShowWindow opens their own windows.
                 case MultiCamCalibTool: case MultiCamMergeTool: return null;
             }
 
             var viewModelType = typeof(ToolSettings).Assembly.GetTypes().FirstOrDefault(type => type.Namespace == typeof(TreeItem).Namespace
                 && type.Name.EndsWith("ViewModel") && !type.Name.Contains("Result") && type.GetConstructor(new[] { tool.GetType() }) != null);
-            if (viewModelType == null)
+            // Without a view model the view shows the tool's own settings.
+            var viewModel = viewModelType != null ? Activator.CreateInstance(viewModelType, tool) : tool is PMAlignTool or PointCloudLoadTool or FitEllipseTool ? tool : null;
+            if (viewModel == null)
                 return null;
-            var viewModel = Activator.CreateInstance(viewModelType, tool);
             var view = new ToolSettingsView(tool, viewModel, Lists.GetValueOrDefault(tool.GetType().Name, ""));
             switch (viewModel)
             {
                 case CaliperToolViewModel caliper: AddEdgeSettings(view, caliper.SetViewModel, tool); break;
                 case FindLineViewModel findLine: AddEdgeSettings(view, findLine._CaliperToolSetViewModel, tool); break;
                 case FindCircleToolViewModel findCircle: AddEdgeSettings(view, findCircle._CaliperToolSetViewModel, tool); break;
-                case PMAlignToolViewModel pmAlign: AddTraining(view, pmAlign, (PM2dTool)tool); break;
+                case PMAlignToolViewModel pmAlign:
+                    var pm2d = (PM2dTool)tool;
+                    AddTraining(view, view.ResultControl._Editor, pmAlign, pmAlign.ButtonClickCommand, () =>
+                    {
+                        pm2d.FullTrainingImage = pm2d.InputImage;
+                        var (r, msg, _) = pm2d.Train();
+                        return (r, msg);
+                    });
+                    break;
+                case PMAlignTool pmAlignTool:
+                    var train = new RoutedCommand();
+                    view.Fields.Children.Add(new Button { Content = "Train", Command = train, Margin = new Thickness(2) });
+                    AddTraining(view, AddImage(view, pmAlignTool, () => pmAlignTool.InputImage), pmAlignTool, train, () =>
+                        pmAlignTool.InputImage == null ? (false, "输入图像为空") : pmAlignTool.CreatePattern(pmAlignTool.InputImage) ? (true, "Train Success") : (false, "Train Failed"));
+                    break;
+                case BlobToolViewModel blob: AddBlobLists(view, blob, (BlobTool)tool); break;
+                case FitLineToolViewModel fitLine: AddPoints(view, fitLine._SetViewModel, points => ((FitLineTool)tool).Points = points); break;
+                case FitCircleToolViewModel fitCircle: AddPoints(view, fitCircle._SetViewModel, points => ((FitCircleTool)tool).Points = points); break;
+                case FitEllipseTool fitEllipse:
+                    var set = new FitLineToolSetViewModel();
+                    foreach (var point in fitEllipse.Points)
+                        set.SetInfoList.Add(new FitLineToolSetInfo { X = point.X, Y = point.Y });
+                    AddPoints(view, set, points => fitEllipse.Points = points);
+                    break;
+                case StringTemplateToolViewModel when item != null: AddParameters(view, (StringTemplateTool)tool, item); break;
+                case ResetBackgroundToolViewModel resetBackground:
+                    view.CommandBindings.Add(new CommandBinding(resetBackground.ButtonClickCommand, (sender, e) => ((BgBuilderTool)tool).ResetBg()));
+                    break;
             }
             if (tool is Tool3D)
             {
@@ -67,7 +96,7 @@ namespace BraviLio.Tool.UI.View
         }
 
         /// <summary>
-        /// The view model's list behind each index property, by tool.
+        /// The view model's list behind each index (or EnumInfo) property, by tool.
         /// </summary>
         private static readonly Dictionary<string, string> Lists = new()
         {
@@ -83,11 +112,14 @@ namespace BraviLio.Tool.UI.View
             [nameof(Extract3dPlaneTool)] = "ExtractMethodTypeIndex=ExtractMethodTypeList",
             [nameof(Extract3dSphereTool)] = "ExtractMethodTypeIndex=ExtractMethodTypeList",
             [nameof(PointCloudDownSampleTool)] = "DownSampleMethodIndex=DownSampleMethodTypeList",
+            [nameof(PointCloudPointRemoveTool)] = "RemoveMethodTypeIndex=RemoveMethodTypeList",
+            [nameof(FitLineTool)] = "DistanceType=DistanceTypeList.Name",
         };
 
         /// <summary>
         /// The caliper edge settings in the first commit's CaliperToolSetControl; what is set there
-        /// goes to the tool's edge model (FindCircleTool keeps no pair width).
+        /// goes to the tool's edge model, the pair width as the pair's two positions (the width is
+        /// also kept where the tool has EdgePairWidth, which its view model reads back).
         /// </summary>
         private static void AddEdgeSettings(ToolSettingsView view, CaliperToolSetViewModel set, dynamic tool)
         {
@@ -104,40 +136,189 @@ namespace BraviLio.Tool.UI.View
                     case nameof(set.EdgePolarity0): tool.ExpectedEdgeModel.Polarity1 = (int)set.EdgePolarity0; break;
                     case nameof(set.EdgePolarity1): tool.ExpectedEdgeModel.Polarity2 = (int)set.EdgePolarity1; break;
                     case nameof(set.IsSingleEdge): tool.ExpectedEdgeModel.SingleEdge = set.IsSingleEdge == EdgeType.SingleEdge; break;
-                    case nameof(set.EdgePairWidth): if (!(tool is FindCircleTool)) tool.EdgePairWidth = set.EdgePairWidth; break;
+                    case nameof(set.EdgePairWidth):
+                        // 边缘对以中心对称：Position2 - Position1 为期望宽度
+                        tool.ExpectedEdgeModel.Position1 = -set.EdgePairWidth / 2;
+                        tool.ExpectedEdgeModel.Position2 = set.EdgePairWidth + tool.ExpectedEdgeModel.Position1;
+                        if (!(tool is FindCircleTool)) tool.EdgePairWidth = set.EdgePairWidth;
+                        break;
                 }
             };
         }
 
         /// <summary>
-        /// The training region and anchor (PMAlignTrainControl) drawn over the image into the view
-        /// model; the view model's ButtonClickCommand trains on the tool's input image.
+        /// The training region and anchor (PMAlignTrainControl) drawn over the image into the
+        /// target's Train* settings (PM2dTool's view model, or PMAlignTool itself); the command
+        /// trains on the tool's input image.
         /// </summary>
-        private static void AddTraining(ToolSettingsView view, PMAlignToolViewModel pmAlign, PM2dTool tool)
+        private static void AddTraining(ToolSettingsView view, GraphicsEditor editor, object target, RoutedCommand command, Func<(bool, string)> trainOnInput)
         {
+            double Get(string name) => Convert.ToDouble(target.GetType().GetProperty(name).GetValue(target));
+            void Set(string name, object value)
+            {
+                var property = target.GetType().GetProperty(name);
+                property.SetValue(target, property.PropertyType == typeof(int) ? (int)(double)value : value);
+            }
+
             var train = new PMAlignTrainControl();
-            train.Init(pmAlign.TrainOriginX, pmAlign.TrainOriginY, pmAlign.TrainRegionOriginX, pmAlign.TrainRegionOriginY, pmAlign.TrainRegionLengthX, pmAlign.TrainRegionLengthY, 0);
+            train.Init(Get("TrainOriginX"), Get("TrainOriginY"), Get("TrainRegionOriginX"), Get("TrainRegionOriginY"), Get("TrainRegionLengthX"), Get("TrainRegionLengthY"), 0);
             train.OrthLine.DataChanged += (name, value) =>
             {
-                if (name == "X") pmAlign.TrainOriginX = (double)value;
-                else if (name == "Y") pmAlign.TrainOriginY = (double)value;
+                if (name == "X") Set("TrainOriginX", value);
+                else if (name == "Y") Set("TrainOriginY", value);
             };
             train.TrainRegionRectangle.DataChanged += (name, value) =>
             {
-                if (name == "TopLeftX") pmAlign.TrainRegionOriginX = (int)(double)value;
-                else if (name == "TopLeftY") pmAlign.TrainRegionOriginY = (int)(double)value;
-                else if (name == "RectWidth") pmAlign.TrainRegionLengthX = (int)(double)value;
-                else if (name == "RectHeight") pmAlign.TrainRegionLengthY = (int)(double)value;
+                if (name == "TopLeftX") Set("TrainRegionOriginX", value);
+                else if (name == "TopLeftY") Set("TrainRegionOriginY", value);
+                else if (name == "RectWidth") Set("TrainRegionLengthX", value);
+                else if (name == "RectHeight") Set("TrainRegionLengthY", value);
             };
-            view.ResultControl._Editor.AddControl(train);
-            view.ResultControl._Editor.AddControl(train.OrthLine);
-            view.ResultControl._Editor.AddControl(train.TrainRegionRectangle);
-            view.CommandBindings.Add(new CommandBinding(pmAlign.ButtonClickCommand, (sender, e) =>
+            editor.AddControl(train);
+            editor.AddControl(train.OrthLine);
+            editor.AddControl(train.TrainRegionRectangle);
+            view.CommandBindings.Add(new CommandBinding(command, (sender, e) =>
             {
-                tool.FullTrainingImage = tool.InputImage;
-                var (r, msg, _) = tool.Train();
+                var (r, msg) = trainOnInput();
                 view.SetRunMessage(msg, r ? RunResult.Success : RunResult.Error);
             }));
+        }
+
+        /// <summary>
+        /// For a tool the result factory has no control for: the image with an editor over it, in
+        /// the view's result panel.
+        /// </summary>
+        private static GraphicsEditor AddImage(ToolSettingsView view, ITool tool, Func<VisionImage> image)
+        {
+            var control = new ImageControl(tool, image);
+            view.ResultPanel.Children.Add(control);
+            return control._Editor;
+        }
+
+        private class ImageControl : ToolResultControl
+        {
+            private readonly Func<VisionImage> _image;
+
+            public ImageControl(ITool tool, Func<VisionImage> image) : base(tool)
+            {
+                _image = image;
+                ShowImage(null, null);
+            }
+
+            public override void UpdateResultImage() => MainImage.Source = EditorImage(_image());
+
+            public override void UpdateResultInfo()
+            {
+            }
+        }
+
+        /// <summary>
+        /// A list the tool's run reads, edited in a table: Add hands on the index chosen among the
+        /// choices (no choices: no choice box), Delete the selected row's index; edited gets the
+        /// index of a changed row.
+        /// </summary>
+        private static void AddList(ToolSettingsView view, string caption, IEnumerable rows, IEnumerable choices, Action<int> add, Action<int> delete, Action<int> edited, params string[] columns)
+        {
+            var table = ToolSettingsView.CreateTable(rows, edited, columns);
+            var choice = new ComboBox { ItemsSource = choices, SelectedIndex = 0, Width = 150 };
+            var addButton = new Button { Content = "Add", Margin = new Thickness(2, 0, 0, 0) };
+            addButton.Click += (sender, e) => add(choice.SelectedIndex);
+            var deleteButton = new Button { Content = "Delete", Margin = new Thickness(2, 0, 0, 0) };
+            deleteButton.Click += (sender, e) =>
+            {
+                if (table.SelectedIndex >= 0)
+                    delete(table.SelectedIndex);
+            };
+            var bar = new StackPanel { Orientation = Orientation.Horizontal, Margin = new Thickness(2) };
+            if (choices != null)
+                bar.Children.Add(choice);
+            bar.Children.Add(addButton);
+            bar.Children.Add(deleteButton);
+            view.Fields.Children.Add(new TextBlock { Text = Application.Current?.TryFindResource(caption) as string ?? caption, Margin = new Thickness(2, 8, 2, 0) });
+            view.Fields.Children.Add(bar);
+            view.Fields.Children.Add(table);
+        }
+
+        /// <summary>
+        /// Blob: the measures (with their filters) and the morphology steps the run computes, and
+        /// the input image taken as the subtract mode's reference.
+        /// </summary>
+        private static void AddBlobLists(ToolSettingsView view, BlobToolViewModel blob, BlobTool tool)
+        {
+            var measures = blob._MSetViewModel;
+            void RemoveFilter(int id)
+            {
+                int at = tool.Filterkeys.IndexOf(id);
+                if (at < 0) return;
+                tool.Filterkeys.RemoveAt(at);
+                tool.Filtervalues.RemoveAt(at);
+            }
+            measures.PropertyChageAction = (name, value) =>
+            {
+                if (name == "Add") tool.Outputs.Add((int)value);
+                else if (name == "Delete")
+                {
+                    int id = measures.SetInfoList[(int)value].ID;
+                    tool.Outputs.Remove(id);
+                    RemoveFilter(id);
+                }
+                else if (name == "SetFilter" && value is MeasurementSetInfo info)
+                {
+                    RemoveFilter(info.ID);
+                    if (info.TypeIndex == 1)
+                    {
+                        tool.Filterkeys.Add(info.ID);
+                        tool.Filtervalues.Add(new Size2f(info.MinValue, info.MaxValue));
+                    }
+                }
+            };
+            AddList(view, "Measurements", measures.SetInfoList, BraviLio.Common.WPF.Utility.Measurements, measures.Add, measures.Delete, measures.SetFilter,
+                nameof(MeasurementSetInfo.Name), nameof(MeasurementSetInfo.TypeIndex), nameof(MeasurementSetInfo.MinValue), nameof(MeasurementSetInfo.MaxValue));
+            AddList(view, "Morphology", blob.MorphologySelectList, blob.MorphologyList, index =>
+            {
+                blob.AddMorphology(index);
+                tool.Morphs.Add(index);
+            }, index =>
+            {
+                tool.Morphs.RemoveAt(index);
+                blob.Delete(index);
+            }, null, nameof(MorphologySelectInfo.Name));
+
+            var standardImage = new Button { Content = nameof(blob.StandardImage), Margin = new Thickness(2) };
+            standardImage.Click += (sender, e) => blob.StandardImage = tool.InputImage;
+            view.Fields.Children.Add(standardImage);
+        }
+
+        /// <summary>
+        /// The points a fit tool fits, written to the tool on each change.
+        /// </summary>
+        private static void AddPoints(ToolSettingsView view, FitLineToolSetViewModel set, Action<List<Point2d>> write)
+        {
+            AddList(view, "Points", set.SetInfoList, null, index =>
+            {
+                set.Add();
+                write(set.Points);
+            }, index =>
+            {
+                set.Delete(index);
+                write(set.Points);
+            }, index => write(set.Points), nameof(FitLineToolSetInfo.X), nameof(FitLineToolSetInfo.Y));
+        }
+
+        /// <summary>
+        /// The template's parameters: each is an input pin of the chosen type on the tool and on
+        /// its row, added and deleted as MathExpressionToolControl adds and deletes its inputs;
+        /// the run formats the template with them in order.
+        /// </summary>
+        private static void AddParameters(ToolSettingsView view, StringTemplateTool tool, TreeItem item)
+        {
+            AddList(view, "Parameters", item.InputPins, item.SystemTypes.Select(type => type.Description).ToList(),
+                index => MathExpressionToolControl.AddInPut(tool, item, item.SystemTypes[index].Type, tool.Parameters.Add), index =>
+            {
+                var result = MessageBox.Show(LanguageManage.GetString("StringTemplate_Delete_Message"), LanguageManage.GetString("StringTemplate_Delete_Title"), MessageBoxButton.YesNoCancel);
+                if (result.Equals(MessageBoxResult.Yes))
+                    item.DeleteCommand?.Execute(item.InputPins[index]);
+            }, null, nameof(TreeItem.TextName));
         }
 
         /// <summary>
@@ -145,6 +326,19 @@ namespace BraviLio.Tool.UI.View
         /// </summary>
         public static bool ShowWindow(ITool tool, TreeItem item, Window owner)
         {
+            // The multi-camera tools' own windows, on the block's tool.
+            Window window = tool switch { MultiCamCalibTool calib => new MultiCamCalibWindow(calib), MultiCamMergeTool merge => new MultiCamMergeWindow(merge), _ => null };
+            if (window != null)
+            {
+                window.Width = ToolWindowSize.WindowWidth;
+                window.Height = ToolWindowSize.WindowHeight;
+                window.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+                window.Title = LanguageManage.GetString(tool.GetType().Name + "_Name");
+                window.Owner = owner;
+                _ = window.ShowDialog();
+                return true;
+            }
+
             var control = CreateControl(tool, item);
             if (control == null)
                 return false;

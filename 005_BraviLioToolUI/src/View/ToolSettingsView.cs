@@ -2,9 +2,11 @@
  * The settings view shared by the tools whose settings view model has no view of its own
  * (ToolSettings picks the view model and its description). On the left one row per setting the
  * view model exposes as a public read-write property: a check box for bool, a combo box for an
- * enum, a combo box fed from the view model's list for an index property the description names,
- * a text box otherwise; then one button per command. A caption is the language dictionaries'
- * string for the property name where that key exists, else the name. On the right the tool's
+ * enum, a combo box fed from the view model's list for a property the description names, a text
+ * box otherwise; then one button per command. Visibility members are the view's own state and get
+ * no row; over a tool itself (no view model), only the settings its own class declares. A caption
+ * is the language dictionaries' string for the property name where that key exists, else the
+ * name. Lists the tool's run reads are edited in tables (CreateTable). On the right the tool's
  * result control (DefaultResultControlFactory), placed as ImageConvertToolControl places its own.
  * Values go through the view model's setters to the tool; after a run the view model reads the
  * tool again.
@@ -12,6 +14,7 @@
 using System;
 using System.Collections;
 using System.Linq;
+using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -68,6 +71,8 @@ namespace BraviLio.Tool.UI.View
             var panel = new StackPanel();
             foreach (var property in viewModel.GetType().GetProperties())
             {
+                if (viewModel is ITool && property.DeclaringType != viewModel.GetType())
+                    continue;
                 var type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
                 var binding = new Binding(property.Name) { Source = viewModel };
                 var caption = Application.Current?.TryFindResource(property.Name) as string ?? property.Name;
@@ -78,7 +83,7 @@ namespace BraviLio.Tool.UI.View
                     panel.Children.Add(button);
                     continue;
                 }
-                if (property.SetMethod?.IsPublic != true)
+                if (property.SetMethod?.IsPublic != true || type == typeof(Visibility))
                     continue;
 
                 Control field;
@@ -87,7 +92,7 @@ namespace BraviLio.Tool.UI.View
                 else if (type.IsEnum)
                     field = Bind(new ComboBox { ItemsSource = Enum.GetValues(type).Cast<object>().Distinct().ToList() }, Selector.SelectedItemProperty, binding);
                 else if (listOf.TryGetValue(property.Name, out var list))
-                    field = Bind(new ComboBox { ItemsSource = (IEnumerable)(viewModel.GetType().GetField(list)?.GetValue(viewModel) ?? viewModel.GetType().GetProperty(list)?.GetValue(viewModel)) }, Selector.SelectedIndexProperty, binding);
+                    field = ListField(viewModel, property, list, binding);
                 else if (type.IsPrimitive || type == typeof(string))
                     field = Bind(new TextBox(), TextBox.TextProperty, binding);
                 else
@@ -101,6 +106,42 @@ namespace BraviLio.Tool.UI.View
                 panel.Children.Add(row);
             }
             return panel;
+        }
+
+        /// <summary>
+        /// A combo box over the view model's list ("List", or "List.Member" to show that member of
+        /// each item): an int property is the selected index; any other takes the selected item,
+        /// found again by its ID, because the view model builds its list anew on Update.
+        /// </summary>
+        private static Control ListField(object viewModel, PropertyInfo property, string list, Binding binding)
+        {
+            var parts = list.Split('.');
+            var combo = new ComboBox { ItemsSource = (IEnumerable)(viewModel.GetType().GetField(parts[0])?.GetValue(viewModel) ?? viewModel.GetType().GetProperty(parts[0])?.GetValue(viewModel)) };
+            combo.DisplayMemberPath = parts.ElementAtOrDefault(1);
+            if (property.PropertyType == typeof(int))
+                return Bind(combo, Selector.SelectedIndexProperty, binding);
+            combo.SelectedValuePath = "ID";
+            combo.SetBinding(Selector.SelectedValueProperty, new Binding(property.Name + ".ID") { Source = viewModel, Mode = BindingMode.OneWay });
+            combo.SelectionChanged += (sender, e) =>
+            {
+                if (combo.SelectedItem != null)
+                    property.SetValue(viewModel, combo.SelectedItem);
+            };
+            return combo;
+        }
+
+        /// <summary>
+        /// A table of the rows, one column per named member; without edited, or for "ID" and
+        /// "Name", read-only. edited gets the index of a row whose cell was changed.
+        /// </summary>
+        public static DataGrid CreateTable(IEnumerable rows, Action<int> edited, params string[] columns)
+        {
+            var table = new DataGrid { ItemsSource = rows, AutoGenerateColumns = false, CanUserAddRows = false, MaxHeight = 200 };
+            foreach (var column in columns)
+                table.Columns.Add(new DataGridTextColumn { Header = column, Binding = new Binding(column) { NotifyOnSourceUpdated = true }, IsReadOnly = edited == null || column is "ID" or "Name" });
+            table.AddHandler(Binding.SourceUpdatedEvent, new EventHandler<DataTransferEventArgs>((sender, e) =>
+                edited?.Invoke(table.Items.IndexOf((e.TargetObject as FrameworkElement)?.DataContext))));
+            return table;
         }
 
         private static Control Bind(Control field, DependencyProperty property, Binding binding)
