@@ -7,6 +7,7 @@ using BraviLio.Core;
 using BraviLio.App;
 using BraviLio.Internal;
 using BraviLio.Camera;
+using BraviLio.Serialization;
 
 
 
@@ -118,10 +119,20 @@ namespace BraviLio.Tool
         {
         }
 
+        /// <summary>
+        /// 未连接标定参数时，取 CalibFileFullPath（多相机标定工具保存的文件）中的外参
+        /// </summary>
+        private void LoadCalibFile()
+        {
+            if (MultiCameraExtrinsics == null && !string.IsNullOrEmpty(CalibFileFullPath))
+                MultiCameraExtrinsics = (BasaltSerializer.LoadObjectFromFile(CalibFileFullPath) as MultiCamCalibTool)?.MultiCameraExtrinsics;
+        }
+
 
         protected override ToolRunStatus InternalRun()
         {
             ToolRunStatus toolRunStatus = new ToolRunStatus();
+            LoadCalibFile();
             if (MultiCameraExtrinsics == null)
             {
                 toolRunStatus.Message = "输入标定参数为空";
@@ -236,6 +247,7 @@ namespace BraviLio.Tool
         protected override async Task<ToolRunStatus> InternalRunAsync(CancellationToken cancellationToken = default(CancellationToken))
         {
             ToolRunStatus toolRunStatus = new ToolRunStatus();
+            LoadCalibFile();
             if (MultiCameraExtrinsics == null)
             {
                 toolRunStatus.Message = "输入标定参数为空";

@@ -356,4 +356,24 @@ public class MultiCamMergeToolTests
         block.Dispose();  // closes the cameras in its list
         cams[1].closeCamera();
     }
+
+    [Fact]
+    public void MergeToolReadsItsExtrinsicsFromTheCalibrationToolFile()
+    {
+        var cams = Enumerable.Range(0, 2).Select(_ => new CameraSourceTool()).ToList();
+        foreach (var cam in cams) cam.Run();  // opens the device
+        var calib = new MultiCamCalibTool { MultiCameraExtrinsics = new MultiCamExtrinsics() };
+        calib.MultiCameraExtrinsics.CamExtrinsics.Add(new ExtrinsicWithID { CameraID = cams[0].OutputImageDepth!.GetCameraID(), ExtrinsicData = new Extrinsic() });
+        var path = Path.Combine(Directory.CreateTempSubdirectory("calib").FullName, "MultiCamCalibTool.temp");
+        BraviLio.Serialization.BasaltSerializer.SaveObjectToFile(calib, path);  // as the calibration window keeps it
+
+        var tool = new MultiCamMergeTool { CalibFileFullPath = path, PixelLength = new Size2d(5, 5), ImageSize = new Size2d(40, 30) };
+        tool.InputCameraList = cams.Select(c => new CameraChannelInfo("", BraviLio.Camera.En_DEVICE_COMPONENT.Depth) { CameraTool = c }).ToList();
+        var block = new ToolBlock("Block");
+        block.AddTool(tool);
+        block.Run();
+        Assert.Equal(RunResult.Success, tool.RunStatus.Result);
+        Assert.Equal(1000, (ushort)System.Runtime.InteropServices.Marshal.ReadInt16(tool.OutputDepthImage.Data() + 15 * tool.OutputDepthImage.Step() + 20 * 2));
+        block.Dispose();  // closes the cameras in its list
+    }
 }
