@@ -1,15 +1,19 @@
 /*
  * Window of the multi-camera merge tool: the merge settings, the camera set (the tool's
- * InputCameraList, whose cameras the tool runs), a button that runs the tool, and the run
- * message. On closing it closes the cameras of the tool and keeps the tool in the temporary
- * tools folder, where the studio offers to restore it next time.
+ * InputCameraList, whose cameras the tool runs), the calibration file (a saved multi-camera
+ * calibration tool, read when no extrinsics are linked), a button that runs the tool, the run
+ * message and the merged depth image (ImageConvertor.adjustDepth, as the camera depth preview
+ * renders depth). On closing it closes the cameras of the tool and keeps the tool in the
+ * temporary tools folder, where the studio offers to restore it next time.
  */
 using System;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
+using BraviLio.App;
 using BraviLio.Common.WPF;
+using BraviLio.Common.WPF.Core;
 using BraviLio.Serialization;
 using BraviLio.Tool.UI.ViewModel;
 
@@ -22,6 +26,7 @@ namespace BraviLio.Tool.UI.View
         private readonly MultiCamMergeTool _tool;
         private readonly MultiCamMergeToolViewModel _viewModel;
         private readonly TextBlock _message = new TextBlock();
+        private readonly Image _depthImage = new Image { Height = 300 };
 
         public MultiCamMergeWindow() : this(new MultiCamMergeTool())
         {
@@ -52,9 +57,11 @@ namespace BraviLio.Tool.UI.View
             {
                 await _tool.RunAsync();
                 _message.Text = $"{_tool.RunStatus.Result} {_tool.RunStatus.Message}";
+                _depthImage.Source = _tool.OutputDepthImage == null ? null : ImageConvertor.adjustDepth(_tool.OutputDepthImage).ToBitmapSource();
             };
             panel.Children.Add(runButton);
             panel.Children.Add(_message);
+            panel.Children.Add(_depthImage);
             Content = new ScrollViewer { Content = panel };
 
             Tag = _tool.Identity;

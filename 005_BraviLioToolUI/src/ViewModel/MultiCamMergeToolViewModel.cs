@@ -31,6 +31,7 @@ namespace BraviLio.Tool.UI.ViewModel
             RotationDegree = this.Tool.RotationDegree;
             BlurKernelSize = this.Tool.BlurKernelSize;
             IncludeColor = this.Tool.IncludeColor;
+            CalibFilePath = this.Tool.CalibFileFullPath;
         }
 
         public string NewCamId
@@ -148,6 +149,7 @@ namespace BraviLio.Tool.UI.ViewModel
             set
             {
                 SetProperty(value);
+                this.Tool.CalibFileFullPath = value;
             }
         }
 
