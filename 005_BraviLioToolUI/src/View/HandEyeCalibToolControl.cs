@@ -96,11 +96,18 @@ namespace BraviLio.Tool.UI.View
                         break;
                     }
                     _tool.InputImage = _tool.CameraSourceTool.OutputImageColor;
-                    var (groupIndex, savedImage) = _tool.SaveFrame();
-                    if (groupIndex < 0)
-                        SetRunMessage("Save frame failed", RunResult.Failure);
-                    else
-                        ((HandEyeCalibToolResultInfoViewModel)_resultInfoControl.DataContext).AddImg(groupIndex, savedImage);
+                    try
+                    {
+                        var (groupIndex, savedImage) = _tool.SaveFrame();
+                        if (groupIndex < 0)
+                            SetRunMessage("Save frame failed", RunResult.Failure);
+                        else
+                            ((HandEyeCalibToolResultInfoViewModel)_resultInfoControl.DataContext).AddImg(groupIndex, savedImage);
+                    }
+                    catch (VisionException ex)
+                    {
+                        SetRunMessage($"Save frame failed: {ex.Msg} code: {ex.Status}", RunResult.Failure);
+                    }
                     _resultInfoControl.ReNew();
                     break;
             }

@@ -16,6 +16,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using BraviLio.Camera;
 using BraviLio.Common.WPF;
+using BraviLio.Core;
 using BraviLio.Serialization;
 using BraviLio.Tool.UI.ViewModel;
 
@@ -82,7 +83,14 @@ namespace BraviLio.Tool.UI.View
                 En_DEVICE_COMPONENT.IR_Right => camera.CameraTool.OutputImageIRRight,
                 _ => camera.CameraTool.OutputImageColor,
             }).ToList();
-            _message.Text = $"SaveFrame: {_tool.SaveFrame()}";
+            try
+            {
+                _message.Text = $"SaveFrame: {_tool.SaveFrame()}";
+            }
+            catch (VisionException ex)
+            {
+                _message.Text = $"SaveFrame: {ex.Msg} code: {ex.Status}";
+            }
         }
 
         private void MultiCamCalibWindow_Closed(object sender, EventArgs e)
