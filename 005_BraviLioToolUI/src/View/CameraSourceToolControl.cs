@@ -36,6 +36,7 @@ namespace BraviLio.Tool.UI.View
             _viewModel.ColorModel = new CameraComponentPreviewViewModel(tool) { CompID = En_DEVICE_COMPONENT.COMPONENT_COLOR };
             _viewModel.IRLeftModel = new CameraComponentPreviewViewModel(tool) { CompID = En_DEVICE_COMPONENT.COMPONENT_IR_LEFT };
             _viewModel.IRRightModel = new CameraComponentPreviewViewModel(tool) { CompID = En_DEVICE_COMPONENT.COMPONENT_IR_RIGHT };
+            _viewModel.RGB_Depth_Model = new CameraComponentPreviewViewModel(tool) { CompID = En_DEVICE_COMPONENT.Custom_RGB_Depth };
 
             DepthPreviewer = new CameraComponentPreviewControl { ViewModel = _viewModel.DepthModel };
             ColorPreviewer = new CameraComponentPreviewControl { ViewModel = _viewModel.ColorModel };

@@ -10,7 +10,7 @@ namespace BraviLio.Tool.UI.View
         public StreamingComponentPanelControl(BaseCameraComponentPanelViewModel model) : base(model)
         {
             InitializeComponent();
-            RootPanel = MainStackPanel;
+            RootPanel = FeaturesStackPanel;
         }
     }
 }
