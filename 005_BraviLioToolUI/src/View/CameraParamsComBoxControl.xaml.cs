@@ -29,6 +29,7 @@ namespace BraviLio.Tool.UI.View
             ComBox.ItemsSource = _viewModel?.ComBoxList;
             ComBox.DisplayMemberPath = "ShowValue";
             ComBox.SelectedValuePath = "RealValue";
+            ComBox.SetBinding(System.Windows.Controls.Primitives.Selector.SelectedIndexProperty, nameof(_viewModel.Index));
           
         }
         public CameraParamsComBoxControl()

@@ -105,6 +105,7 @@ namespace BraviLio.Tool.UI.View
                     else//设置失败，恢复原先状态
                     {
                         model.FeatureInfo.Curvalue = lastVal;
+                        model.IgnoreValueChanged = true;
                         model.Value = lastVal;
                     }
                 }

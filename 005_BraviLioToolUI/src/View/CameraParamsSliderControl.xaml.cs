@@ -32,6 +32,7 @@ namespace BraviLio.Tool.UI.View
                         sliderValue.TickFrequency = 0.1;
                     }
 
+                    txtName.Text = _viewModel.FeatureInfo.Name;
                     RangeRule.Min = _viewModel.FeatureInfo.Min;
                     RangeRule.Max = _viewModel.FeatureInfo.Max;
                 }
