@@ -63,6 +63,7 @@ namespace BraviLio.Tool.UI.View
                 DockPanel.SetDock(top, Dock.Top);
                 view.ResultPanel.Children.Insert(0, top);
             }
+            JoinDisplay(view, viewModel, tool);
             return view;
         }
 
@@ -168,5 +169,96 @@ namespace BraviLio.Tool.UI.View
             _ = propertyWindow.ShowDialog();
             return true;
         }
+
+        /// <summary>
+        /// Joins the view model's display toggles (a bool ShowX reported through PropertyChageAction)
+        /// to the result drawing by one rule: a drawing component (a DragControl field of the result
+        /// control) with a bool property of the toggle's name takes the value; else the part the name
+        /// names is shown or hidden: a component, or a field or property of one, whose name without
+        /// "_", "Input" and "Control" is the name without "Show" (ShowLineA: LineControlA). ShowParts
+        /// gives the name to look for where the toggle's own name finds nothing. A Create* tool's line
+        /// style goes below the settings (AddLineStyle).
+        /// </summary>
+        private static void JoinDisplay(ToolSettingsView view, object viewModel, ITool tool)
+        {
+            var result = view.ResultControl;
+            if (result != null && viewModel is BraviLio.Common.WPF.Core.ObservableObjectAction toggles)
+            {
+                var components = result.GetType().GetFields().Where(field => typeof(DragControl).IsAssignableFrom(field.FieldType))
+                    .Select(field => (field.Name, Control: (DragControl)field.GetValue(result))).Where(component => component.Control != null).ToList();
+                toggles.PropertyChageAction += (name, value) =>
+                {
+                    if (value is not bool show || !name.StartsWith("Show", StringComparison.OrdinalIgnoreCase))
+                        return;
+                    var target = ShowParts.GetValueOrDefault(name, name);
+                    foreach (var (_, control) in components)
+                    {
+                        var property = control.GetType().GetProperty(target);
+                        if (property?.PropertyType == typeof(bool) && property.CanWrite)
+                        {
+                            property.SetValue(control, show);
+                            return;
+                        }
+                    }
+                    static string Bare(string member) => member.Replace("_", "").Replace("Input", "").Replace("Control", "");
+                    var partName = Bare(target.StartsWith("Show", StringComparison.OrdinalIgnoreCase) ? target.Substring(4) : target);
+                    bool Names(string member) => string.Equals(Bare(member), partName, StringComparison.OrdinalIgnoreCase);
+                    const System.Reflection.BindingFlags members = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+                    var part = components.Where(component => Names(component.Name)).Select(component => (object)component.Control)
+                        .Concat(components.SelectMany(component => component.Control.GetType().GetFields(members).Where(field => Names(field.Name)).Select(field => field.GetValue(component.Control))))
+                        .Concat(components.SelectMany(component => component.Control.GetType().GetProperties(members)
+                            .Where(property => Names(property.Name) && property.GetIndexParameters().Length == 0).Select(property => property.GetValue(component.Control))))
+                        .OfType<UIElement>().FirstOrDefault();
+                    if (part != null)
+                        part.Visibility = show ? Visibility.Visible : Visibility.Hidden;
+                };
+            }
+            if (viewModel.GetType().GetField("_outputStyleViewModel")?.GetValue(viewModel) is OutputStyleViewModel style)
+                AddLineStyle(view, style, tool);
+        }
+
+        /// <summary>
+        /// The line style of a Create* tool's output (colour, thickness, dash) below the settings;
+        /// what is set there goes to the tool's LineBrush, LineThickness and LineStyle, which the
+        /// result control hands to its drawing, and the drawing is made again. The dash is written
+        /// as the numbers apart by spaces, as in the style list, so that the view model finds it
+        /// there again.
+        /// </summary>
+        private static void AddLineStyle(ToolSettingsView view, OutputStyleViewModel style, dynamic tool)
+        {
+            var fields = ToolSettingsView.CreateFields(style, "LineBrushIndex=ColorList LineStyleIndex=LineStyleList");
+            foreach (var colors in fields.Children.OfType<DockPanel>().SelectMany(row => row.Children.OfType<ComboBox>()).Where(combo => combo.ItemsSource == style.ColorList))
+                colors.DisplayMemberPath = nameof(ColorInfo.Key);
+            view.Fields.Children.Add(fields);
+            style.PropertyChageAction += (name, value) =>
+            {
+                switch (name)
+                {
+                    case nameof(style.LineBrush): tool.LineBrush = value.ToString(); break;
+                    case nameof(style.LineThickness): tool.LineThickness = (int)value; break;
+                    case nameof(style.LineStyle): tool.LineStyle = string.Join(" ", (System.Windows.Media.DoubleCollection)value); break;
+                    default: return;
+                }
+                view.ResultControl?.UpdateResultInfo();
+            };
+        }
+
+        /// <summary>
+        /// The member a display toggle means where its own name names none (see JoinDisplay): a
+        /// component's bool property or a part.
+        /// </summary>
+        private static readonly Dictionary<string, string> ShowParts = new()
+        {
+            ["ShowDistance"] = "ShowArrow",
+            ["ShowConnection"] = "ShowArrow",
+            ["ShowIntersectionPoint"] = "ShowIntersectPoint",
+            ["ShowEdgesFond"] = "Show",
+            ["ShowRegion"] = "InputRectangle",
+            ["ShowSearchRegion"] = "InputRectangle",
+            ["ShoWRegion"] = "SearchRegionRectangle",
+            ["ShowExpectedLineSegment"] = "_segmentControl",
+            // FindLineResultControl sets the result line's Visibility after each run.
+            ["ShowBestFitLineSegment"] = "ShowLine",
+        };
     }
 }
