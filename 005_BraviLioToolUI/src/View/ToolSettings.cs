@@ -420,10 +420,7 @@ namespace BraviLio.Tool.UI.View
         /// </summary>
         private static void AddLineStyle(ToolSettingsView view, OutputStyleViewModel style, dynamic tool)
         {
-            var fields = ToolSettingsView.CreateFields(style, "LineBrushIndex=ColorList LineStyleIndex=LineStyleList");
-            foreach (var colors in fields.Children.OfType<DockPanel>().SelectMany(row => row.Children.OfType<ComboBox>()).Where(combo => combo.ItemsSource == style.ColorList))
-                colors.DisplayMemberPath = nameof(ColorInfo.Key);
-            view.Fields.Children.Add(fields);
+            view.Fields.Children.Add(ToolSettingsView.CreateFields(style, "LineBrushIndex=ColorList.Key LineStyleIndex=LineStyleList"));
             style.PropertyChageAction += (name, value) =>
             {
                 switch (name)
