@@ -3,13 +3,17 @@
  * the tool's own control where there is one, the script editor for a script tool and for a tool
  * block's own script, else the shared ToolSettingsView over the tool's settings view model (the
  * view model of this assembly whose constructor takes the tool) with its description: the list
- * behind each index property, and the first commit's sub-control where the view model holds one.
- * A tool without a settings view model opens no window. The window is built as
- * SetupHelperWindow.BtnCameraSetting_Click builds the camera's.
+ * behind each index property, and the first commit's sub-control where the view model holds one;
+ * the lists a run reads in tables, and the display toggles joined to the result drawing.
+ * PMAlignTool, PointCloudLoadTool and FitEllipseTool, which have no view model, show their own
+ * settings; the multi-camera tools open their own windows; any other tool without a settings
+ * view model opens no window. The window is built as SetupHelperWindow.BtnCameraSetting_Click
+ * builds the camera's.
  */
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -92,7 +96,9 @@ namespace BraviLio.Tool.UI.View
                 DockPanel.SetDock(top, Dock.Top);
                 view.ResultPanel.Children.Insert(0, top);
             }
-            JoinDisplay(view, viewModel, tool);
+            JoinDisplay(view, viewModel);
+            if (viewModel.GetType().GetField("_outputStyleViewModel")?.GetValue(viewModel) is OutputStyleViewModel style)
+                AddLineStyle(view, style, tool);
             return view;
         }
 
@@ -327,38 +333,27 @@ namespace BraviLio.Tool.UI.View
         /// </summary>
         public static bool ShowWindow(ITool tool, TreeItem item, Window owner)
         {
-            // The multi-camera tools' own windows, on the block's tool.
-            Window window = tool switch { MultiCamCalibTool calib => new MultiCamCalibWindow(calib), MultiCamMergeTool merge => new MultiCamMergeWindow(merge), _ => null };
-            if (window != null)
+            // The multi-camera tools open their own windows, on the block's tool.
+            Window propertyWindow = tool switch { MultiCamCalibTool calib => new MultiCamCalibWindow(calib), MultiCamMergeTool merge => new MultiCamMergeWindow(merge), _ => null };
+            if (propertyWindow == null)
             {
-                window.Width = ToolWindowSize.WindowWidth;
-                window.Height = ToolWindowSize.WindowHeight;
-                window.WindowStartupLocation = WindowStartupLocation.CenterOwner;
-                window.Title = LanguageManage.GetString(tool.GetType().Name + "_Name");
-                window.Owner = owner;
-                _ = window.ShowDialog();
-                return true;
+                var control = CreateControl(tool, item);
+                if (control == null)
+                    return false;
+                propertyWindow = new Window { Content = control };
+                // The editor hands its text to the script only on Build; closing keeps the edits too.
+                if (control is CSharpScriptControl script)
+                    propertyWindow.Closing += (sender, e) => script.UpdateCode();
             }
-
-            var control = CreateControl(tool, item);
-            if (control == null)
-                return false;
-
-            Window propertyWindow = new Window();
             propertyWindow.Width = ToolWindowSize.WindowWidth;
             propertyWindow.Height = ToolWindowSize.WindowHeight;
             propertyWindow.WindowStartupLocation = WindowStartupLocation.CenterScreen;
 
-            propertyWindow.Content = control;
             // The toolbox names the block ToolBlockTool.
             propertyWindow.Title = LanguageManage.GetString((tool is ToolBlock ? "ToolBlockTool" : tool.GetType().Name) + "_Name");
             propertyWindow.Tag = tool.Identity;
 
             propertyWindow.Owner = owner;
-
-            // The editor hands its text to the script only on Build; closing keeps the edits too.
-            if (control is CSharpScriptControl script)
-                propertyWindow.Closing += (sender, e) => script.UpdateCode();
 
             _ = propertyWindow.ShowDialog();
             return true;
@@ -370,10 +365,9 @@ namespace BraviLio.Tool.UI.View
         /// control) with a bool property of the toggle's name takes the value; else the part the name
         /// names is shown or hidden: a component, or a field or property of one, whose name without
         /// "_", "Input" and "Control" is the name without "Show" (ShowLineA: LineControlA). ShowParts
-        /// gives the name to look for where the toggle's own name finds nothing. A Create* tool's line
-        /// style goes below the settings (AddLineStyle).
+        /// gives the name to look for where the toggle's own name finds nothing.
         /// </summary>
-        private static void JoinDisplay(ToolSettingsView view, object viewModel, ITool tool)
+        private static void JoinDisplay(ToolSettingsView view, object viewModel)
         {
             var result = view.ResultControl;
             if (result != null && viewModel is BraviLio.Common.WPF.Core.ObservableObjectAction toggles)
@@ -397,7 +391,7 @@ namespace BraviLio.Tool.UI.View
                     static string Bare(string member) => member.Replace("_", "").Replace("Input", "").Replace("Control", "");
                     var partName = Bare(target.StartsWith("Show", StringComparison.OrdinalIgnoreCase) ? target.Substring(4) : target);
                     bool Names(string member) => string.Equals(Bare(member), partName, StringComparison.OrdinalIgnoreCase);
-                    const System.Reflection.BindingFlags members = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+                    const BindingFlags members = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
                     var part = components.Where(component => Names(component.Name)).Select(component => (object)component.Control)
                         .Concat(components.SelectMany(component => component.Control.GetType().GetFields(members).Where(field => Names(field.Name)).Select(field => field.GetValue(component.Control))))
                         .Concat(components.SelectMany(component => component.Control.GetType().GetProperties(members)
@@ -407,8 +401,6 @@ namespace BraviLio.Tool.UI.View
                         part.Visibility = show ? Visibility.Visible : Visibility.Hidden;
                 };
             }
-            if (viewModel.GetType().GetField("_outputStyleViewModel")?.GetValue(viewModel) is OutputStyleViewModel style)
-                AddLineStyle(view, style, tool);
         }
 
         /// <summary>
