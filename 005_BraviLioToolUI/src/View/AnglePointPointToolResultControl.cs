@@ -35,6 +35,7 @@ namespace BraviLio.Tool.UI.View
         public override void UpdateResultInfo()
         {
             _anglePointPointControl.Init(Tool.StartPoint.X, Tool.StartPoint.Y, Tool.EndPoint.X, Tool.EndPoint.Y);
+            _anglePointPointControl.UpdateResult(Tool.Angle);
             _infoViewModel.Angle = Tool.Angle;
         }
     }
