@@ -17,6 +17,7 @@ namespace BraviLio.Tool.UI.View
             set
             {
                 _viewModel = value;
+                TxtSectionName.Text = _viewModel?.FeatureInfo?.Name;
                 if (this.DataContext == null)
                 {
                     this.DataContext = _viewModel;
