@@ -21,6 +21,8 @@ namespace BraviLio.Tool
 
         [NonSerialized]
         public MultiCamExtrinsics _multiCameraExtrinsics;
+        [NonSerialized]
+        private string _extrinsicsFile;
         [PinType(PinType.Input)]
         public MultiCamExtrinsics MultiCameraExtrinsics
         {
@@ -30,6 +32,7 @@ namespace BraviLio.Tool
                 if (value != null)
                 {
                     _multiCameraExtrinsics = _alg.Extrinsics = value;
+                    _extrinsicsFile = null;
                 }
             }
         }
@@ -120,12 +123,17 @@ namespace BraviLio.Tool
         }
 
         /// <summary>
-        /// 未连接标定参数时，取 CalibFileFullPath（多相机标定工具保存的文件）中的外参
+        /// 未连接标定参数时，取 CalibFileFullPath（多相机标定工具保存的文件）中的外参；该路径改变后重新读取
         /// </summary>
         private void LoadCalibFile()
         {
-            if (MultiCameraExtrinsics == null && !string.IsNullOrEmpty(CalibFileFullPath))
-                MultiCameraExtrinsics = (BasaltSerializer.LoadObjectFromFile(CalibFileFullPath) as MultiCamCalibTool)?.MultiCameraExtrinsics;
+            if (string.IsNullOrEmpty(CalibFileFullPath) || (MultiCameraExtrinsics != null && (_extrinsicsFile == null || _extrinsicsFile == CalibFileFullPath)))
+                return;
+            var extrinsics = (BasaltSerializer.LoadObjectFromFile(CalibFileFullPath) as MultiCamCalibTool)?.MultiCameraExtrinsics;
+            if (extrinsics == null)
+                return;
+            MultiCameraExtrinsics = extrinsics;
+            _extrinsicsFile = CalibFileFullPath;
         }
 
 

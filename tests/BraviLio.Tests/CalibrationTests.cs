@@ -374,6 +374,12 @@ public class MultiCamMergeToolTests
         block.Run();
         Assert.Equal(RunResult.Success, tool.RunStatus.Result);
         Assert.Equal(1000, (ushort)System.Runtime.InteropServices.Marshal.ReadInt16(tool.OutputDepthImage.Data() + 15 * tool.OutputDepthImage.Step() + 20 * 2));
+
+        calib.MultiCameraExtrinsics.CamExtrinsics[0].ExtrinsicData.Data[11] = 200;  // another file: the camera 200 mm further
+        tool.CalibFileFullPath = Path.ChangeExtension(path, ".2.temp");
+        BraviLio.Serialization.BasaltSerializer.SaveObjectToFile(calib, tool.CalibFileFullPath);
+        block.Run();
+        Assert.Equal(1200, (ushort)System.Runtime.InteropServices.Marshal.ReadInt16(tool.OutputDepthImage.Data() + 15 * tool.OutputDepthImage.Step() + 20 * 2));
         block.Dispose();  // closes the cameras in its list
     }
 }
