@@ -129,10 +129,7 @@ namespace BraviLio.Tool
         {
             if (string.IsNullOrEmpty(CalibFileFullPath) || (MultiCameraExtrinsics != null && (_extrinsicsFile == null || _extrinsicsFile == CalibFileFullPath)))
                 return;
-            var extrinsics = (BasaltSerializer.LoadObjectFromFile(CalibFileFullPath) as MultiCamCalibTool)?.MultiCameraExtrinsics;
-            if (extrinsics == null)
-                return;
-            MultiCameraExtrinsics = extrinsics;
+            MultiCameraExtrinsics = (BasaltSerializer.LoadObjectFromFile(CalibFileFullPath) as MultiCamCalibTool)?.MultiCameraExtrinsics;
             _extrinsicsFile = CalibFileFullPath;
         }
 
