@@ -18,7 +18,7 @@ namespace BraviLio.App
 {
     /// <summary>
     /// Holds the native handle plus a reusable int vector for reading Morphs. Both are created in
-    /// the constructor, and only the handle is released in Dispose(bool).
+    /// the constructor, and both are released in Dispose(bool).
     /// </summary>
     public class Blob : IDisposable
     {
@@ -630,7 +630,7 @@ namespace BraviLio.App
             {
                 // Each assignment builds a fresh VectorOfInt32 from the list before handing its
                 // raw pointer to native code.
-                VectorOfInt32 vec = new VectorOfInt32(value);
+                using VectorOfInt32 vec = new VectorOfInt32(value);
                 NativeMethods.BlobAnalysis_setMorphs(_ptr, vec.RawPtr);
             }
         }
@@ -770,6 +770,7 @@ namespace BraviLio.App
             if (!disposedValue)
             {
                 NativeMethods.BlobAnalysis_delete(_ptr);
+                _morphsVec.Dispose();
                 disposedValue = true;
             }
         }
