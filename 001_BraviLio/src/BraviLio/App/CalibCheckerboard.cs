@@ -317,6 +317,8 @@ namespace BraviLio.App
                 VisionImageFrame imgFrame1 = new VisionImageFrame();
                 NativeMethods.CalibCheckerboard_calibrationCamera(_ptr,
                     src, len, ref eps, ref err, dsts);
+                if (err.errorCode != 0)
+                    throw new VisionException(err);
                 List<VisionImage> outPutImgs = new List<VisionImage>();
                 for (int i = 0; i < len; i++)
                 {
@@ -332,6 +334,8 @@ namespace BraviLio.App
             {
                 NativeMethods.CalibCheckerboard_calibrationCamera(_ptr,
                     src, len, ref eps, ref err, null);
+                if (err.errorCode != 0)
+                    throw new VisionException(err);
 
                 return null;
             }
@@ -354,7 +358,9 @@ namespace BraviLio.App
             if (err.errorCode != 0)
                 throw new VisionException(err);
 
-            return new VisionImage(ptr, true);
+            VisionImage returnObj = new VisionImage(ptr, true);
+            NativeMethods.image_delete(ptr);
+            return returnObj;
         }
 
         public void Calibration(VisionImage SrcImg, VisionImage Calib,
