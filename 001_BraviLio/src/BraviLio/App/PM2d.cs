@@ -159,6 +159,11 @@ namespace BraviLio.App
 			// Copies count native structs into the managed array before each one is converted to
 			// PM2dResult.
 			NativeMethods.pm2d_copy_result(ptr, result, count, ref error);
+			if (error.errorCode != 0)
+			{
+				NativeMethods.pm2d_delete_results(ptr);
+				throw new VisionException(error);
+			}
 			var list = new List<PM2dResult>();
 			foreach (var pm in result)
 			{
