@@ -106,8 +106,10 @@ namespace BraviLio.App
             }
 
 
-            // The returned image wraps the handle that the native run wrote into returnObj.
+            // The returned image is a copy of the one the native run wrote into returnObj, which is
+            // then deleted.
             VisionImage VisionImage1 = new VisionImage(returnObj, true);
+            NativeMethods.image_delete(returnObj);
 
             List<float> scoreFloat = new List<float>(scoreData.ToArray());
             List<float> gaussianFloat = new List<float>(gaussianData.ToArray());
@@ -123,6 +125,8 @@ namespace BraviLio.App
             if (!disposedValue)
             {
                 NativeMethods.CaliperTool_delete(_ptr);
+                if (disposing)
+                    results?.Dispose();
                 disposedValue = true;
             }
         }
