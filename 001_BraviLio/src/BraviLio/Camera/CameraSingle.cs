@@ -202,8 +202,11 @@ namespace BraviLio.Camera
         {
             return await Task<int>.Run(() =>
             {
-                int result = NativeMethods.startCapture(_devicePtr);
-                return result;
+                lock (locker)
+                {
+                    int result = NativeMethods.startCapture(_devicePtr);
+                    return result;
+                }
             });
         }
 
@@ -338,7 +341,7 @@ namespace BraviLio.Camera
         private void SetAllFeaturesByLocal(List<List<FeatureInfo>> localFeatures)
         {
 
-            for (int i = 0, len = AllFeatureList.Count; i < len; i++)
+            for (int i = 0, len = Math.Min(AllFeatureList.Count, localFeatures.Count); i < len; i++)
             {
                 List<FeatureInfo> localCompFeatures = localFeatures[i];
                 if (localCompFeatures.Count > 0)
