@@ -99,6 +99,7 @@ namespace BraviLio.Core
 
         public void CopyFrom(AEC_ROI_Data src)
         {
+            Enable = src.Enable;
             X = src.X;
             Y = src.Y;
             W = src.W;
