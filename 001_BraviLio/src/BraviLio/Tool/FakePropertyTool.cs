@@ -1,4 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
+using System.Text;
 using BraviLio.Core;
 
 namespace BraviLio.Tool
@@ -44,6 +45,43 @@ namespace BraviLio.Tool
                 return o;
             }
             return null;
+        }
+
+        /// <summary>
+        /// The type as the generated script source writes it, e.g.
+        /// System.Collections.Generic.List&lt;System.Int32&gt; for a List&lt;int&gt; pin.
+        /// </summary>
+        protected static string GetCSharpTypeName(Type type)
+        {
+            if (type.IsArray)
+                return GetCSharpTypeName(type.GetElementType()!) + "[" + new string(',', type.GetArrayRank() - 1) + "]";
+            if (!type.IsGenericType)
+                return (type.FullName ?? type.Name).Replace('+', '.');
+            var args = type.GetGenericArguments();
+            var parts = (type.GetGenericTypeDefinition().FullName ?? type.Name).Split('+');
+            var sb = new StringBuilder();
+            int argIndex = 0;
+            for (int p = 0; p < parts.Length; ++p)
+            {
+                if (p > 0) sb.Append('.');
+                var part = parts[p];
+                int tick = part.IndexOf('`');
+                if (tick < 0)
+                {
+                    sb.Append(part);
+                    continue;
+                }
+                sb.Append(part, 0, tick);
+                int count = int.Parse(part.Substring(tick + 1));
+                sb.Append('<');
+                for (int k = 0; k < count && argIndex < args.Length; ++k)
+                {
+                    if (k > 0) sb.Append(", ");
+                    sb.Append(GetCSharpTypeName(args[argIndex++]));
+                }
+                sb.Append('>');
+            }
+            return sb.ToString();
         }
 
         public bool AddFakeProperty(string name, Type type)

@@ -100,10 +100,10 @@ namespace EvrinexUserScript
                         sb.Append(", ");
                         sbIn.Append(", ");
                     }
-                    sb.Append(type.ToString());
+                    sb.Append(GetCSharpTypeName(type));
                     sb.Append(' ');
                     sb.Append(pin.Path);
-                    sbIn.Append($"({type.ToString()})_hostToolBlock.GetValueForFakeProperty(\"{pin.Path}\")");
+                    sbIn.Append($"({GetCSharpTypeName(type)})_hostToolBlock.GetValueForFakeProperty(\"{pin.Path}\")");
                 }
             }
             bool bHaveInput = InputPins.Count > 0;
@@ -123,10 +123,10 @@ namespace EvrinexUserScript
 
                     sb.Append("out ");
 
-                    sb.Append(type.ToString());
+                    sb.Append(GetCSharpTypeName(type));
                     sb.Append(' ');
                     sb.Append(pin.Path);
-                    sbOut.Append($"            {type.ToString()} {pin.Path};");
+                    sbOut.Append($"            {GetCSharpTypeName(type)} {pin.Path};");
                     sbOut.Append('\n');
                     sbIn.Append($"out {pin.Path}");
                     sbSetOut.Append($"            _hostToolBlock.SetValueForFakeProperty(\"{pin.Path}\", {pin.Path});");
