@@ -11,7 +11,7 @@ namespace Evrinex.MathEval.Functions
         public List<FunctionDef> GetInfo()
         {
             var funcDefs = new List<FunctionDef>();
-            funcDefs.Add(new FunctionDef("bitxor", new[] { typeof(decimal), typeof(decimal) }, typeof(bool), 2));
+            funcDefs.Add(new FunctionDef("bitxor", new[] { typeof(decimal), typeof(decimal) }, typeof(int), 2));
             return funcDefs;
         }
         //--------------------------------------------------------------------------------
