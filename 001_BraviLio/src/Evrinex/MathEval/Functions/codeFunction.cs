@@ -27,7 +27,7 @@ namespace Evrinex.MathEval.Functions
         //--------------------------------------------------------------------------------
         public object Execute(Dictionary<string, object> args, ExpressionContext dc)
         {
-            return (decimal)Convert.ToChar(Afe_Common.ToString(args["1"], dc.WorkingCulture));
+            return (decimal)Afe_Common.ToString(args["1"], dc.WorkingCulture)[0];
         }
     }
 }
