@@ -39,7 +39,7 @@ namespace Evrinex.MathEval.Functions
         {
             if (n < 0) return 0;
             if (n < 2) return 1;
-            return n * Fact(n-1);
+            return checked(n * Fact(n-1));
         }
     }
 }
