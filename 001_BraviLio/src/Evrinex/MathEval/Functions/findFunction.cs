@@ -46,20 +46,24 @@ namespace Evrinex.MathEval.Functions
 
             CultureInfo culture = Thread.CurrentThread.CurrentCulture;
             Thread.CurrentThread.CurrentCulture = dc.WorkingCulture;
-
-            if (args.Count == 2)
+            try
             {
-                result = Afe_Common.ToString(args["2"], dc.WorkingCulture)
-                    .IndexOf(Afe_Common.ToString(args["1"], dc.WorkingCulture));
+                if (args.Count == 2)
+                {
+                    result = Afe_Common.ToString(args["2"], dc.WorkingCulture)
+                        .IndexOf(Afe_Common.ToString(args["1"], dc.WorkingCulture));
+                }
+                else
+                {
+                    result = Afe_Common.ToString(args["2"], dc.WorkingCulture)
+                        .IndexOf(Afe_Common.ToString(args["1"], dc.WorkingCulture), 
+                                                    decimal.ToInt32(Afe_Common.ToDecimal(args["3"], dc.WorkingCulture))-1);
+                }
             }
-            else
+            finally
             {
-                result = Afe_Common.ToString(args["2"], dc.WorkingCulture)
-                    .IndexOf(Afe_Common.ToString(args["1"], dc.WorkingCulture), 
-                                                decimal.ToInt32(Afe_Common.ToDecimal(args["3"], dc.WorkingCulture))-1);
+                Thread.CurrentThread.CurrentCulture = culture;
             }
-
-            Thread.CurrentThread.CurrentCulture = culture;
 
             return result;
         }
