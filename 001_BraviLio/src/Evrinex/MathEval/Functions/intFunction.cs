@@ -27,7 +27,7 @@ namespace Evrinex.MathEval.Functions
         //--------------------------------------------------------------------------------
         public object Execute(Dictionary<string, object> args, ExpressionContext dc)
         {
-            return Convert.ToInt32(Afe_Common.ToDecimal(args["1"], dc.WorkingCulture));
+            return Convert.ToInt32(Math.Truncate(Afe_Common.ToDecimal(args["1"], dc.WorkingCulture)));
         }
     }
 }
