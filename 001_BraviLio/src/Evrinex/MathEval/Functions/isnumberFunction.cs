@@ -25,7 +25,7 @@ namespace Evrinex.MathEval.Functions
         //--------------------------------------------------------------------------------
         public object Execute(Dictionary<string, object> args, ExpressionContext dc)
         {
-            Regex regex = new Regex(@"^-?\d*(\.\d+)?$");
+            Regex regex = new Regex(@"^-?(\d+(\.\d+)?|\.\d+)$");
             return regex.IsMatch(Afe_Common.ToString(args["1"], dc.WorkingCulture));
         }
     }
