@@ -48,7 +48,12 @@ namespace Evrinex.MathEval.Functions
                 return stringValue;
 
             if (!string.IsNullOrEmpty(padString))
-                return stringValue.PadLeft(length, char.Parse(padString));
+            {
+                var padding = string.Empty;
+                while (padding.Length < length - stringValue.Length)
+                    padding += padString;
+                return padding.Substring(0, System.Math.Max(0, length - stringValue.Length)) + stringValue;
+            }
             else
                 return string.Empty;
         }
