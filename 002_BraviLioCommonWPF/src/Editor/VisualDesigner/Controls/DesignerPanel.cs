@@ -23,7 +23,8 @@ public class DesignerPanel : Panel
 				child.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
 
 		}
-		return constraint;
+		return new Size(double.IsInfinity(constraint.Width) ? 0 : constraint.Width,
+			double.IsInfinity(constraint.Height) ? 0 : constraint.Height);
 	}
 
 	protected override Size ArrangeOverride(Size arrangeBounds)
