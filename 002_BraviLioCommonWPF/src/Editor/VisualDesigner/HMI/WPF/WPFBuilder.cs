@@ -159,9 +159,9 @@ public abstract class WPFBuilder : IHMIBuilder
     protected virtual void GetAddAndLayoutChild(FrameworkElement el, out AddVisualChildElement add, out LayoutVisualChildElement layout)
     {
         var elType = el.GetType();
-        // Exact type match, so Page subclasses get no delegates; a Page's children go onto the
+        // Page and its subclasses get the delegates; a Page's children go onto the
         // VisionControl's Canvas, not into the Page.
-        if (elType == typeof(Page))
+        if (typeof(Page).IsAssignableFrom(elType))
         {
             add = VisionControl_AddVisualChild;
             layout = VisionControl_LayoutVisualChild;
@@ -247,7 +247,7 @@ public abstract class WPFBuilder : IHMIBuilder
         }
 
         var mode = System.Windows.Data.BindingMode.Default;
-        // Only OneTime and OneWay are set; TwoWay, OneWayToSource and any other value keep
+        // OneTime, OneWay, TwoWay and OneWayToSource are mapped; any other value keeps
         // BindingMode.Default, which lets the target property's metadata decide.
         switch (binding.Mode)
         {
@@ -258,8 +258,10 @@ public abstract class WPFBuilder : IHMIBuilder
                 mode = System.Windows.Data.BindingMode.OneWay;
                 break;
             case PropertyBindingMode.TwoWay:
+                mode = System.Windows.Data.BindingMode.TwoWay;
                 break;
             case PropertyBindingMode.OneWayToSource:
+                mode = System.Windows.Data.BindingMode.OneWayToSource;
                 break;
         }
 
