@@ -145,6 +145,8 @@ namespace BraviLio.Common.WPF.Editor.VisualDesigner.ObjectModel
 
 		internal void RemoveChildInternal(VisualObject child)
 		{
+			if (child.VisualHost != null)
+				child.DetachVisualHost();
 			child.Parent = null;
 			this.children?.Remove(child);
 		}
