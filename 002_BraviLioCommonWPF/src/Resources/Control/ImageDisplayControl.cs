@@ -1,6 +1,6 @@
 /*
  * Control that exposes a VisionImage through the Source dependency property. Its look comes
- * entirely from a style keyed on its type, and the overrides here only call the base.
+ * entirely from a style keyed on its type; OnApplyTemplate points the template root's DataContext at the control.
  */
 using System.Windows;
 using System.Windows.Controls;
@@ -22,14 +22,15 @@ namespace BraviLio.Common.WPF.Resources.Control
         public ImageDisplayControl()
         {
             DefaultStyleKey = typeof(ImageDisplayControl);
-            // With DataContext set to itself, bindings without an explicit source resolve against
-            // this control, including Source, which defaults to null.
-            DataContext = this;
+            // The control keeps its inherited DataContext so bindings on Source resolve against the
+            // parent's view model; the template root gets this control as its DataContext instead.
         }
 
         public override void OnApplyTemplate()
         {
             base.OnApplyTemplate();
+            if (VisualChildrenCount > 0 && GetVisualChild(0) is FrameworkElement root)
+                root.DataContext = this;
         }
 
         protected override void OnRender(System.Windows.Media.DrawingContext drawingContext)
