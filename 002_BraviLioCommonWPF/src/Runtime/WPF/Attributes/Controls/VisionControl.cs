@@ -91,6 +91,7 @@ namespace BraviLio.Common.WPF.Runtime.WPF.Attributes.Controls
                     // RoutedEventArgs), such as RoutedEventHandler or a handler whose argument
                     // type derives from RoutedEventArgs; otherwise CreateDelegate throws.
                     var del = Delegate.CreateDelegate(type, handler, method);
+                    eventInfo.RemoveEventHandler(handler.TargetObject, del);
                     eventInfo.AddEventHandler(handler.TargetObject, del);
                 }
             }
