@@ -228,8 +228,8 @@ namespace BraviLio.Studio
                             {
                                 if (enumerable == null)
                                 {
-                                    model.Path = model.TextName;
-                                    TransformTreeItemTextName(model, model.TextName, proper.PropertyType, "null");
+                                    model.Path = proper.Name;
+                                    TransformTreeItemTextName(model, proper.Name, proper.PropertyType, "null");
                                 }
 
                             }
