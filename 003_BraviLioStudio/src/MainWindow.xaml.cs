@@ -63,7 +63,7 @@ namespace BraviLio.Studio
         private Window AddProjectWindow;
 
         /// <summary>
-        /// Replaced on every CreateAddProjectWindow call. AddProjectWindow_Closed reads the chosen
+        /// Replaced whenever CreateAddProjectWindow builds a new window. AddProjectWindow_Closed reads the chosen
         /// FullPath and Name from it.
         /// </summary>
         private AddProjectViewModel _AddProjectViewModel;
@@ -367,11 +367,11 @@ namespace BraviLio.Studio
 
         private void CreateAddProjectWindow()
         {
-            // A new view model is made on every call. The window itself is built only when none
-            // exists and is shown modeless, so the result is handled in its Closed event.
-            _AddProjectViewModel = new AddProjectViewModel();
+            // The view model and the window are built only when no window exists. The window is
+            // shown modeless, so the result is handled in its Closed event.
             if (AddProjectWindow == null)
             {
+                _AddProjectViewModel = new AddProjectViewModel();
                 AddProjectWindow = new Window();
                 AddProjectWindow.Width = AddProjectWindowSize.WindowWidth;
                 AddProjectWindow.Height = AddProjectWindowSize.WindowHeight;
@@ -669,7 +669,7 @@ namespace BraviLio.Studio
                             MainWindowViewModel.LogList.Clear();
                         }
 
-                        MainWindowViewModel.LogList.Add(new LogViewModel() { Info = log, TimeStr = DateTime.Now.ToString("yyyy/MM/dd hh:mm:ss") });
+                        MainWindowViewModel.LogList.Add(new LogViewModel() { Info = log, TimeStr = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss") });
 
                         // Failures while scrolling to the newest line are swallowed, so they never
                         // reach the code that logged.
