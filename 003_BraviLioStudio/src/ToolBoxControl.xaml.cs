@@ -55,8 +55,8 @@ namespace BraviLio.Studio
         /// </summary>
         private void TreeView_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
-            // A right press is left alone so that no drag starts from it.
-            if (e.MouseDevice.RightButton == MouseButtonState.Pressed)
+            // Only a left or middle press is handled, so that no drag starts from any other button.
+            if (e.ChangedButton != MouseButton.Left && e.ChangedButton != MouseButton.Middle)
                 return;
 
             FrameworkElement element = e.OriginalSource as FrameworkElement;
