@@ -35,8 +35,6 @@ namespace BraviLio.Studio
 
         private void TreeViewItemControl_Unloaded(object sender, RoutedEventArgs e)
         {
-            DataObject data = new DataObject();
-            DragDrop.DoDragDrop(this, data, DragDropEffects.Move);
             this.Loaded -= TreeViewItemControl_Loaded;
         }
 
