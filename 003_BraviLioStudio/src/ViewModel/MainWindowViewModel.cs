@@ -1235,7 +1235,7 @@ namespace BraviLio.Studio.ViewModel
             // FileName stays an empty string, which OpenProject treats as "no path chosen".
             OpenFileDialog openFileDialog = new OpenFileDialog();
             openFileDialog.Title = "打开文件";
-            openFileDialog.InitialDirectory = @"C:\%userprofile%\Documents";
+            openFileDialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
             openFileDialog.RestoreDirectory = false;
             // Only project files with the .visionproj extension are offered.
             openFileDialog.Filter = "Vision++工程文件| *.visionproj";
