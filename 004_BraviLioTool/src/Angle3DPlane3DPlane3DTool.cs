@@ -12,8 +12,8 @@ public class Angle3dPlane3dPlane3dTool : Tool3D
 {
     public Angle3dPlane3dPlane3dTool() : base(null)
     {
-        InputPins.Add(new ToolPin("PlaneA", nameof(PlaneB)));
-        InputPins.Add(new ToolPin("PlaneB", nameof(PlaneA)));
+        InputPins.Add(new ToolPin("PlaneA", nameof(PlaneA)));
+        InputPins.Add(new ToolPin("PlaneB", nameof(PlaneB)));
 
         OutputPins.Add(new ToolPin("Angle", nameof(Angle)));
 
