@@ -65,7 +65,7 @@ namespace EvrinexUserScript
                 var type = GetTypeForFakeProperty(pin.Path);
                 if (type is not null)
                 {
-                    if (i != 0)
+                    if (methodParamDeclare.Length > 0)
                     {
                         methodParamDeclare.Append(", ");
                         methodParamCall.Append(", ");
@@ -78,8 +78,6 @@ namespace EvrinexUserScript
                 }
             }
 
-            var hasInputParam = InputPins.Count > 0;
-
             designManifest = new();
             returnManifest = new();
             for (int i = 0; i < OutputPins.Count; ++i)
@@ -88,7 +86,7 @@ namespace EvrinexUserScript
                 var type = GetTypeForFakeProperty(pin.Path);
                 if (type is not null)
                 {
-                    if (hasInputParam || i != 0)
+                    if (methodParamDeclare.Length > 0)
                     {
                         methodParamDeclare.Append(", ");
                         methodParamCall.Append(", ");
