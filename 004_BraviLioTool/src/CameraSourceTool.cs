@@ -185,7 +185,7 @@ namespace BraviLio.Tool
             if (IsConfigDataDirty)
             {
                 CameraContext.Configure(ref ConfigureInfo);
-                IsConfigDataDirty = false;
+                IsConfigDataDirty = CameraContext.CurrentState != EnCameraState.Configed;
                 if (CameraContext.CurrentState != EnCameraState.Configed)
                 {
                     Log.LogShow("配置相机失败!");
@@ -324,7 +324,7 @@ namespace BraviLio.Tool
             if (IsConfigDataDirty)
             {
                 CameraContext.Configure(ref ConfigureInfo);
-                IsConfigDataDirty = false;
+                IsConfigDataDirty = CameraContext.CurrentState != EnCameraState.Configed;
                 if (CameraContext.CurrentState != EnCameraState.Configed)
                 {
                     Log.LogShow(ConfigureInfo.CameraSource + " 配置失败!");
