@@ -55,6 +55,7 @@ namespace BraviLio.Tool
             InputPins.Add(new ToolPin("Point", "Point"));
             InputPins.Add(new ToolPin("Line", "Line"));
             OutputPins.Add(new ToolPin("Distance", "Distance"));
+            OutputPins.Add(new ToolPin("PointOnLine", "PointOnLine"));
             PointOnLine = new Point2d();
             Point = new Point2d(10,60);
             Line = new Line2d(new Point2d(10,10), 45);
