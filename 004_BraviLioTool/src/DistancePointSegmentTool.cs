@@ -84,7 +84,7 @@ namespace BraviLio.Tool
 
             (double distance, Point2d PointOnSeg) = DistanceGeometry.DistancePointSegment(Point, seg);
 
-            Distance = (float)distance;
+            Distance = distance;
             PointOnSegment = PointOnSeg;
 
             status.Message = "";
