@@ -144,7 +144,7 @@ namespace BraviLio.Tool
                         OutputImage = ImageConvertor.ResizeImage(OutputImage, ResizeScaleX, ResizeScaleY);
                     }
                 }
-                else
+                else if (converMode == En_ConvertMode.INVALID)
                 {
                     if (En_ImageResizeMode.Size == _ImageResizeMode)
                     {
