@@ -46,6 +46,7 @@ namespace BraviLio.Tool
 
             IntersectionPoint = new Point2d();
             NumPoints = 0;
+            IsIntersected = false;
 
             if (InputImage is null || InputImage.Empty())
             {
