@@ -114,6 +114,7 @@ namespace BraviLio.Tool
             {
                 MultiCameraExtrinsics.GroundExtrinsic = null;
                 MultiCameraExtrinsics.CamExtrinsics = null;
+                MultiCameraExtrinsics = null;
             }
         }
 
