@@ -186,9 +186,6 @@ public class PM2dTool : ToolBase, IDeserializationCallback
 
     private void PassParameter()
     {
-        if (InputImage == null)
-            return;
-
         Rect2i roi; Point2d anchor;
         if (IsUseTrainRegion || FullTrainingImage == null)
         {
@@ -204,7 +201,8 @@ public class PM2dTool : ToolBase, IDeserializationCallback
         _pm2d.TrainROI = roi;
         _pm2d.TrainAnchor = anchor;
         _pm2d.TrainMinMag = TrainMinMag;
-        _pm2d.MatchROI = IsUseSearchRegion ? MatchROI : new Rect2i(0, 0, InputImage.Width, InputImage.Height);
+        if (InputImage != null)
+            _pm2d.MatchROI = IsUseSearchRegion ? MatchROI : new Rect2i(0, 0, InputImage.Width, InputImage.Height);
         _pm2d.MinScore = MinScore;
         _pm2d.ApproximateCount = ApproximateCount;
         _pm2d.AngleRange = AngleRange;
