@@ -172,6 +172,12 @@ namespace BraviLio.Tool
             Result = _PackageMeasure.compute(InputDepthImage, InputColorImage, out mcRes);
             stopwatch.Stop();
             BraviLio.Core.Log.LogShow("_PackageMeasure.compute::" + stopwatch.ElapsedMilliseconds.ToString(), LogLevel.Info, true);
+            if (mcRes != 0)
+            {
+                message = "Failure:PackageMeasure compute returned " + mcRes;
+                Log.LogShow(message, LogLevel.Info, false);
+                return RunResult.RunFailure;
+            }
             message = "OK";
             return RunResult.Success;
         }
