@@ -108,17 +108,22 @@ namespace BraviLio.Tool
 		private void SendServerMessage()
 		{
             if (string.IsNullOrWhiteSpace(SendMessage)) return;
-			foreach (var client in Clients)
+			lock (Clients)
 			{
-				if (IsOnline(client.Value.client))
+				foreach (var client in new List<KeyValuePair<string, Common.ClientInfo>>(Clients))
 				{
-					byte[] data = System.Text.Encoding.UTF8.GetBytes(SendMessage);
-					client.Value.stream.Write(data, 0, data.Length);
-				}
-				else
-				{
-					Clients.Remove(client.Key);
-					ClientCallBack?.Invoke("r", client.Key, 0);
+					if (IsOnline(client.Value.client))
+					{
+						byte[] data = System.Text.Encoding.UTF8.GetBytes(SendMessage);
+						client.Value.stream.Write(data, 0, data.Length);
+					}
+					else
+					{
+						Clients.Remove(client.Key);
+						client.Value.stream.Close();
+						client.Value.client.Close();
+						ClientCallBack?.Invoke("r", client.Key, 0);
+					}
 				}
 			}
 		}
@@ -152,7 +157,10 @@ namespace BraviLio.Tool
 					if (_TcpListener.Pending())
 					{
 						Common.ClientInfo client = new Common.ClientInfo(_TcpListener.AcceptTcpClient());
-						Clients[$"{client.ipAddress}-{client.port}"] = client;
+						lock (Clients)
+						{
+							Clients[$"{client.ipAddress}-{client.port}"] = client;
+						}
 						ClientCallBack?.Invoke("a", client.ipAddress ?? "", client.port);
 						Log.LogShow($"Clients Add IP:{client.ipAddress} Port:{client.port} Totle Clients:{Clients.Count} ", LogLevel.Info, true, false);
 					}
