@@ -86,7 +86,13 @@ namespace BraviLio.Tool
 					message = "输入::InPut为空!";
 					return RunResult.Failed;
 				}
+				ReceiveMessage = null;
 				Send(SendMessage);
+				if (ReceiveMessage == null)
+				{
+					message = "发送失败!";
+					return RunResult.Failed;
+				}
 			}
 			else //服务端作接收
 			{
@@ -152,7 +158,7 @@ namespace BraviLio.Tool
 				try
 				{
 					byte[] bytes = new byte[1024];
-					TcpClient client = _TcpListener.AcceptTcpClient();
+					using TcpClient client = _TcpListener.AcceptTcpClient();
 					NetworkStream stream = client.GetStream();
 					int length = stream.Read(bytes, 0, bytes.Length);
 					string msg = Encoding.UTF8.GetString(bytes, 0, length);
@@ -166,7 +172,8 @@ namespace BraviLio.Tool
 				}
 				catch
 				{
-					return;
+					if (!IsListening)
+						return;
 				}
 			}
 		}
@@ -194,8 +201,8 @@ namespace BraviLio.Tool
 			{
 				string _ip = IP ?? "127.0.0.1";
 				int _port = Port;
-				TcpClient tcp_client = new TcpClient(_ip, _port);
-				NetworkStream stream = tcp_client.GetStream();
+				using TcpClient tcp_client = new TcpClient(_ip, _port);
+				using NetworkStream stream = tcp_client.GetStream();
 
 				byte[] data = Encoding.UTF8.GetBytes(msg);
 				stream.Write(data, 0, data.Length);
