@@ -96,8 +96,8 @@ namespace BraviLio.Tool.UI.Components
             return rect = new Rectangle
             {
                 Margin = new System.Windows.Thickness(X - adj, Y - adj, 0, 0),
-                Width = Width,
-                Height = Height,
+                Width = hidden ? 0 : Width,
+                Height = hidden ? 0 : Height,
                 Fill = Brushes.LightGoldenrodYellow,
                 Stroke = Brushes.Black,
                 StrokeThickness = 1,
