@@ -125,7 +125,7 @@ namespace BraviLio.Tool.UI.Components
 
         private void UpdateResultArc()
         {
-            if (Math.Abs(Angle) != 0)
+            if (!double.IsNaN(Angle) && Math.Abs(Angle) != 0)
             {
                 (_, Point2d intersectPoint, _) = Measurement.IntersectionLineLine(LineA, LineB);
 
