@@ -119,10 +119,12 @@ namespace BraviLio.Tool.UI.Components
             _ArcSegment.IsLargeArc = _Angle > 180;
 
             // 반경 크기를 지정 한다. (이 두개가 꼭 같아야 하는것은 아님)
-            _ArcSegment.Size = new System.Windows.Size(_Radius * 2 * XScale, _Radius * 2 * YScale);
+            _ArcSegment.Size = new System.Windows.Size(_Radius * XScale, _Radius * YScale);
 
             // 진행방향 설정
             double directionValue = Vector.CrossProduct(new Vector(_StartPoint.X - _Center.X, _StartPoint.Y - _Center.Y), new Vector(_EndPoint.X - _Center.X, _EndPoint.Y - _Center.Y));
+            if (_ArcSegment.IsLargeArc)
+                directionValue = -directionValue;
             if (directionValue > 0)
                 _ArcSegment.SweepDirection = SweepDirection.Clockwise;
             else if (directionValue < 0)
