@@ -107,33 +107,39 @@ namespace BraviLio.Tool.UI.Components
                 if (result.InnerContours.Count <= 0)
                     continue; // 내부 Contour가 없으면 생략...
 
-                var newShape = new OutContourShape();
-                newShape.XScale = XScale;
-                newShape.YScale = YScale;
-                newShape.Points = result.InnerContours[0].Data;
+                for (int i = 0; i < result.InnerContours.Count; i++)
+                {
+                    var newShape = new OutContourShape();
+                    newShape.XScale = XScale;
+                    newShape.YScale = YScale;
+                    newShape.Points = result.InnerContours[i].Data;
 
-                if (ShowResults)
-                    newShape.StrokeThickness = 1;
+                    if (ShowResults)
+                        newShape.StrokeThickness = 1;
 
-                else
-                    newShape.StrokeThickness = 0;
+                    else
+                        newShape.StrokeThickness = 0;
 
-                 newShape.Stroke = Brushes.Red;
+                     newShape.Stroke = Brushes.Red;
 
-                InnerContourList.Add(newShape);
+                    InnerContourList.Add(newShape);
 
-                if (!_Canvas.Children.Contains(newShape))
-                    _Canvas.Children.Add(newShape);
+                    if (!_Canvas.Children.Contains(newShape))
+                        _Canvas.Children.Add(newShape);
+                }
             }
         }
 
         public void UpdateResult(List<BlobResult> results)
         {
-            if (ResultS != null)
+            if (ResultS != null && !ReferenceEquals(ResultS, results))
                 ResultS.Clear();
 
             if (results.Count <= 0)
+            {
+                UpdateGeometry();
                 return;
+            }
 
             ResultS = results;
             UpdateGeometry();
