@@ -59,7 +59,7 @@ namespace BraviLio.Tool.UI.Components
             Angle = angle;
             Length = length;
             if (singleEdge)
-                Results = results;
+                Results = new List<CaliperToolEdgeResult>(results);
             else
                 SetPairResults(results);
             UpdateGeometry();
@@ -94,6 +94,7 @@ namespace BraviLio.Tool.UI.Components
                 if (_Canvas.Children.Contains(result))
                     _Canvas.Children.Remove(result);
             }
+            ResultsPath.Clear();
         }
 
         internal void Reset()
