@@ -20,7 +20,7 @@ public class CircleRectangleControl : DragControl
     public static readonly DependencyProperty ShowALlCalipersProperty = DependencyProperty.Register("ShowALlCalipers", typeof(bool), typeof(CircleRectangleControl), new PropertyMetadata(false, new PropertyChangedCallback(ShowALlCalipersChanged)));////是否显示探测线
     public static readonly DependencyProperty ShowBestFitCircleArcProperty = DependencyProperty.Register("ShowBestFitCircleArc", typeof(bool), typeof(CircleRectangleControl), new PropertyMetadata(false, new PropertyChangedCallback(ShowBestFitCircleArcChanged)));//是否显示拟合后圆弧
     public static readonly DependencyProperty ShowCaliperEdgesFondProperty = DependencyProperty.Register("ShowCaliperEdgesFond", typeof(bool), typeof(CircleRectangleControl), new PropertyMetadata(false, new PropertyChangedCallback(ShowCaliperEdgesFondPropertyChanged)));//是否显示边点为大点
-    public static readonly DependencyProperty ShowExpectedCircleArcProperty = DependencyProperty.Register("ShowExpectedCircleArcChanged", typeof(bool), typeof(CircleRectangleControl), new PropertyMetadata(false, new PropertyChangedCallback(ShowExpectedCircleArcChanged)));//是否显示预期圆弧
+    public static readonly DependencyProperty ShowExpectedCircleArcProperty = DependencyProperty.Register("ShowExpectedCircleArc", typeof(bool), typeof(CircleRectangleControl), new PropertyMetadata(false, new PropertyChangedCallback(ShowExpectedCircleArcChanged)));//是否显示预期圆弧
 
     public static readonly DependencyProperty CenterXProperty = DependencyProperty.Register("CenterX", typeof(double), typeof(CircleRectangleControl), new PropertyMetadata(0.0, new PropertyChangedCallback(CenterXChanged)));//预期圆心X
     public static readonly DependencyProperty CenterYProperty = DependencyProperty.Register("CenterY", typeof(double), typeof(CircleRectangleControl), new PropertyMetadata(0.0, new PropertyChangedCallback(CenterYChanged)));//预期圆心Y
@@ -1342,6 +1342,7 @@ public class CircleRectangleControl : DragControl
                 _Canvas.Children.Remove(point);
             }
         }
+        ResultEllipses.Clear();
 
     }
     #endregion
