@@ -425,7 +425,8 @@ public class CreateCircleControl : DragControl
     /// <summary>
     /// The handle's diameter is 2 × (LineThickness + 3); a thickness of 2 gives a 10 by 10 ellipse.
     /// Its left margin is width pixels left of the circle's rightmost point, so it spans 5 pixels
-    /// on each side of that point horizontally. Its top edge sits at the center's height.
+    /// on each side of that point horizontally. Its top margin is width pixels above the center's
+    /// height, so it is centred on that point vertically as well.
     /// </summary>
     private void UpdateResultEllipse()
     {
@@ -441,7 +442,7 @@ public class CreateCircleControl : DragControl
             ResultEllipse.Height = 0;
         }
 
-        ResultEllipse.Margin = new Thickness((CenterX + Radius) * XScale - width, CenterY * YScale, 0, 0);
+        ResultEllipse.Margin = new Thickness((CenterX + Radius) * XScale - width, CenterY * YScale - width, 0, 0);
         ResultEllipse.StrokeThickness = 1;
         ResultEllipse.Stroke = BraviLio.Common.WPF.DefaultColors.EllipseDefault;
         ResultEllipse.Fill = BraviLio.Common.WPF.DefaultColors.EllipseDefaultFill;
