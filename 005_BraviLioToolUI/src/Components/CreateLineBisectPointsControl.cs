@@ -142,7 +142,10 @@ namespace BraviLio.Tool.UI.Components
             // removed the line, none is shown.
             List<BraviLio.Core.Point2d> points = Utility.GetIntersectLineRectangle(BasaltResultLine, this.ShowRegion);
             if (points.Count < 2)
+            {
+                Clear();
                 return;
+            }
 
             // Each end is shifted by half a unit before scaling; with XScale and YScale both 2, an
             // intersection at (10, 20) is drawn at (21, 41).
@@ -165,6 +168,8 @@ namespace BraviLio.Tool.UI.Components
             }
 
             ResultLine.ToolTip = $"resultLine:({Utility.Format(BasaltResultLine.Point.X, "0.####")},{Utility.Format(BasaltResultLine.Point.Y, "0.####")}) Angle:{Utility.Format(BasaltResultLine.Angle, "0.####")}";
+            ResultLine.MouseEnter -= ResultLine_MouseEnter;
+            ResultLine.MouseLeave -= ResultLine_MouseLeave;
             ResultLine.MouseEnter += ResultLine_MouseEnter;
             ResultLine.MouseLeave += ResultLine_MouseLeave;
             // During a redraw this add comes after Clear and after both markers are re-added, so
