@@ -435,6 +435,8 @@ namespace BraviLio.Tool.UI.Components
 
             ResultLine.ToolTip = $"resultLine:({Utility.Format(BasaltResultLine.Point.X, "0.####")},{Utility.Format(BasaltResultLine.Point.Y, "0.####")}) Angle:{Utility.Format(BasaltResultLine.Angle, "0.####")}";
 
+            ResultLine.MouseEnter -= ResultLine_MouseEnter;
+            ResultLine.MouseLeave -= ResultLine_MouseLeave;
             ResultLine.MouseEnter += ResultLine_MouseEnter;
             ResultLine.MouseLeave += ResultLine_MouseLeave;
             // The Contains check keeps the line from being added twice when UpdateResult(Line2d)
@@ -546,6 +548,9 @@ namespace BraviLio.Tool.UI.Components
             {
                 InputPoint.StrokeThickness = 0;
             }
+            InputPoint.MouseEnter -= InputPoint_MouseEnter;
+            InputPoint.MouseLeave -= InputPoint_MouseLeave;
+            InputPoint.MouseLeftButtonDown -= InputPoint_MouseLeftButtonDown;
             InputPoint.MouseEnter += InputPoint_MouseEnter;
             InputPoint.MouseLeave += InputPoint_MouseLeave;
             InputPoint.MouseLeftButtonDown += InputPoint_MouseLeftButtonDown;
@@ -596,6 +601,9 @@ namespace BraviLio.Tool.UI.Components
 
 
 
+            InputLine.MouseEnter -= InputLine_MouseEnter;
+            InputLine.MouseLeave -= InputLine_MouseLeave;
+            InputLine.MouseLeftButtonDown -= InputLine_MouseLeftButtonDown;
             InputLine.MouseEnter += InputLine_MouseEnter;
             InputLine.MouseLeave += InputLine_MouseLeave;
             InputLine.MouseLeftButtonDown += InputLine_MouseLeftButtonDown;
@@ -660,6 +668,9 @@ namespace BraviLio.Tool.UI.Components
             InputLineEllipse.Stroke = DefaultColors.EllipseDefault;
             InputLineEllipse.Fill = DefaultColors.EllipseDefaultFill;
 
+            InputLineEllipse.MouseEnter -= InputLineEllipse_MouseEnter;
+            InputLineEllipse.MouseLeave -= InputLineEllipse_MouseLeave;
+            InputLineEllipse.MouseLeftButtonDown -= InputLineEllipse_MouseLeftButtonDown;
             InputLineEllipse.MouseEnter += InputLineEllipse_MouseEnter;
             InputLineEllipse.MouseLeave += InputLineEllipse_MouseLeave;
             InputLineEllipse.MouseLeftButtonDown += InputLineEllipse_MouseLeftButtonDown;
