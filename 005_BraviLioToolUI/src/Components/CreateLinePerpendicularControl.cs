@@ -169,10 +169,11 @@ namespace BraviLio.Tool.UI.Components
             // drawn segment's ends.
             List<Point2d> intersectionPoints = Utility.GetIntersectLineRectangle(this.BasaltResultLine, this.ShowRegion);
 
-            // With fewer than two points the line misses the visible region. The shape is left
-            // untouched, and after Clear that means it is not shown.
+            // With fewer than two points the line misses the visible region. The shape is removed
+            // from the canvas, so it is not shown.
             if (intersectionPoints.Count < 2)
             {
+                Clear();
                 return;
             }
 
@@ -345,10 +346,11 @@ namespace BraviLio.Tool.UI.Components
             List<BraviLio.Core.Point2d> intersectionPoints = Utility.GetIntersectLineRectangle(
                 new BraviLio.Core.Line2d(new Point2d(LineX, LineY), LineAngle), this.ShowRegion);
 
-            // When the line misses the region, the previous endpoints and tooltip stay as they
-            // were.
+            // When the line misses the region, the line is taken off the canvas until it crosses
+            // the region again.
             if (intersectionPoints.Count < 2)
             {
+                _Canvas.Children.Remove(InputLine);
                 return;
             }
 
