@@ -275,6 +275,9 @@ namespace BraviLio.Tool.UI.Components
                 EndPoint.StrokeThickness = 0d;
 
             //鼠标样式
+            EndPoint.MouseEnter -= Point_MouseEnter;
+            EndPoint.MouseLeave -= Point_MouseLeave;
+            EndPoint.MouseLeftButtonDown -= EndPoint_MouseLeftButtonDown;
             EndPoint.MouseEnter += Point_MouseEnter;
             EndPoint.MouseLeave += Point_MouseLeave;
             EndPoint.MouseLeftButtonDown += EndPoint_MouseLeftButtonDown;//跟随鼠标移动
@@ -297,6 +300,9 @@ namespace BraviLio.Tool.UI.Components
                 StartPoint.StrokeThickness = 0d;
 
             //鼠标样式
+            StartPoint.MouseEnter -= Point_MouseEnter;
+            StartPoint.MouseLeave -= Point_MouseLeave;
+            StartPoint.MouseLeftButtonDown -= StartPoint_MouseLeftButtonDown;
             StartPoint.MouseEnter += Point_MouseEnter;
             StartPoint.MouseLeave += Point_MouseLeave;
             StartPoint.MouseLeftButtonDown += StartPoint_MouseLeftButtonDown;//跟随鼠标移动
@@ -342,6 +348,8 @@ namespace BraviLio.Tool.UI.Components
                 Utility.Format(ResultDistance),
                 Utility.Format(ResultAngle));
             ResultArrow.ToolTip = tips;
+            ResultArrow.MouseEnter -= ResultArrow_MouseEnter;
+            ResultArrow.MouseLeave -= ResultArrow_MouseLeave;
             ResultArrow.MouseEnter += ResultArrow_MouseEnter;
             ResultArrow.MouseLeave += ResultArrow_MouseLeave;
             if (!_Canvas.Children.Contains(ResultArrow))
