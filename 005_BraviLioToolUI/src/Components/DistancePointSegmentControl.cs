@@ -193,6 +193,8 @@ namespace BraviLio.Tool.UI.Components
                 Utility.Format(SegmentX),
                 Utility.Format(SegmentY));
             ResultArrow.ToolTip = tips;
+            ResultArrow.MouseEnter -= ResultArrow_MouseEnter;
+            ResultArrow.MouseLeave -= ResultArrow_MouseLeave;
             ResultArrow.MouseEnter += ResultArrow_MouseEnter;
             ResultArrow.MouseLeave += ResultArrow_MouseLeave;
 
@@ -222,6 +224,9 @@ namespace BraviLio.Tool.UI.Components
                 Point.StrokeThickness = 0d;
 
             //鼠标样式
+            Point.MouseEnter -= Point_MouseEnter;
+            Point.MouseLeave -= Point_MouseLeave;
+            Point.MouseLeftButtonDown -= StartPoint_MouseLeftButtonDown;
             Point.MouseEnter += Point_MouseEnter;
             Point.MouseLeave += Point_MouseLeave;
             Point.MouseLeftButtonDown += StartPoint_MouseLeftButtonDown;//跟随鼠标移动
