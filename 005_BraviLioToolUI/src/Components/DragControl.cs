@@ -10,7 +10,7 @@ namespace BraviLio.Tool.UI.Components
     {
         private static readonly DependencyProperty IsDragProperty = DependencyProperty.Register("IsDragging", typeof(bool), typeof(DragControl));
         private static readonly DependencyProperty IsAbleToDragProperty = DependencyProperty.Register("IsAbleToDrag", typeof(bool), typeof(DragControl));
-        private static readonly DependencyProperty ToolTipContentProperty = DependencyProperty.Register("ToolTipCotent", typeof(string), typeof(DragControl), new PropertyMetadata(default(string), OnToolTipContentPropertyChanged));
+        private static readonly DependencyProperty ToolTipContentProperty = DependencyProperty.Register("ToolTipContent", typeof(string), typeof(DragControl), new PropertyMetadata(default(string), OnToolTipContentPropertyChanged));
         public bool IsDragging
         {
             get { return (bool)GetValue(IsDragProperty); }
