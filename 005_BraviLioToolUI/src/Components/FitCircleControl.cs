@@ -135,7 +135,7 @@ namespace BraviLio.Tool.UI.Components
                 return;
             }
             if (_Canvas.Children.Contains(CrossLineSegmentPoints[index]))
-            { _Canvas.Children.RemoveAt(index); }
+            { _Canvas.Children.Remove(CrossLineSegmentPoints[index]); }
             CrossLineSegmentPoints.RemoveAt(index);
         }
 
@@ -194,6 +194,8 @@ namespace BraviLio.Tool.UI.Components
             if (ShowFittedCircle) ResultPath.StrokeThickness = 1;
             else ResultPath.StrokeThickness = 0;
             ResultPath.ToolTip = $"ResultCircle:({BraviLio.Common.WPF.Utility.Format(ResultBasaltCircle.Center.X, "0.####")},{BraviLio.Common.WPF.Utility.Format(ResultBasaltCircle.Center.Y, "0.####")}),Radius:{BraviLio.Common.WPF.Utility.Format(ResultBasaltCircle.Radius, "0.####")}";
+            ResultPath.MouseEnter -= ResultPath_MouseEnter;
+            ResultPath.MouseLeave -= ResultPath_MouseLeave;
             ResultPath.MouseEnter += ResultPath_MouseEnter;
             ResultPath.MouseLeave += ResultPath_MouseLeave;
             if (!_Canvas.Children.Contains(ResultPath))
@@ -286,8 +288,8 @@ namespace BraviLio.Tool.UI.Components
             if (control != null)
             {
                 control.DataChanged?.Invoke("Points", e.NewValue);
-                control.UpdateGeometry();
                 control.Result = false;
+                control.UpdateGeometry();
             }
 
         }
