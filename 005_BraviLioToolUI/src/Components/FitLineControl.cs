@@ -46,7 +46,7 @@ namespace BraviLio.Tool.UI.Components
                 return;
             }
             if (_Canvas.Children.Contains(CrossLineSegmentPoints[index]))
-            { _Canvas.Children.RemoveAt(index); }
+            { _Canvas.Children.Remove(CrossLineSegmentPoints[index]); }
             CrossLineSegmentPoints.RemoveAt(index);
         }
         public void UpdateResult(Line2d basaltLine)
@@ -76,7 +76,9 @@ namespace BraviLio.Tool.UI.Components
             if (ShowFittedLines) ResultLine.StrokeThickness = 1;
             else ResultLine.StrokeThickness = 0;
             ResultLine.ToolTip = $"resultLine:({BraviLio.Common.WPF.Utility.Format(ResultBasaltLine.Point.X, "0.####")},{BraviLio.Common.WPF.Utility.Format(ResultBasaltLine.Point.Y, "0.####")}) Angle:{BraviLio.Common.WPF.Utility.Format(ResultBasaltLine.Angle, "0.####")}";
+            ResultLine.MouseEnter -= ResultLine_MouseEnter;
             ResultLine.MouseEnter += ResultLine_MouseEnter;
+            ResultLine.MouseLeave -= ResultLine_MouseLeave;
             ResultLine.MouseLeave += ResultLine_MouseLeave;
             if (!_Canvas.Children.Contains(ResultLine))
             {
@@ -248,9 +250,9 @@ namespace BraviLio.Tool.UI.Components
             FitLineControl control = d as FitLineControl;
             if (control != null)
             {
+                control.Result = false;
                 control.DataChanged?.Invoke("Points", e.NewValue);
                 control.UpdateGeometry();
-                control.Result = false;
             }
 
         }
