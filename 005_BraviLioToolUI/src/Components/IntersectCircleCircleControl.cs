@@ -85,6 +85,7 @@ namespace BraviLio.Tool.UI.Components
         {
             Point0 = new Point2d();
             Point1 = new Point2d();
+            NumPoints = 0;
             Clear();
         }
 
