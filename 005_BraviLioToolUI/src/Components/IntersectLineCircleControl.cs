@@ -120,6 +120,7 @@ namespace BraviLio.Tool.UI.Components
         internal void Reset()
         {
             Clear();
+            NumPoints = 0;
             Point0 = new Point2d();
             Point1 = new Point2d();
         }
