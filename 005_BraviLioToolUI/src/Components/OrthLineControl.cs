@@ -116,7 +116,10 @@ namespace BraviLio.Tool.UI.Components
                 return;
             }
             Clear();
-            UpdateResult();
+            if (ShowLine)
+            {
+                UpdateResult();
+            }
         }
 
         public void UpdateResult()
@@ -143,8 +146,8 @@ namespace BraviLio.Tool.UI.Components
 
             RotateTransform rt = new RotateTransform();
             rt.Angle = Rotation;
-            rt.CenterX = (X - leftValue) * XScale;
-            rt.CenterY = (Y - topValue) * YScale;
+            rt.CenterX = (X - leftValue) * XScale + Util.ControlPointWidth / 2;
+            rt.CenterY = (Y - topValue) * YScale - Util.ControlPointHeight / 2;
             VerticalEllipse.RenderTransform = rt;
 
             if (_Canvas.Children.Contains(VerticalEllipse))
@@ -177,8 +180,8 @@ namespace BraviLio.Tool.UI.Components
 
             RotateTransform rt = new RotateTransform();
             rt.Angle = Rotation;
-            rt.CenterX = (X - leftValue) * XScale;
-            rt.CenterY = (Y - topValue) * YScale;
+            rt.CenterX = (X - leftValue) * XScale - Util.ControlPointWidth / 2;
+            rt.CenterY = (Y - topValue) * YScale + Util.ControlPointHeight / 2;
             HorizontalEllipse.RenderTransform = rt;
 
             if (_Canvas.Children.Contains(HorizontalEllipse))
@@ -226,8 +229,8 @@ namespace BraviLio.Tool.UI.Components
 
             RotateTransform rt = new RotateTransform();
             rt.Angle = Rotation;
-            rt.CenterX = (X - leftValue) * XScale;
-            rt.CenterY = (Y - topValue) * YScale;
+            rt.CenterX = (X - leftValue) * XScale + Util.ControlPointWidth / 2;
+            rt.CenterY = (Y - topValue) * YScale + Util.ControlPointHeight / 2;
             RotateEllipse.RenderTransform = rt;
 
             if (_Canvas.Children.Contains(RotateEllipse))
