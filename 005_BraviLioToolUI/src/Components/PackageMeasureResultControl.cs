@@ -58,8 +58,8 @@ namespace BraviLio.Tool.UI.Components
 
             foreach (var retc in ResultS)
             {
-                if (retc.RealPoints.Count < 3 && !ShowResult)
-                    return;
+                if (retc.RealPoints.Count < 3 || retc.PixelPoints.Count < 4 || !ShowResult)
+                    continue;
                 PackageMeasureResult rectangle = new PackageMeasureResult(
                      new Point2d((retc.PixelPoints[0].X) * XScale, (retc.PixelPoints[0].Y) * YScale)
                     , new Point2d((retc.PixelPoints[1].X) * XScale, (retc.PixelPoints[1].Y) * YScale)
