@@ -170,10 +170,7 @@ namespace BraviLio.Tool.UI.Components
 
                 double OffsetX = (TmpPoint.X - CurrentPoint.X) / XScale;
                 double OffsetY = (TmpPoint.Y - CurrentPoint.Y) / YScale;
-                this.RectWidth -= OffsetX;
-                this.RectHeight -= OffsetY;
-                this.CenterX += OffsetX / 2;
-                this.CenterY += OffsetY / 2;
+                ResizeCorner(OffsetX, OffsetY, -1, -1);
                 CurrentPoint = TmpPoint;
                 return;
             }
@@ -183,10 +180,7 @@ namespace BraviLio.Tool.UI.Components
                 Point TmpPoint = e.GetPosition(ParentCanvas);
                 double OffsetX = (TmpPoint.X - CurrentPoint.X) / XScale;
                 double OffsetY = (TmpPoint.Y - CurrentPoint.Y) / YScale;
-                this.RectWidth -= OffsetX;
-                this.RectHeight += OffsetY;
-                this.CenterX += OffsetX / 2;
-                this.CenterY += OffsetY / 2;
+                ResizeCorner(OffsetX, OffsetY, -1, 1);
                 CurrentPoint = TmpPoint;
                 return;
             }
@@ -196,10 +190,7 @@ namespace BraviLio.Tool.UI.Components
                 Point TmpPoint = e.GetPosition(ParentCanvas);
                 double OffsetX = (TmpPoint.X - CurrentPoint.X) / XScale;
                 double OffsetY = (TmpPoint.Y - CurrentPoint.Y) / YScale;
-                this.RectWidth += OffsetX;
-                this.RectHeight -= OffsetY;
-                this.CenterX += OffsetX / 2;
-                this.CenterY += OffsetY / 2;
+                ResizeCorner(OffsetX, OffsetY, 1, -1);
 
                 CurrentPoint = TmpPoint;
                 return;
@@ -211,10 +202,7 @@ namespace BraviLio.Tool.UI.Components
 
                 double OffsetX = (TmpPoint.X - CurrentPoint.X) / XScale;
                 double OffsetY = (TmpPoint.Y - CurrentPoint.Y) / YScale;
-                this.RectWidth += OffsetX;
-                this.RectHeight += OffsetY;
-                this.CenterX += OffsetX / 2;
-                this.CenterY += OffsetY / 2;
+                ResizeCorner(OffsetX, OffsetY, 1, 1);
                 CurrentPoint = TmpPoint;
                 return;
             }
@@ -232,6 +220,22 @@ namespace BraviLio.Tool.UI.Components
                 double angle = Math.Atan2(dy, dx);
                 this.Rotate = Convert.ToSingle(angle * 180 / Math.PI);
             }
+        }
+
+        /// <summary>
+        /// Resizes from a corner using the offset projected onto the rotated axes
+        /// </summary>
+        private void ResizeCorner(double OffsetX, double OffsetY, int SignX, int SignY)
+        {
+            double Angle = this.Rotate * Math.PI / 180;
+            double LocalX = OffsetX * Math.Cos(Angle) + OffsetY * Math.Sin(Angle);
+            double LocalY = OffsetY * Math.Cos(Angle) - OffsetX * Math.Sin(Angle);
+            if (this.RectWidth + SignX * LocalX <= 0) LocalX = 0;
+            if (this.RectHeight + SignY * LocalY <= 0) LocalY = 0;
+            this.RectWidth += SignX * LocalX;
+            this.RectHeight += SignY * LocalY;
+            this.CenterX += (LocalX * Math.Cos(Angle) - LocalY * Math.Sin(Angle)) / 2;
+            this.CenterY += (LocalX * Math.Sin(Angle) + LocalY * Math.Cos(Angle)) / 2;
         }
 
         /// <summary>
