@@ -66,7 +66,6 @@ namespace BraviLio.Tool.UI
                 if (_roiRec.Width > 0 || ROIRectangle.Width > 0)
                 {
                     AddROIRectangle(ROIRectangle, ROIX, ROIY);
-                    return;
                 }
             }
             if (_safeRec != null && SafeRectangle != null && ActualWidth > 0)
