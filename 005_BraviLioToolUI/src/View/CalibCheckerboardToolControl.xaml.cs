@@ -49,7 +49,9 @@ namespace BraviLio.Tool.UI.View
         private void ToolControl_Unloaded(object sender, RoutedEventArgs e)
         {
             _tool.RunCompleted -= Tool_RunCompleted;
-            this.Loaded -= ToolControl_Loaded;
+            _resultControl._calibCheckerboardControl.InputRectangle.DataChanged -= InputRectangleCallback;
+            _resultControl._calibCheckerboardControl.OrthLine.DataChanged -= OrthLineCallback;
+            _viewModel.PropertyChageAction -= CalibCheckerboardToolCallback;
         }
 
         private void ImageSelectionChanged(string key)
