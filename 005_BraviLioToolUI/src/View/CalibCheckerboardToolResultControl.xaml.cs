@@ -43,7 +43,6 @@ namespace BraviLio.Tool.UI.View
         {
             ImageList.Clear();
             Tool.RunCompleted -= _tool_RunCompleted;
-            Loaded -= ToolResultControl_Loaded;
         }
 
         private void _tool_RunCompleted(object sender, EventArgs e)
@@ -133,8 +132,9 @@ namespace BraviLio.Tool.UI.View
             var calImage = ImageList.FirstOrDefault(i => string.Equals(i.Tag, "CalibrationResultImage"));
             if (calImage != null)
             {
-                ImageList.RemoveAt(2);
-                ImageList.Insert(2, new ImageInfo()
+                var calIndex = ImageList.IndexOf(calImage);
+                ImageList.RemoveAt(calIndex);
+                ImageList.Insert(calIndex, new ImageInfo()
                 {
                     Tag = "CalibrationResultImage",
                     BitmapSource = Tool.CalibrationResultImage?.ToBitmapSource()
@@ -176,8 +176,9 @@ namespace BraviLio.Tool.UI.View
             var calImage = ImageList.FirstOrDefault(i => string.Equals(i.Tag, "CalibrationImage"));
             if (calImage != null)
             {
-                ImageList.RemoveAt(1);
-                ImageList.Insert(1, new ImageInfo()
+                var calIndex = ImageList.IndexOf(calImage);
+                ImageList.RemoveAt(calIndex);
+                ImageList.Insert(calIndex, new ImageInfo()
                 {
                     Tag = "CalibrationImage",
                     BitmapSource = Tool.CalibrationImage?.ToBitmapSource()
