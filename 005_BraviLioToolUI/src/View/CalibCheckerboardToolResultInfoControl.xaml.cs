@@ -33,7 +33,6 @@ namespace BraviLio.Tool.UI.View
         {
             PointResults.Clear();
             Tool.RunCompleted -= Tool_RunCompleted;
-            Loaded -= ToolResultInfoControl_Loaded;
         }
 
         private void ToolResultInfoControl_Loaded(object sender, RoutedEventArgs e)
