@@ -118,7 +118,7 @@ namespace BraviLio.Tool.UI.View
                 {
                     float floatText = (int)Int32.Parse(textValue);
 
-                    if (floatText <= 0 || floatText > 33)
+                    if (floatText <= 0 || floatText > 32)
                     {
                         textValue = addOrSubTextBoxControl.Text;
                         textBoxControl.Text = textValue;
