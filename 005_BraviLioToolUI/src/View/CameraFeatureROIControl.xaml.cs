@@ -225,21 +225,15 @@ namespace BraviLio.Tool.UI.View
                     case "X":
                         {
                            value = uint.Parse( valueString);
-                            if (isValid(value))
-                            {
-                                _viewModel.X = value;
-                                updateControl(ui.CommandParameter);
-                            }
+                            _viewModel.X = value;
+                            updateControl(ui.CommandParameter);
                         }
                         break;
                     case "Y":
                         {
                             value = uint.Parse(valueString);
-                            if (isValid(value))
-                            {
-                                _viewModel.Y = value;
-                                updateControl(ui.CommandParameter);
-                            }
+                            _viewModel.Y = value;
+                            updateControl(ui.CommandParameter);
                         }
                         break;
                     case "W":
