@@ -18,7 +18,7 @@ namespace BraviLio.Tool.UI.View
             {
                 _viewModel = value;
                 TxtSectionName.Text = _viewModel?.FeatureInfo?.Name;
-                if (this.DataContext == null)
+                if (!ReferenceEquals(this.DataContext, _viewModel))
                 {
                     this.DataContext = _viewModel;
                     initBinding();
