@@ -75,6 +75,14 @@ namespace BraviLio.Tool.UI.View
         {
             _tool.RunCompleted -= _tool_RunCompleted;
             this.Loaded -= StringTemplateToolControl_Loaded;
+            this.Loaded -= MathExpressionToolControl_Reloaded;
+            this.Loaded += MathExpressionToolControl_Reloaded;
+        }
+
+        private void MathExpressionToolControl_Reloaded(object sender, RoutedEventArgs e)
+        {
+            _tool.RunCompleted -= _tool_RunCompleted;
+            _tool.RunCompleted += _tool_RunCompleted;
         }
 
         private void AddPin(TreeItem item, ITool tool)
