@@ -92,8 +92,9 @@ namespace BraviLio.Tool.UI.ViewModel
                     this.Tool.PreviewSize.Width = sizeX;
                     this.Tool.PreviewSize.Height = sizeY;
 
-                    var point = new Vector3((float)value.Value.OffsetX, (float)value.Value.OffsetY, (float)value.Value.OffsetZ);
-                    var normal = point;
+                    var axis = value.Value.Transform(new Vector3D(0, 0, -1));
+                    axis.Normalize();
+                    var normal = new Vector3((float)axis.X, (float)axis.Y, (float)axis.Z);
 
                     this.Tool.Plane.A = normal.X;
                     this.Tool.Plane.B = normal.Y;
