@@ -122,13 +122,7 @@ namespace BraviLio.Tool.UI.ViewModel
                 return;
             }
 
-            try
-            {
-                Pcvl_IO.WriteImage(img, filePath);
-            }
-            catch (VisionException)
-            {
-            }
+            Pcvl_IO.WriteImage(img, filePath);
         }
 
         protected VisionImage RenderDepthImage(VisionImage img)
@@ -180,7 +174,7 @@ namespace BraviLio.Tool.UI.ViewModel
             int getX = Convert.ToInt32(mouseX/ (actW / _tool.frameData.depthImg.Width));
             int getY = Convert.ToInt32(mouseY / (actH / _tool.frameData.depthImg.Height));
 
-            if (getX <= 0 || getY <= 0)
+            if (getX < 0 || getY < 0 || getX >= _tool.frameData.depthImg.Width || getY >= _tool.frameData.depthImg.Height)
             {
                 MouseDepthStr = $"Depth of( {getX},{getY} ) : 0 mm";
             }
