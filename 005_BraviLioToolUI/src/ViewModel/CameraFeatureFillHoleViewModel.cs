@@ -83,7 +83,7 @@ namespace BraviLio.Tool.UI.ViewModel
         {
             if (Enabled)
             {
-                CameraTool.CameraContext.Camera.SetAECRoi(CameraTool.ConfigureInfo.AECROI_Data);
+                CameraTool.CameraContext.Camera.SetFillHole(CameraTool.ConfigureInfo.FillHole_Data);
             }
         }
     }
