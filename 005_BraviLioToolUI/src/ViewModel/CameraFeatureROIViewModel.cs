@@ -44,7 +44,7 @@ namespace BraviLio.Tool.UI.ViewModel
                     if (value)
                     {
                         PreviewerControl.ResetView();
-                        PreviewerControl.Editor.ReDraw();
+                        PreviewerControl.Editor?.ReDraw();
                     }
                     
                 }
