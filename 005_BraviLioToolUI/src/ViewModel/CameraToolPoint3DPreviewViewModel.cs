@@ -147,7 +147,7 @@ namespace BraviLio.Tool.UI.ViewModel
             }
             catch (Exception ex)
             {
-
+                Log.LogShow(ex.ToString(), LogLevel.Error);
             }
         }
 
@@ -331,15 +331,9 @@ namespace BraviLio.Tool.UI.ViewModel
         /// <param name="filePath"></param>
         public void SavePointCloud(string filePath)
         {
-            try
+            if (this.PointCloud != null)
             {
-                if (this.PointCloud != null)
-                {
-                    App.Pcvl_IO.WritePointCloud(this.PointCloud, filePath);
-                }
-            }
-            catch (VisionException vex)
-            {
+                App.Pcvl_IO.WritePointCloud(this.PointCloud, filePath);
             }
         }
         public void OnMouseDown3D(object sender, MouseDown3DEventArgs e)
