@@ -40,13 +40,15 @@ namespace BraviLio.Tool.UI.ViewModel
                     Tool.PreviewSize.Width = width;
                     Tool.PreviewSize.Height = height;
 
-                    SharpDX.Vector3 vec = new SharpDX.Vector3((float)value.Value.OffsetX, (float)value.Value.OffsetY, (float)value.Value.OffsetZ);
+                    Vector3D normal = value.Value.Transform(new Vector3D(0, 0, -1));
+                    normal.Normalize();
+                    SharpDX.Vector3 normalVec = new SharpDX.Vector3((float)normal.X, (float)normal.Y, (float)normal.Z);
 
-                    Tool.A = vec.X;
-                    Tool.B = vec.Y;
-                    Tool.C = vec.Z;
+                    Tool.A = normalVec.X;
+                    Tool.B = normalVec.Y;
+                    Tool.C = normalVec.Z;
                     SharpDX.Vector3 vec2 = new SharpDX.Vector3((float)-value.Value.OffsetX, (float)-value.Value.OffsetY, (float)-value.Value.OffsetZ);
-                    Tool.D = SharpDX.Vector3.Dot(vec, vec2);
+                    Tool.D = SharpDX.Vector3.Dot(normalVec, vec2);
                     
                     DataChanged?.Invoke();
                     Update();
