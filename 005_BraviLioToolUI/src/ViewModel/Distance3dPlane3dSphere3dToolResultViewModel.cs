@@ -61,13 +61,13 @@ namespace BraviLio.Tool.UI.ViewModel
 					Tool.PreviewSize.Width = scale.Item1;
 					Tool.PreviewSize.Height = scale.Item2;
 
-					var normal = new Vector3((float)value.Value.OffsetX, (float)value.Value.OffsetY, (float)value.Value.OffsetZ);
+					var normal = Vector3.Normalize(new Vector3(-(float)value.Value.M31, -(float)value.Value.M32, -(float)value.Value.M33));
 					Tool.Plane.A = normal.X;
 					Tool.Plane.B = normal.Y;
 					Tool.Plane.C = normal.Z;
 
-					var negatedNormal = new Vector3((float)-value.Value.OffsetX, (float)-value.Value.OffsetY, (float)-value.Value.OffsetZ);
-					Tool.Plane.D = Vector3.Dot(normal, negatedNormal);
+					var negatedOffset = new Vector3((float)-value.Value.OffsetX, (float)-value.Value.OffsetY, (float)-value.Value.OffsetZ);
+					Tool.Plane.D = Vector3.Dot(normal, negatedOffset);
 
 					UpdatePlane();
 					DataChanged?.Invoke();
