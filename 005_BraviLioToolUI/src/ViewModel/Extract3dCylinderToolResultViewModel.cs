@@ -87,6 +87,7 @@ namespace BraviLio.Tool.UI.ViewModel
             else
             {
                 Model?.ClearAllGeometryData();
+                Points.ClearAllGeometryData();
             }
         }
     }
