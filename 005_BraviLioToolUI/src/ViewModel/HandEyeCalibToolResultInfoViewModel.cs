@@ -130,7 +130,12 @@ namespace BraviLio.Tool.UI.ViewModel
                 {
                     PoseDic.Remove(SavedImgList[index].ImgName);
                 }
-                this.DeleteImg(index);
+                SavedImgList.RemoveAt(index);
+
+                for (int i = 0; i < SavedImgList.Count; i++)
+                {
+                    SavedImgList[i].Index = i + 1;
+                }
             }
         }
 
