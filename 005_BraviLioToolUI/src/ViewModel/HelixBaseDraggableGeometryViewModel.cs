@@ -52,12 +52,14 @@ namespace BraviLio.Tool.UI.ViewModel
             Model = model;
             ModelTransform = modelTransform;
             Name = name;
+            Material = PhongMaterials.LightGray;
         }
 
         public HelixBaseDraggableGeometryViewModel(MeshGeometry3D model, Transform3D modelTransform)
         {
             Model = model;
             ModelTransform = modelTransform;
+            Material = PhongMaterials.LightGray;
         }
     }
 }
