@@ -184,6 +184,7 @@ namespace BraviLio.Tool.UI.ViewModel
             set
             {
                 SetProperty(value);
+                _Tool.PivotMode = value;
             }
         }
 
