@@ -33,7 +33,8 @@ namespace BraviLio.Tool.UI.ViewModel
                     var h = r.Y;
                     this.Tool.PreviewSize.Width = w;
                     this.Tool.PreviewSize.Height = h;
-                    var n = new SharpDX.Vector3((float)value.Value.OffsetX, (float)value.Value.OffsetY, (float)value.Value.OffsetZ);
+                    var nv = value.Value.Transform(new Vector3D(0, 0, -1));
+                    var n = SharpDX.Vector3.Normalize(new SharpDX.Vector3((float)nv.X, (float)nv.Y, (float)nv.Z));
                     this.Tool.Plane.A = n.X;
                     this.Tool.Plane.B = n.Y;
                     this.Tool.Plane.C = n.Z;
