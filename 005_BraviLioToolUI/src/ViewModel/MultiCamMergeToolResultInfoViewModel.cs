@@ -63,7 +63,13 @@ namespace BraviLio.Tool.UI.ViewModel
                 string filePath = SavedImgList[index].ImgUrl;
                 SavedImgList.RemoveAt(index);
                 await Task.Delay(1000);
-                System.IO.File.Delete(filePath);
+                try
+                {
+                    System.IO.File.Delete(filePath);
+                }
+                catch (System.IO.IOException)
+                {
+                }
             }
         }
 
