@@ -15,17 +15,17 @@ namespace BraviLio.Tool.UI.ViewModel
 
         public OutputStyleViewModel()
         {
-            LineStyleIndex = 0;
-            LineThickness = 1;
-            LineBrushIndex = 0;
-            AddCommand = new RoutedCommand();
-            SubCommand = new RoutedCommand();
-
             ColorList = new ObservableCollection<ColorInfo>();
             InitColorList();
 
             LineStyleList = new ObservableCollection<string>();
             InitLineStyleList();
+
+            LineStyleIndex = 0;
+            LineThickness = 1;
+            LineBrushIndex = 0;
+            AddCommand = new RoutedCommand();
+            SubCommand = new RoutedCommand();
         }
 
         private void InitLineStyleList()
@@ -63,6 +63,10 @@ namespace BraviLio.Tool.UI.ViewModel
             if (info != null)
             {
                 info.Value = new SolidColorBrush((Color)ColorConverter.ConvertFromString(value));
+                if (LineBrushIndex == ColorList.Count - 1)
+                {
+                    LineBrush = info.Value;
+                }
             }
         }
 
