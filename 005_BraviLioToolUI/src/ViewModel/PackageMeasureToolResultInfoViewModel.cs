@@ -11,6 +11,7 @@ namespace BraviLio.Tool.UI.ViewModel
         public ObservableCollection<ResultInfo> ResultList = new ObservableCollection<ResultInfo>();
         internal void UpdateResult(List<PackageMeasureSingleResult> vec)
         {
+            ResultList.Clear();
             foreach (var item in vec)
             {
                 var RItem = new ResultInfo()
