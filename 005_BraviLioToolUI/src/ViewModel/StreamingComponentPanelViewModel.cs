@@ -79,6 +79,10 @@ namespace BraviLio.Tool.UI.ViewModel
 
                     CameraViewModel.UpdatePreviewLayout_2D();
                 }
+                else if (_cameraTool?.CameraContext.CurrentState == EnCameraState.Streaming)
+                {
+                    CameraViewControl.StartAutoFetch();
+                }
             }
         }
         public void ForceViewEnabled()
