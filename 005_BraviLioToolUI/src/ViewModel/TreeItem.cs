@@ -510,8 +510,12 @@ namespace BraviLio.Tool.UI.ViewModel
         }
         public Tuple<bool, TreeItem> MoveItemDown()
         {
-            if (this.Parent != null && this.Parent.Childern != null && this.Parent.Childern.Count > this.Parent.Childern.IndexOf(this))
+            if (this.Parent != null && this.Parent.Childern != null && this.Parent.Childern.Count - 1 > this.Parent.Childern.IndexOf(this))
             {
+                if (IsInputNotOutput && this.Parent.Childern.IndexOf(this) >= this.Parent.InputPins.Count - 1)
+                {
+                    return new Tuple<bool, TreeItem>(false, null);
+                }
                 int index = this.Parent.Childern.IndexOf(this);
                 int index2 = this.Parent.Childern.IndexOf(this) + 1;
                 var nextTool = this.Parent.Childern[index2];
@@ -557,7 +561,7 @@ namespace BraviLio.Tool.UI.ViewModel
         }
         public void RefreshContent()
         {
-            this.LinkButtonText = IsInputNotOutput ? BraviLio.Common.WPF.Core.Theme.LanguageManage.GetString("ToolBlock_ContextMenu_LinkTo") : BraviLio.Common.WPF.Core.Theme.LanguageManage.GetString("ToolBlock_ContextMenu_LinkFrom");
+            this.LinkButtonText = IsInputNotOutput ? BraviLio.Common.WPF.Core.Theme.LanguageManage.GetString("ToolBlock_ContextMenu_LinkFrom") : BraviLio.Common.WPF.Core.Theme.LanguageManage.GetString("ToolBlock_ContextMenu_LinkTo");
         }
 
         public void ShowMoveToolLine(bool show)
