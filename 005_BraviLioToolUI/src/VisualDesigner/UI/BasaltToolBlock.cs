@@ -115,6 +115,10 @@ namespace BraviLio.Tool.UI.VisualDesigner.UI
         }
 
         public async Task RunAsync(CancellationToken cancellationToken = default) {
+            if (_toolBlock == null) {
+                Log.LogShow("Run failed:ToolBlock is null", LogLevel.Error);
+                return;
+            }
             if (continueRunTokenSource != null) {
                 StopContinueRun();
             }
