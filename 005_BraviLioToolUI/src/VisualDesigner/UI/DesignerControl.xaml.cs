@@ -348,7 +348,10 @@ namespace BraviLio.Tool.UI.VisualDesigner.UI
             openFileDialog.Multiselect = false;
             openFileDialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
             openFileDialog.Filter = "Vision++设计文件| *.visiondesign";
-            openFileDialog.ShowDialog();
+            if (openFileDialog.ShowDialog() != true)
+            {
+                return;
+            }
             this.ProjectFilePath = openFileDialog.FileName;
             if (string.IsNullOrEmpty(this.ProjectFilePath))
             {
