@@ -172,6 +172,8 @@ namespace BraviLio.Tool.UI.VisualDesigner.UI.ObjectModel
         {
             // Removes every binding on the element, not only the ones set in Binding.
             BindingOperations.ClearAllBindings(component.Element);
+            BindingOperations.ClearBinding(component, VisualComponent.XProperty);
+            BindingOperations.ClearBinding(component, VisualComponent.YProperty);
         }
         /// <summary>
         /// The base model supplies no name; derived models can override this.
