@@ -54,12 +54,12 @@ namespace BraviLio.Tool.UI.VisualDesigner.UI.ObjectModel
                 SetProperty( ref isContinueRun, value );
                 if ( value )
                 {
-                    // Click 이벤트 핸들러가 등록되어 있으면 Clear
+                    // Click 이벤트 핸들러가 등록되어 있으면 제거
                     if ( EventBindings != null )
                     {
                         if ( EventBindings.ContainsKey( "Click" ) )
                         {
-                            EventBindings.Clear( );
+                            EventBindings.Remove( "Click" );
                         }
                     }
                     if( PropertyBindings != null )
@@ -88,12 +88,12 @@ namespace BraviLio.Tool.UI.VisualDesigner.UI.ObjectModel
                 SetProperty( ref isRun, value );
                 if ( value )
                 {
-                    // Bindng이 일치하는 이벤트 핸들러가 등록되면 Clear
+                    // Bindng이 일치하는 이벤트 핸들러가 등록되면 제거
                     if ( EventBindings != null )
                     {
                         if ( EventBindings.ContainsKey( "Click" ) )
                         {
-                            EventBindings.Clear( );
+                            EventBindings.Remove( "Click" );
                         }
                     }
                     //IsEnabled 프로퍼티 바인딩 등록(ToolBlock Run중 Button비활서오하)
