@@ -40,8 +40,9 @@ namespace BraviLio.Tool.UI.VisualDesigner.UI.PropertyGrid
                         MainPanel.DataContext = null;
                         MainPanel.DataContext = ContentControlVisualModel;
 
-                        if (visualObj.Model is TextBoxVisualModel textBoxVisualModel && textBoxVisualModel.EnsureContentPropertyBinding() || ContentControlVisualModel.EnsureContentPropertyBinding())
+                        if (visualObj.Model is TextBoxVisualModel textBoxVisualModel && textBoxVisualModel.EnsureTextPropertyBinding() || ContentControlVisualModel.EnsureContentPropertyBinding())
                         {
+                            ButttonEventGrid.Visibility = visualObj.Model is ButtonVisualModel ? Visibility.Visible : Visibility.Collapsed;
                             ContentTxt.IsEnabled = false;
                         }
                         else
@@ -60,7 +61,7 @@ namespace BraviLio.Tool.UI.VisualDesigner.UI.PropertyGrid
                         ContentPanel.Visibility = Visibility.Collapsed;
                         TextPanel.Visibility = Visibility.Visible;
 
-                        if (ContentControlVisualModel.EnsureContentPropertyBinding())
+                        if (ContentControlVisualModel.EnsureContentPropertyBinding() || (visualObj.Model is TextBoxVisualModel boundTextBox && boundTextBox.EnsureTextPropertyBinding()))
                         {
                             ResetBtnVisibility = Visibility.Visible;
                         }
@@ -313,7 +314,7 @@ namespace BraviLio.Tool.UI.VisualDesigner.UI.PropertyGrid
                DependencyProperty.Register("ContentPanelVisibility", typeof(Visibility), typeof(PropertiesView), null);
 
         public static readonly DependencyProperty BindingSourceProperty =
-            DependencyProperty.Register("BindingSource", typeof(IEnumerable), typeof(ResultControl), null);
+            DependencyProperty.Register("BindingSource", typeof(IEnumerable), typeof(PropertiesView), null);
 
         public static readonly DependencyProperty ResetBtnVisibilityProperty =
                DependencyProperty.Register("ResetBtnVisibility", typeof(Visibility), typeof(PropertiesView), null);
