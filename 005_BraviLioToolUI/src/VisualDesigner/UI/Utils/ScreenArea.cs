@@ -39,8 +39,8 @@ public class ScreenArea
         {
             _height = obj.Height;
             _width = _height / _defDesignHeight * _defDesignWidth;
-            _maxWidth = obj.Width;
-            _maxHeight = _maxWidth / _defDesignWidth * _defDesignHeight;
+            _maxHeight = obj.Height;
+            _maxWidth = _maxHeight / _defDesignHeight * _defDesignWidth;
             return;
         }
 
@@ -49,7 +49,7 @@ public class ScreenArea
         {
             _width = _defDesignWidth;
             _height = _defDesignHeight;
-            if (ratio < 1.5)
+            if (ratio > _defDesignWidth / _defDesignHeight)
             {
                 _maxHeight = obj.Height;
                 _maxWidth = _maxHeight / _defDesignHeight * _defDesignWidth;
