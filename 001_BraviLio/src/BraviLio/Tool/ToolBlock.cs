@@ -95,7 +95,7 @@ namespace EvrinexUserScript
                 var type = GetTypeForFakeProperty(pin.Path);
                 if (type != null)
                 {
-                    if (i != 0)
+                    if (sb.Length > 0)
                     {
                         sb.Append(", ");
                         sbIn.Append(", ");
@@ -106,7 +106,6 @@ namespace EvrinexUserScript
                     sbIn.Append($"({GetCSharpTypeName(type)})_hostToolBlock.GetValueForFakeProperty(\"{pin.Path}\")");
                 }
             }
-            bool bHaveInput = InputPins.Count > 0;
             StringBuilder sbOut = new StringBuilder();
             StringBuilder sbSetOut = new StringBuilder();
             for (int i = 0; i < OutputPins.Count; ++i)
@@ -115,7 +114,7 @@ namespace EvrinexUserScript
                 var type = GetTypeForFakeProperty(pin.Path);
                 if (type != null)
                 {
-                    if (bHaveInput || i != 0)
+                    if (sb.Length > 0)
                     {
                         sb.Append(", ");
                         sbIn.Append(", ");
