@@ -70,11 +70,11 @@ namespace EvrinexUserScript
                         methodParamDeclare.Append(", ");
                         methodParamCall.Append(", ");
                     }
-                    methodParamDeclare.Append(type.ToString());
+                    methodParamDeclare.Append(GetCSharpTypeName(type));
                     methodParamDeclare.Append(' ');
                     methodParamDeclare.Append(pin.Path);
 
-                    methodParamCall.Append($"({type.ToString()})_hostTool.GetValueForFakeProperty(\"{pin.Path}\")");
+                    methodParamCall.Append($"({GetCSharpTypeName(type)})_hostTool.GetValueForFakeProperty(\"{pin.Path}\")");
                 }
             }
 
@@ -92,10 +92,10 @@ namespace EvrinexUserScript
                         methodParamCall.Append(", ");
                     }
                     methodParamDeclare.Append("out ");
-                    methodParamDeclare.Append(type.ToString());
+                    methodParamDeclare.Append(GetCSharpTypeName(type));
                     methodParamDeclare.Append(' ');
                     methodParamDeclare.Append(pin.Path);
-                    designManifest.Append($"            {type.ToString()} {pin.Path};");
+                    designManifest.Append($"            {GetCSharpTypeName(type)} {pin.Path};");
                     designManifest.Append('\n');
 
                     methodParamCall.Append($"out {pin.Path}");
