@@ -26,13 +26,13 @@ namespace BraviLio.Tool.UI.ViewModel
 					Tool.PreviewSizeA.Width = x;
 					Tool.PreviewSizeA.Height = y;
 
-					var pos = new SharpDX.Vector3((float)value.Value.OffsetX, (float)value.Value.OffsetY, (float)value.Value.OffsetZ);
-					Tool.PlaneA.A = pos.X;
-					Tool.PlaneA.B = pos.Y;
-					Tool.PlaneA.C = pos.Z;
+					var normal = SharpDX.Vector3.Normalize(new SharpDX.Vector3(-(float)value.Value.M31, -(float)value.Value.M32, -(float)value.Value.M33));
+					Tool.PlaneA.A = normal.X;
+					Tool.PlaneA.B = normal.Y;
+					Tool.PlaneA.C = normal.Z;
 
 					var neg = new SharpDX.Vector3((float)-value.Value.OffsetX, (float)-value.Value.OffsetY, (float)-value.Value.OffsetZ);
-					Tool.PlaneA.D = Vector3.Dot(pos, neg);
+					Tool.PlaneA.D = Vector3.Dot(normal, neg);
 					Update();
 				}
 				updateTransformFromUpdatePlaneA = false;
@@ -54,13 +54,13 @@ namespace BraviLio.Tool.UI.ViewModel
 					Tool.PreviewSizeB.Width = x;
 					Tool.PreviewSizeB.Height = y;
 
-					var pos = new SharpDX.Vector3((float)value.Value.OffsetX, (float)value.Value.OffsetY, (float)value.Value.OffsetZ);
-					Tool.PlaneB.A = pos.X;
-					Tool.PlaneB.B = pos.Y;
-					Tool.PlaneB.C = pos.Z;
+					var normal = SharpDX.Vector3.Normalize(new SharpDX.Vector3(-(float)value.Value.M31, -(float)value.Value.M32, -(float)value.Value.M33));
+					Tool.PlaneB.A = normal.X;
+					Tool.PlaneB.B = normal.Y;
+					Tool.PlaneB.C = normal.Z;
 
 					var neg = new SharpDX.Vector3((float)-value.Value.OffsetX, (float)-value.Value.OffsetY, (float)-value.Value.OffsetZ);
-					Tool.PlaneB.D = Vector3.Dot(pos, neg);
+					Tool.PlaneB.D = Vector3.Dot(normal, neg);
 					Update();
 				}
 				updateTransformFromUpdatePlaneB = false;

@@ -105,7 +105,7 @@ namespace BraviLio.Tool.UI.ViewModel
                     Tool.PreviewSize.Width = width;
                     Tool.PreviewSize.Height = height;
 
-                    var normalVector = new Vector3((float)value.Value.OffsetX, (float)value.Value.OffsetY, (float)value.Value.OffsetZ);
+                    var normalVector = Vector3.Normalize(new Vector3(-(float)value.Value.M31, -(float)value.Value.M32, -(float)value.Value.M33));
 
                     Tool.Plane.A = normalVector.X;
                     Tool.Plane.B = normalVector.Y;

@@ -61,7 +61,9 @@ namespace BraviLio.Tool.UI.ViewModel
                     var h = r.Y;
                     this.Tool.PreviewSizeB.Width = w;
                     this.Tool.PreviewSizeB.Height = h;
-                    var n = new SharpDX.Vector3((float)value.Value.OffsetX, (float)value.Value.OffsetY, (float)value.Value.OffsetZ);
+                    var nv = value.Value.Transform(new Vector3D(0, 0, -1));
+                    var n = new SharpDX.Vector3((float)nv.X, (float)nv.Y, (float)nv.Z);
+                    n.Normalize();
                     this.Tool.PlaneB.A = n.X;
                     this.Tool.PlaneB.B = n.Y;
                     this.Tool.PlaneB.C = n.Z;
