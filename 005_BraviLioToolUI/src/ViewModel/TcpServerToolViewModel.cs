@@ -14,10 +14,13 @@ namespace BraviLio.Tool.UI.ViewModel
             Port = this.Tool.Port;
             IsListening = this.Tool.IsListening;
 
-            foreach (var item in this.Tool.Clients.Keys)
+            lock (this.Tool.Clients)
             {
-                string[] ipAndPort = item.Split('-');
-                this.ClientList.Add(new ClientInfoModel(ipAndPort[0], Convert.ToInt32(ipAndPort[1])));
+                foreach (var item in this.Tool.Clients.Keys)
+                {
+                    string[] ipAndPort = item.Split('-');
+                    this.ClientList.Add(new ClientInfoModel(ipAndPort[0], Convert.ToInt32(ipAndPort[1])));
+                }
             }
         }
         private TcpServerTool Tool;
