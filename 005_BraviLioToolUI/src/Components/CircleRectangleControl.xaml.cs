@@ -642,6 +642,8 @@ public class CircleRectangleControl : DragControl
         CenterArrow.Stroke = Brushes.Yellow;
         CenterArrow.StrokeThickness = 2;
         CenterArrow.ToolTip = $"Arrow:({BraviLio.Common.WPF.Utility.Format(CaliperList[centerIndex].CenterX, "0.####")},{BraviLio.Common.WPF.Utility.Format(CaliperList[centerIndex].CenterY, "0.####")} )";
+        CenterArrow.MouseEnter -= CenterArrow_MouseEnter;
+        CenterArrow.MouseLeave -= CenterArrow_MouseLeave;
         CenterArrow.MouseEnter += CenterArrow_MouseEnter;
         CenterArrow.MouseLeave += CenterArrow_MouseLeave;
         if (!_Canvas.Children.Contains(CenterArrow))

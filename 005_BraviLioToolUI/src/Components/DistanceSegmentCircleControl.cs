@@ -42,6 +42,8 @@ namespace BraviLio.Tool.UI.Components
             Segment.StartY = segment.StartPoint.Y;
             Segment.EndX = segment.EndPoint.X;
             Segment.EndY = segment.EndPoint.Y;
+            ResultArrow.MouseEnter -= ResultArrow_MouseEnter;
+            ResultArrow.MouseLeave -= ResultArrow_MouseLeave;
             ResultArrow.MouseEnter += ResultArrow_MouseEnter;
             ResultArrow.MouseLeave += ResultArrow_MouseLeave;
             Circle.Init(circle);
