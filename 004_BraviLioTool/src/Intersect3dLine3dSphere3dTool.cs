@@ -67,6 +67,7 @@ namespace BraviLio.Tool
             Point1 = new Point3d(double.NaN, double.NaN, double.NaN);
             Point2 = new Point3d(double.NaN, double.NaN, double.NaN);
             IntersectionPointNumber = 0;
+            IsIntersected = false;
 
             if (!Util.Is3DLine(Line))
             {

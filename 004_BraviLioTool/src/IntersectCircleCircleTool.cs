@@ -98,6 +98,7 @@ namespace BraviLio.Tool
         protected override ToolRunStatus InternalRun()
         {
             var result = new ToolRunStatus();
+            IsIntersected = false;
             if (InputImage == null || InputImage.Empty())
             {
                 result.Message = "输入图像为空";

@@ -58,6 +58,7 @@ namespace BraviLio.Tool
         protected override ToolRunStatus InternalRun()
         {
             var toolRunStatus = new ToolRunStatus();
+            IsIntersected = false;
 
             if (InputImage is null || InputImage.Empty())
             {
