@@ -14,16 +14,16 @@ public class CSharpScriptToolTests : IDisposable
         Directory.Delete(_dir, true);
     }
 
-    /// <summary>A block holding a script tool with int pins A (in) and Twice (out); the body goes into Execute.</summary>
-    private static (ToolBlock, CSharpScriptTool) Scripted(string body)
+    /// <summary>A block holding a script tool with pins A (in, int unless given) and Twice (out, int); the body goes into Execute.</summary>
+    private static (ToolBlock, CSharpScriptTool) Scripted(string body, Type? inputType = null, string inputSource = "System.Int32")
     {
         var block = new ToolBlock();
         var tool = new CSharpScriptTool();
         block.AddTool(tool);
-        tool.AddInput("A", typeof(int));
+        tool.AddInput("A", inputType ?? typeof(int));
         tool.AddOutput("Twice", typeof(int));
         var code = tool.GenerateScriptCode();
-        Assert.Contains("public void Execute(System.Int32 A, out System.Int32 Twice)", code);
+        Assert.Contains($"public void Execute({inputSource} A, out System.Int32 Twice)", code);
         var marker = "            // 请在下方添加代码\n";
         Assert.Contains(marker, code);
         tool.Code = code.Replace(marker, marker + body + "\n");
@@ -40,6 +40,18 @@ public class CSharpScriptToolTests : IDisposable
 
         Assert.Equal(RunResult.Success, block.RunStatus.Result);
         Assert.Equal(42, tool.GetValueForFakeProperty("Twice"));
+    }
+
+    [Fact]
+    public void ScriptReadsAGenericListPin()
+    {
+        var (block, tool) = Scripted("Twice = A.Sum() * 2;", typeof(List<int>), "System.Collections.Generic.List<System.Int32>");
+        tool.SetValueForFakeProperty("A", new List<int> { 1, 2, 3 });
+
+        block.Run();
+
+        Assert.Equal(RunResult.Success, block.RunStatus.Result);
+        Assert.Equal(12, tool.GetValueForFakeProperty("Twice"));
     }
 
     [Fact]

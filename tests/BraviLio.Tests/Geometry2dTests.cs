@@ -171,6 +171,24 @@ public class Geometry2dTests
     }
 
     [Fact]
+    public void AnIntersectionRunThatFailsEarlyReportsNoIntersection()
+    {
+        var ss = new IntersectSegmentSegmentTool { SegmentA = Seg(0, 0, 2, 2), SegmentB = Seg(0, 2, 2, 0) };
+        var sl = new IntersectSegmentLineTool { Segment = Seg(1, -1, 1, 1), Line = new Line2d(P(0, 0), 0) };
+        var cc = new IntersectCircleCircleTool { CircleA = new Circle2d(P(0, 0), 5), CircleB = new Circle2d(P(8, 0), 5) };
+        Run(ss, sl, cc);
+        Assert.True(ss.IsIntersected && sl.IsIntersected && cc.IsIntersected);
+
+        ss.InputImage = sl.InputImage = cc.InputImage = null;
+        foreach (var tool in new ToolBase[] { ss, sl, cc })
+        {
+            tool.Run();
+            Assert.NotEqual(RunResult.OK, tool.RunStatus.Result);
+        }
+        Assert.False(ss.IsIntersected || sl.IsIntersected || cc.IsIntersected);
+    }
+
+    [Fact]
     public void FitsRecoverTheShapeThePointsWereTakenFrom()
     {
         List<Point2d> Around(double cx, double cy, double a, double b) =>
@@ -192,6 +210,21 @@ public class Geometry2dTests
         var axes = new[] { ellipse.ResultEllipse.Size.Width, ellipse.ResultEllipse.Size.Height }.Order().ToArray();
         Assert.Equal(4, axes[0], 3);
         Assert.Equal(8, axes[1], 3);
+    }
+
+    [Fact]
+    public void SavedFitEllipseToolKeepsItsPoints()
+    {
+        var path = Path.Combine(Path.GetTempPath(), $"bravilio-{Guid.NewGuid():N}.visionproj");
+        var points = Enumerable.Range(0, 8).Select(i => P(3 * Math.Cos(i * Math.PI / 4), Math.Sin(i * Math.PI / 4))).ToList();
+        BraviLio.Serialization.BasaltSerializer.SaveObjectToFile(new FitEllipseTool { Points = points }, path);
+        var opened = (FitEllipseTool)BraviLio.Serialization.BasaltSerializer.LoadObjectFromFile(path);
+        File.Delete(path);
+
+        Run(opened);
+
+        Assert.Equal(RunResult.OK, opened.RunStatus.Result);
+        At(0, 0, opened.ResultEllipse.Center);
     }
 
     [Fact]

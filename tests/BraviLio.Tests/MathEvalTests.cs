@@ -23,6 +23,18 @@ public class MathEvalTests
     }
 
     [Fact]
+    public void TextAndNumberFunctionsTakeWholeWordsFractionsAndEmptyText()
+    {
+        Assert.Equal(2, new Expression("int(2.7)").Eval<int>());
+        Assert.Equal(97, new Expression("code('abc')").Eval<int>());
+        Assert.Equal("ababa1", new Expression("lpad('1', 6, 'ab')").Eval<string>());
+        Assert.False(new Expression("isnumber('')").Eval<bool>());
+        Assert.False(new Expression("isnumber('-')").Eval<bool>());
+        Assert.True(new Expression("isnumber('-1.5')").Eval<bool>());
+        Assert.ThrowsAny<Exception>(() => new Expression("fact(21)").Eval<long>());
+    }
+
+    [Fact]
     public void UnknownNamesBadCallsAndBadSyntaxAreReported()
     {
         foreach (var text in new[] { "nosuch(1)", "len(1, 2)", "(1+2", "1 $ 2" })

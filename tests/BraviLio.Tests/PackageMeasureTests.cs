@@ -194,6 +194,13 @@ public class PackageMeasureTests
     }
 
     [Fact]
+    public void MeasureWithoutABackgroundPlaneFails()
+    {
+        var tool = new PackageMeasureTool { InputDepthImage = Depth(true), InputColorImage = Color(), BgResult = new EvrinexBgResult { BgPlane = new Plane3d(0, 0, 0, 0) } };
+        Assert.Equal(RunResult.RunFailure, Run(tool).Result);
+    }
+
+    [Fact]
     public void DepthWithoutCameraInfoFailsBothTools()
     {
         var measure = new PackageMeasureTool { InputDepthImage = Depth(false), InputColorImage = Color(), BgResult = new EvrinexBgResult() };

@@ -112,6 +112,9 @@ public class TcpToolsTests
 
         Assert.Equal(RunResult.Success, block.RunStatus.Result);
         Assert.Equal("got ping", tool.ReceiveMessage);
+        tool.Port = FreePort();
+        block.Run();
+        Assert.Equal(RunResult.Failure, block.RunStatus.Result);
     }
 
     [Fact]

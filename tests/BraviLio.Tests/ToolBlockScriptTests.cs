@@ -5,10 +5,10 @@ namespace BraviLio.Tests;
 
 public class ToolBlockScriptTests
 {
-    private static ToolBlock BlockWithScript(string body)
+    private static ToolBlock BlockWithScript(string body, Type? inputType = null)
     {
         var block = new ToolBlock("Scripted");
-        block.AddInput("A", typeof(int));
+        block.AddInput("A", inputType ?? typeof(int));
         block.AddOutput("Twice", typeof(int));
         var code = block.GenerateScriptCode();
         var marker = "            return true;\n        }";
@@ -27,6 +27,18 @@ public class ToolBlockScriptTests
 
         Assert.Equal(RunResult.Success, block.RunStatus.Result);
         Assert.Equal(42, block.GetValueForFakeProperty("Twice"));
+    }
+
+    [Fact]
+    public void ScriptReadsAGenericListPin()
+    {
+        var block = BlockWithScript("Twice = A.Sum() * 2;", typeof(List<int>));
+        block.SetValueForFakeProperty("A", new List<int> { 1, 2, 3 });
+
+        block.Run();
+
+        Assert.Equal(RunResult.Success, block.RunStatus.Result);
+        Assert.Equal(12, block.GetValueForFakeProperty("Twice"));
     }
 
     [Fact]
