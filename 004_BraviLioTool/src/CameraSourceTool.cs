@@ -207,20 +207,20 @@ namespace BraviLio.Tool
             frameData = null;
             if (ConfigureInfo.TriggerMode == En_TRIGGER_MODE.OFF)
             {
-                FetchTimeOut = (int)20000;
+                FetchTimeOut = 20000;
                 frameData = CameraContext?.Camera?.FetchFrame(ConfigureInfo.PointCloudEnable, FetchTimeOut
                                                         , ConfigureInfo.RGB_Depth_AlignOutputType);
             }
             else if (ConfigureInfo.IsTrigger_Hardware())
             {
-                FetchTimeOut = (int)20000;
+                FetchTimeOut = 20000;
                 frameData = CameraContext?.Camera?.FetchFrame(ConfigureInfo.PointCloudEnable, FetchTimeOut
                                                         , ConfigureInfo.RGB_Depth_AlignOutputType);
             }
             else if (ConfigureInfo.TriggerOption == EnTriggerOption.OneTrigger
                 || ConfigureInfo.TriggerOption == EnTriggerOption.ConsequenceTrigger)
             {
-                FetchTimeOut = (int)20000;
+                FetchTimeOut = 20000;
                 int? ret = CameraContext?.Camera?.SendSoftTrigger();
                 if (ret == 0)
                 {
@@ -363,20 +363,20 @@ namespace BraviLio.Tool
             frameData = null;
             if (ConfigureInfo.TriggerMode == En_TRIGGER_MODE.OFF)
             {
-                FetchTimeOut = (int)20000;
+                FetchTimeOut = 20000;
                 frameData = await Task.Run(() => CameraContext?.Camera?.FetchFrame(ConfigureInfo.PointCloudEnable, FetchTimeOut
                                                         , ConfigureInfo.RGB_Depth_AlignOutputType));
             }
             else if (ConfigureInfo.IsTrigger_Hardware())
             {
-                FetchTimeOut = (int)20000;
+                FetchTimeOut = 20000;
                 frameData = await Task.Run(() => CameraContext?.Camera?.FetchFrame(ConfigureInfo.PointCloudEnable, FetchTimeOut
                                                         , ConfigureInfo.RGB_Depth_AlignOutputType));
             }
             else if (ConfigureInfo.TriggerOption == EnTriggerOption.OneTrigger
                 || ConfigureInfo.TriggerOption == EnTriggerOption.ConsequenceTrigger)
             {
-                FetchTimeOut = (int)20000;
+                FetchTimeOut = 20000;
                 frameData = await Task.Run(() =>
                 {
                     int? ret = CameraContext?.Camera?.SendSoftTrigger();

@@ -116,7 +116,7 @@ namespace BraviLio.Tool.UI.View
                 }
                 else if (Equals(addOrSubTextBoxControl.CommandParameter, "FilterHalfSizePixels"))
                 {
-                    float floatText = (int)Int32.Parse(textValue);
+                    float floatText = Int32.Parse(textValue);
 
                     if (floatText <= 0 || floatText > 32)
                     {

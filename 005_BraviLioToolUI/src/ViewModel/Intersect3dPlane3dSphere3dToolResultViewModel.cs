@@ -69,7 +69,7 @@ namespace BraviLio.Tool.UI.ViewModel
 
                     SharpDX.Vector3 inverseOffset = new SharpDX.Vector3((float)(-value.Value.OffsetX), (float)(-value.Value.OffsetY), (float)(-value.Value.OffsetZ));
 
-                    this.Tool.Plane.D = (double)SharpDX.Vector3.Dot(normal, inverseOffset);
+                    this.Tool.Plane.D = SharpDX.Vector3.Dot(normal, inverseOffset);
 
                     UpdatePlane();
                     DataChanged?.Invoke();
