@@ -64,10 +64,10 @@ namespace BraviLio.App
         {
             get
             {
-                VisionCaliperToolEdgePattern qq = new VisionCaliperToolEdgePattern();
-                // The native getter both fills qq through the reference and returns a struct; the
-                // returned struct is the one converted.
-                VisionCaliperToolEdgePattern obj = NativeMethods.CaliperTool_getExpectedEdgeModel(_ptr, ref qq);
+                VisionCaliperToolEdgePattern pattern = new VisionCaliperToolEdgePattern();
+                // The native getter both fills pattern through the reference and returns a struct;
+                // the returned struct is the one converted.
+                VisionCaliperToolEdgePattern obj = NativeMethods.CaliperTool_getExpectedEdgeModel(_ptr, ref pattern);
                 return obj.ToCaliperToolEdgePattern();
             }
             set { NativeMethods.CaliperTool_setExpectedEdgeModel(_ptr, new VisionCaliperToolEdgePattern(value)); }
@@ -98,9 +98,9 @@ namespace BraviLio.App
             // Example: if the run finds two edges, tmpAry has length 2 and results holds two
             // converted entries; a run that finds no edges gives an empty list.
             var tmpAry = res.ToArray();
-            int qaq = tmpAry.Length;
+            int count = tmpAry.Length;
             List<CaliperToolEdgeResult> results = new List<CaliperToolEdgeResult>();
-            for (int i = 0; i < qaq; i++)
+            for (int i = 0; i < count; i++)
             {
                 results.Add(tmpAry[i].ToCaliperToolEdgeResult());
             }
@@ -108,12 +108,12 @@ namespace BraviLio.App
 
             // The returned image is a copy of the one the native run wrote into returnObj, which is
             // then deleted.
-            VisionImage VisionImage1 = new VisionImage(returnObj, true);
+            VisionImage image = new VisionImage(returnObj, true);
             NativeMethods.image_delete(returnObj);
 
             List<float> scoreFloat = new List<float>(scoreData.ToArray());
             List<float> gaussianFloat = new List<float>(gaussianData.ToArray());
-            return (results, VisionImage1, scoreFloat, gaussianFloat);
+            return (results, image, scoreFloat, gaussianFloat);
         }
 
         #endregion

@@ -11,7 +11,7 @@ namespace BraviLio.Internal.PInvoke
         internal static extern double CaliperTool_getContrastThreshold(nint ptr);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
-        internal static extern VisionCaliperToolEdgePattern CaliperTool_getExpectedEdgeModel(nint ptr, ref VisionCaliperToolEdgePattern qq);
+        internal static extern VisionCaliperToolEdgePattern CaliperTool_getExpectedEdgeModel(nint ptr, ref VisionCaliperToolEdgePattern pattern);
 
         [DllImport("BasaltExtern", CallingConvention = CallingConvention.Cdecl)]
         internal static extern int CaliperTool_getFilterSize(nint ptr);
