@@ -1229,7 +1229,7 @@ namespace BraviLio.Studio.ViewModel
         }
 
         //选择文件
-        private string GetOpenFilePath1()
+        private string GetOpenFilePath()
         {
             // Uses the WPF (Microsoft.Win32) dialog. The ShowDialog result is ignored: on cancel
             // FileName stays an empty string, which OpenProject treats as "no path chosen".
@@ -1285,7 +1285,7 @@ namespace BraviLio.Studio.ViewModel
         {
             bool result = true;
             // An empty string here means the dialog was closed without choosing a file.
-            string path = GetOpenFilePath1();
+            string path = GetOpenFilePath();
             if (string.IsNullOrEmpty(path))
             {
                 Log.LogShow("未选择文件路径！", LogLevel.Warning, true, false);
