@@ -1,6 +1,6 @@
-// Stand-in for the MaterialDesignThemes icon kinds: only the kinds the code names (002
-// Resources/IconHelper.cs, the XAML files, and the toolbox icon names given as strings in 003
-// ViewModel/MainWindowViewModel.cs), in alphabetical order.
+// Stand-in for the MaterialDesignThemes icon kinds: only the kinds the code names
+// (BraviLio.Common.WPF Resources/IconHelper.cs, the XAML files, and the toolbox icon names given as
+// strings in BraviLio.Studio ViewModel/MainWindowViewModel.cs), in alphabetical order.
 namespace MaterialDesignThemes.Wpf
 {
     public enum PackIconKind

@@ -6,7 +6,7 @@
 //
 // Conventions read from the callers: a Polar_* flag false means light blobs on a dark background,
 // true dark blobs on a light one (the tool UI's polarity list). Shape: 0 whole image, 1 rectangle,
-// 2 rotated rectangle, 3 polygon, 4 circle, 5 ellipse (the ROI order of the other 001 region
+// 2 rotated rectangle, 3 polygon, 4 circle, 5 ellipse (the ROI order of the other BraviLio region
 // tools). Morph codes 1..16 follow the tool UI's list: erode, dilate, open, close, each with a
 // horizontal 3x1, square 3x3 and vertical 1x3 element (1..12), then the same four with a 3x3 disk
 // (13..16). A filter key is a FilterBlobStdType code, its range (Width, Height) = (min, max),

@@ -1,6 +1,6 @@
 /*
  * STAND-IN (stubs/BasaltExtern): C mirror of every interop struct that the managed library
- * (001_BraviLio, namespace BraviLio.Internal) passes to or receives from BasaltExtern.
+ * (BraviLio, namespace BraviLio.Internal) passes to or receives from BasaltExtern.
  *
  * Each struct here has the same fields, in the same order and with the same types, as its C#
  * twin (sequential layout, natural alignment, x64). Keep the two in step: a change on one side

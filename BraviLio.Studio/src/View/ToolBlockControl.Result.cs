@@ -1,5 +1,5 @@
 /*
- * Shows the selected tool's result through 005's ResultControl, which picks the tool's result
+ * Shows the selected tool's result through BraviLio.Tool.UI's ResultControl, which picks the tool's result
  * view from DefaultResultControlFactory, and flips its DataUpdated after each run so the view
  * redraws.
  */
