@@ -63,8 +63,8 @@ namespace BraviLio.Studio
         private Window AddProjectWindow;
 
         /// <summary>
-        /// Replaced whenever CreateAddProjectWindow builds a new window. AddProjectWindow_Closed reads the chosen
-        /// FullPath and Name from it.
+        /// Replaced whenever CreateAddProjectWindow builds a new window. AddProjectWindow_Closed reads
+        /// the chosen FullPath and Name from it.
         /// </summary>
         private AddProjectViewModel _AddProjectViewModel;
 

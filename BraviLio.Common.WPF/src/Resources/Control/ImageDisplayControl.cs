@@ -1,6 +1,7 @@
 /*
  * Control that exposes a VisionImage through the Source dependency property. Its look comes
- * entirely from a style keyed on its type; OnApplyTemplate points the template root's DataContext at the control.
+ * entirely from a style keyed on its type; OnApplyTemplate points the template root's
+ * DataContext at the control.
  */
 using System.Windows;
 using System.Windows.Controls;
