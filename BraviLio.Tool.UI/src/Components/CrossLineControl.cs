@@ -215,20 +215,20 @@ namespace BraviLio.Tool.UI.Components
         private void Point_MouseLeave(object sender, MouseEventArgs e)
         {
 
-            CrossLineSegment fsgw = sender as CrossLineSegment;
-            if (fsgw != null)
+            CrossLineSegment segment = sender as CrossLineSegment;
+            if (segment != null)
             {
-                fsgw.StrokeThickness = 1;
+                segment.StrokeThickness = 1;
                 this.Cursor = Cursors.Arrow;
             }
         }
 
         private void Point_MouseEnter(object sender, MouseEventArgs e)
         {
-            CrossLineSegment fsgw = sender as CrossLineSegment;
-            if (fsgw != null)
+            CrossLineSegment segment = sender as CrossLineSegment;
+            if (segment != null)
             {
-                fsgw.StrokeThickness = 2;
+                segment.StrokeThickness = 2;
                 this.Cursor = Cursors.ScrollAll;
             }
         }
