@@ -94,5 +94,18 @@ namespace BraviLio.Common.WPF
 
             return new MatrixTransform3D(Matrix.Translation(new Vector3((float)point.X, (float)point.Y, (float)point.Z)).ToMatrix3D());
         }
+
+        /// <summary>
+        /// The plane that a preview placed with the two transforms above shows once it has been
+        /// dragged: MakeRotationTransformFromPlane turns z to the negative normal, and the plane
+        /// passes through the transform's offset.
+        /// </summary>
+        public static Plane3d MakePlaneFromTransform(Transform3D transform)
+        {
+            Matrix3D m = transform.Value;
+            Vector3 normal = Vector3.Normalize(new Vector3(-(float)m.M31, -(float)m.M32, -(float)m.M33));
+            Vector3 offset = new Vector3((float)m.OffsetX, (float)m.OffsetY, (float)m.OffsetZ);
+            return new Plane3d(normal.X, normal.Y, normal.Z, -Vector3.Dot(normal, offset));
+        }
     }
 }

@@ -92,16 +92,11 @@ namespace BraviLio.Tool.UI.ViewModel
                     this.Tool.PreviewSize.Width = sizeX;
                     this.Tool.PreviewSize.Height = sizeY;
 
-                    var axis = value.Value.Transform(new Vector3D(0, 0, -1));
-                    axis.Normalize();
-                    var normal = new Vector3((float)axis.X, (float)axis.Y, (float)axis.Z);
-
-                    this.Tool.Plane.A = normal.X;
-                    this.Tool.Plane.B = normal.Y;
-                    this.Tool.Plane.C = normal.Z;
-
-                    var neg = new Vector3(-(float)value.Value.OffsetX, -(float)value.Value.OffsetY, -(float)value.Value.OffsetZ);
-                    this.Tool.Plane.D = Vector3.Dot(normal, neg);
+                    var plane = TransformUtility.MakePlaneFromTransform(value);
+                    this.Tool.Plane.A = plane.A;
+                    this.Tool.Plane.B = plane.B;
+                    this.Tool.Plane.C = plane.C;
+                    this.Tool.Plane.D = plane.D;
 
                     UpdatePlane();
                     this.DataChanged?.Invoke();

@@ -26,13 +26,11 @@ namespace BraviLio.Tool.UI.ViewModel
 					Tool.PreviewSizeA.Width = x;
 					Tool.PreviewSizeA.Height = y;
 
-					var normal = SharpDX.Vector3.Normalize(new SharpDX.Vector3(-(float)value.Value.M31, -(float)value.Value.M32, -(float)value.Value.M33));
-					Tool.PlaneA.A = normal.X;
-					Tool.PlaneA.B = normal.Y;
-					Tool.PlaneA.C = normal.Z;
-
-					var neg = new SharpDX.Vector3((float)-value.Value.OffsetX, (float)-value.Value.OffsetY, (float)-value.Value.OffsetZ);
-					Tool.PlaneA.D = Vector3.Dot(normal, neg);
+					var plane = TransformUtility.MakePlaneFromTransform(value);
+					Tool.PlaneA.A = plane.A;
+					Tool.PlaneA.B = plane.B;
+					Tool.PlaneA.C = plane.C;
+					Tool.PlaneA.D = plane.D;
 					Update();
 				}
 				updateTransformFromUpdatePlaneA = false;
@@ -54,13 +52,11 @@ namespace BraviLio.Tool.UI.ViewModel
 					Tool.PreviewSizeB.Width = x;
 					Tool.PreviewSizeB.Height = y;
 
-					var normal = SharpDX.Vector3.Normalize(new SharpDX.Vector3(-(float)value.Value.M31, -(float)value.Value.M32, -(float)value.Value.M33));
-					Tool.PlaneB.A = normal.X;
-					Tool.PlaneB.B = normal.Y;
-					Tool.PlaneB.C = normal.Z;
-
-					var neg = new SharpDX.Vector3((float)-value.Value.OffsetX, (float)-value.Value.OffsetY, (float)-value.Value.OffsetZ);
-					Tool.PlaneB.D = Vector3.Dot(normal, neg);
+					var plane = TransformUtility.MakePlaneFromTransform(value);
+					Tool.PlaneB.A = plane.A;
+					Tool.PlaneB.B = plane.B;
+					Tool.PlaneB.C = plane.C;
+					Tool.PlaneB.D = plane.D;
 					Update();
 				}
 				updateTransformFromUpdatePlaneB = false;

@@ -40,15 +40,11 @@ namespace BraviLio.Tool.UI.ViewModel
                     Tool.PreviewSize.Width = width;
                     Tool.PreviewSize.Height = height;
 
-                    Vector3D normal = value.Value.Transform(new Vector3D(0, 0, -1));
-                    normal.Normalize();
-                    SharpDX.Vector3 normalVec = new SharpDX.Vector3((float)normal.X, (float)normal.Y, (float)normal.Z);
-
-                    Tool.A = normalVec.X;
-                    Tool.B = normalVec.Y;
-                    Tool.C = normalVec.Z;
-                    SharpDX.Vector3 vec2 = new SharpDX.Vector3((float)-value.Value.OffsetX, (float)-value.Value.OffsetY, (float)-value.Value.OffsetZ);
-                    Tool.D = SharpDX.Vector3.Dot(normalVec, vec2);
+                    var plane = TransformUtility.MakePlaneFromTransform(value);
+                    Tool.A = plane.A;
+                    Tool.B = plane.B;
+                    Tool.C = plane.C;
+                    Tool.D = plane.D;
                     
                     DataChanged?.Invoke();
                     Update();

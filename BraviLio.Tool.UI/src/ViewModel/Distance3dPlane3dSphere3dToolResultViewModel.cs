@@ -61,13 +61,11 @@ namespace BraviLio.Tool.UI.ViewModel
 					Tool.PreviewSize.Width = scale.Item1;
 					Tool.PreviewSize.Height = scale.Item2;
 
-					var normal = Vector3.Normalize(new Vector3(-(float)value.Value.M31, -(float)value.Value.M32, -(float)value.Value.M33));
-					Tool.Plane.A = normal.X;
-					Tool.Plane.B = normal.Y;
-					Tool.Plane.C = normal.Z;
-
-					var negatedOffset = new Vector3((float)-value.Value.OffsetX, (float)-value.Value.OffsetY, (float)-value.Value.OffsetZ);
-					Tool.Plane.D = Vector3.Dot(normal, negatedOffset);
+					var plane = TransformUtility.MakePlaneFromTransform(value);
+					Tool.Plane.A = plane.A;
+					Tool.Plane.B = plane.B;
+					Tool.Plane.C = plane.C;
+					Tool.Plane.D = plane.D;
 
 					UpdatePlane();
 					DataChanged?.Invoke();

@@ -105,13 +105,11 @@ namespace BraviLio.Tool.UI.ViewModel
                     Tool.PreviewSize.Width = width;
                     Tool.PreviewSize.Height = height;
 
-                    var normalVector = Vector3.Normalize(new Vector3(-(float)value.Value.M31, -(float)value.Value.M32, -(float)value.Value.M33));
-
-                    Tool.Plane.A = normalVector.X;
-                    Tool.Plane.B = normalVector.Y;
-                    Tool.Plane.C = normalVector.Z;
-                    var negativeOrigin = new Vector3((float)-value.Value.OffsetX, (float)-value.Value.OffsetY, (float)-value.Value.OffsetZ);
-                    Tool.Plane.D = Vector3.Dot(normalVector, negativeOrigin);
+                    var plane = TransformUtility.MakePlaneFromTransform(value);
+                    Tool.Plane.A = plane.A;
+                    Tool.Plane.B = plane.B;
+                    Tool.Plane.C = plane.C;
+                    Tool.Plane.D = plane.D;
 
                     UpdatePlane();
                     DataChanged?.Invoke();

@@ -33,13 +33,11 @@ namespace BraviLio.Tool.UI.ViewModel
                     var h = r.Y;
                     this.Tool.PreviewSize.Width = w;
                     this.Tool.PreviewSize.Height = h;
-                    var nv = value.Value.Transform(new Vector3D(0, 0, -1));
-                    var n = SharpDX.Vector3.Normalize(new SharpDX.Vector3((float)nv.X, (float)nv.Y, (float)nv.Z));
-                    this.Tool.Plane.A = n.X;
-                    this.Tool.Plane.B = n.Y;
-                    this.Tool.Plane.C = n.Z;
-                    var pointOnPlane = new SharpDX.Vector3((float)-value.Value.OffsetX, (float)-value.Value.OffsetY, (float)-value.Value.OffsetZ);
-                    this.Tool.Plane.D = SharpDX.Vector3.Dot(n, pointOnPlane);
+                    var plane = TransformUtility.MakePlaneFromTransform(value);
+                    this.Tool.Plane.A = plane.A;
+                    this.Tool.Plane.B = plane.B;
+                    this.Tool.Plane.C = plane.C;
+                    this.Tool.Plane.D = plane.D;
                     DataChanged?.Invoke();
                     UpdatePlane();
                 }

@@ -33,14 +33,11 @@ namespace BraviLio.Tool.UI.ViewModel
                     var h = r.Y;
                     this.Tool.PreviewSizeA.Width = w;
                     this.Tool.PreviewSizeA.Height = h;
-                    var nv = value.Value.Transform(new Vector3D(0, 0, -1));
-                    var n = new SharpDX.Vector3((float)nv.X, (float)nv.Y, (float)nv.Z);
-                    n.Normalize();
-                    this.Tool.PlaneA.A = n.X;
-                    this.Tool.PlaneA.B = n.Y;
-                    this.Tool.PlaneA.C = n.Z;
-                    var pointOnPlane = new SharpDX.Vector3((float)-value.Value.OffsetX, (float)-value.Value.OffsetY, (float)-value.Value.OffsetZ);
-                    this.Tool.PlaneA.D = SharpDX.Vector3.Dot(n, pointOnPlane);
+                    var plane = TransformUtility.MakePlaneFromTransform(value);
+                    this.Tool.PlaneA.A = plane.A;
+                    this.Tool.PlaneA.B = plane.B;
+                    this.Tool.PlaneA.C = plane.C;
+                    this.Tool.PlaneA.D = plane.D;
                     Update();
                 }
                 updateTransformFromUpdatePlaneA = false;
@@ -61,14 +58,11 @@ namespace BraviLio.Tool.UI.ViewModel
                     var h = r.Y;
                     this.Tool.PreviewSizeB.Width = w;
                     this.Tool.PreviewSizeB.Height = h;
-                    var nv = value.Value.Transform(new Vector3D(0, 0, -1));
-                    var n = new SharpDX.Vector3((float)nv.X, (float)nv.Y, (float)nv.Z);
-                    n.Normalize();
-                    this.Tool.PlaneB.A = n.X;
-                    this.Tool.PlaneB.B = n.Y;
-                    this.Tool.PlaneB.C = n.Z;
-                    var pointOnPlane = new SharpDX.Vector3((float)-value.Value.OffsetX, (float)-value.Value.OffsetY, (float)-value.Value.OffsetZ);
-                    this.Tool.PlaneB.D = SharpDX.Vector3.Dot(n, pointOnPlane);
+                    var plane = TransformUtility.MakePlaneFromTransform(value);
+                    this.Tool.PlaneB.A = plane.A;
+                    this.Tool.PlaneB.B = plane.B;
+                    this.Tool.PlaneB.C = plane.C;
+                    this.Tool.PlaneB.D = plane.D;
                     Update();
                 }
                 updateTransformFromUpdatePlaneB = false;

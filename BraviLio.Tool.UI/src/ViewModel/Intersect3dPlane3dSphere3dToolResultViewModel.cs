@@ -60,16 +60,11 @@ namespace BraviLio.Tool.UI.ViewModel
                     this.Tool.PreviewSize.Width = _scaleX;
                     this.Tool.PreviewSize.Height = _scaleY;
 
-                    // The plane keeps the preview's orientation and passes through its offset
-                    SharpDX.Vector3 normal = SharpDX.Vector3.Normalize(new SharpDX.Vector3(-(float)value.Value.M31, -(float)value.Value.M32, -(float)value.Value.M33));
-                    
-                    this.Tool.Plane.A = normal.X;
-                    this.Tool.Plane.B = normal.Y;
-                    this.Tool.Plane.C = normal.Z;
-
-                    SharpDX.Vector3 inverseOffset = new SharpDX.Vector3((float)(-value.Value.OffsetX), (float)(-value.Value.OffsetY), (float)(-value.Value.OffsetZ));
-
-                    this.Tool.Plane.D = SharpDX.Vector3.Dot(normal, inverseOffset);
+                    var plane = TransformUtility.MakePlaneFromTransform(value);
+                    this.Tool.Plane.A = plane.A;
+                    this.Tool.Plane.B = plane.B;
+                    this.Tool.Plane.C = plane.C;
+                    this.Tool.Plane.D = plane.D;
 
                     UpdatePlane();
                     DataChanged?.Invoke();
