@@ -185,7 +185,6 @@ namespace BraviLio.Tool
             if (IsConfigDataDirty)
             {
                 CameraContext.Configure(ref ConfigureInfo);
-                IsConfigDataDirty = CameraContext.CurrentState != EnCameraState.Configed;
                 if (CameraContext.CurrentState != EnCameraState.Configed)
                 {
                     Log.LogShow("配置相机失败!");
@@ -193,6 +192,7 @@ namespace BraviLio.Tool
                     runStatus.Result = RunResult.Failed;
                     return runStatus;
                 }
+                IsConfigDataDirty = false;
             }
 
             CameraContext.StartCapture(ConfigureInfo.CameraSource ?? "null");
@@ -324,7 +324,6 @@ namespace BraviLio.Tool
             if (IsConfigDataDirty)
             {
                 CameraContext.Configure(ref ConfigureInfo);
-                IsConfigDataDirty = CameraContext.CurrentState != EnCameraState.Configed;
                 if (CameraContext.CurrentState != EnCameraState.Configed)
                 {
                     Log.LogShow(ConfigureInfo.CameraSource + " 配置失败!");
@@ -332,6 +331,7 @@ namespace BraviLio.Tool
                     runStatus.Result = RunResult.Failed;
                     return runStatus;
                 }
+                IsConfigDataDirty = false;
             }
 
             if (cancellationToken.IsCancellationRequested)

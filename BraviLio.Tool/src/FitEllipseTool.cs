@@ -48,7 +48,7 @@ namespace BraviLio.Tool
 
         public void OnDeserialization(object sender)
         {
-            points = points ?? new List<Point2d>();
+            points ??= new List<Point2d>();
             ResultEllipse = new Ellipse2d();
         }
     }

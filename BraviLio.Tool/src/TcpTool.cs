@@ -213,9 +213,6 @@ namespace BraviLio.Tool
 				int length = stream.Read(data, 0, data.Length);
 				builder.Append(Encoding.UTF8.GetString(data, 0, length));
 				ReceiveMessage = builder.ToString();
-
-				stream.Close();
-				tcp_client.Close();
 			}
 			catch (Exception e)
 			{
