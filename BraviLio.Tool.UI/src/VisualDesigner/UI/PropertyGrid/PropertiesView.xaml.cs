@@ -40,21 +40,13 @@ namespace BraviLio.Tool.UI.VisualDesigner.UI.PropertyGrid
                         MainPanel.DataContext = null;
                         MainPanel.DataContext = ContentControlVisualModel;
 
+                        ButttonEventGrid.Visibility = visualObj.Model is ButtonVisualModel ? Visibility.Visible : Visibility.Collapsed;
                         if (visualObj.Model is TextBoxVisualModel textBoxVisualModel && textBoxVisualModel.EnsureTextPropertyBinding() || ContentControlVisualModel.EnsureContentPropertyBinding())
                         {
-                            ButttonEventGrid.Visibility = visualObj.Model is ButtonVisualModel ? Visibility.Visible : Visibility.Collapsed;
                             ContentTxt.IsEnabled = false;
                         }
                         else
                         {
-                            if (visualObj.Model is ButtonVisualModel)
-                            {
-                                ButttonEventGrid.Visibility = Visibility.Visible;
-                            }
-                            else
-                            {
-                                ButttonEventGrid.Visibility = Visibility.Collapsed;
-                            }
                             ContentTxt.IsEnabled = true;
                         }
 
