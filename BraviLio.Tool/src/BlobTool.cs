@@ -509,45 +509,51 @@ namespace BraviLio.Tool {
 
         public void OnDeserialization(object sender){
             _Blob = new Blob(Blob.ThresholdMode.FIXED_HARD);
-            _Blob.SegMode = segMode;
             _Blob.Morphs = Morphs;
             _Blob.EnableMorph = EnableMorph;
             _Blob.ReadLabelsMat = ReadLabelsMat;
             _Blob.ReadColorsMat = ReadColorsMat;
-            if (SegMode.Equals(Blob.ModeToString(Blob.ThresholdMode.FIXED_HARD))) {
-                _Blob.Polar_Hard = Polar_Hard;
-                _Blob.HardThreshold = HardThreshold;
-            } else if (SegMode.Equals(Blob.ModeToString(Blob.ThresholdMode.FIXED_SOFT))) {
-                _Blob.Polar_Soft = Polar_Soft;
-                _Blob.SoftLowThreshold = SoftLowThreshold;
-                _Blob.SoftHighThreshold = SoftHighThreshold;
-            } else if (SegMode.Equals(Blob.ModeToString(Blob.ThresholdMode.ADAPTIVE_HARD))) {
-                _Blob.Polar_RelativeHard = Polar_RelativeHard;
-                _Blob.RelativeHardRatio = RelativeHardRatio;
-                _Blob.RelativeHardLowTail = RelativeHardLowTail;
-                _Blob.RelativeHardHighTail = RelativeHardHighTail;
-            } else if (SegMode.Equals(Blob.ModeToString(Blob.ThresholdMode.HARD_DYNAMIC))) {
-                _Blob.Polar_HardDynamic = Polar_HardDynamic;
-            } else if (SegMode.Equals(Blob.ModeToString(Blob.ThresholdMode.ADAPTIVE_SOFT))) {
-                _Blob.Polar_RelativeSoft = Polar_RelativeSoft;
-                _Blob.RelativeSoftLowRatio = RelativeSoftLowRatio;
-                _Blob.RelativeSoftHighRatio = RelativeSoftHighRatio;
-                _Blob.RelativeSoftLowTail = RelativeSoftLowTail;
-                _Blob.RelativeSoftHighTail = RelativeSoftHighTail;
-            } else if (SegMode.Equals(Blob.ModeToString(Blob.ThresholdMode.VALUE_MAPPING))) {
-                _Blob.Polar_PixelMapping = Polar_PixelMapping;
-                _Blob.MapLowThreshold = MapLowThreshold;
-                _Blob.MapHighThreshold = MapHighThreshold;
-            } else if (SegMode.Equals(Blob.ModeToString(Blob.ThresholdMode.SUBSTRACT_IMAGE))) {
-                _Blob.Polar_SubtractImage = Polar_SubtractImage;
-                _Blob.SubtractThreshold = SubtractThreshold;
-                _Blob.StandardImage = StandardImage;
-            }
+            // 各分割方式的参数在其方式下写回（同构造函数），最后恢复保存的方式
+            _Blob.SegMode = Blob.ModeToString(Blob.ThresholdMode.FIXED_HARD);
+            _Blob.Polar_Hard = Polar_Hard;
+            _Blob.HardThreshold = HardThreshold;
+            _Blob.SegMode = Blob.ModeToString(Blob.ThresholdMode.FIXED_SOFT);
+            _Blob.Polar_Soft = Polar_Soft;
+            _Blob.SoftLowThreshold = SoftLowThreshold;
+            _Blob.SoftHighThreshold = SoftHighThreshold;
+            _Blob.SegMode = Blob.ModeToString(Blob.ThresholdMode.ADAPTIVE_HARD);
+            _Blob.Polar_RelativeHard = Polar_RelativeHard;
+            _Blob.RelativeHardRatio = RelativeHardRatio;
+            _Blob.RelativeHardLowTail = RelativeHardLowTail;
+            _Blob.RelativeHardHighTail = RelativeHardHighTail;
+            _Blob.SegMode = Blob.ModeToString(Blob.ThresholdMode.HARD_DYNAMIC);
+            _Blob.Polar_HardDynamic = Polar_HardDynamic;
+            _Blob.SegMode = Blob.ModeToString(Blob.ThresholdMode.ADAPTIVE_SOFT);
+            _Blob.Polar_RelativeSoft = Polar_RelativeSoft;
+            _Blob.RelativeSoftLowRatio = RelativeSoftLowRatio;
+            _Blob.RelativeSoftHighRatio = RelativeSoftHighRatio;
+            _Blob.RelativeSoftLowTail = RelativeSoftLowTail;
+            _Blob.RelativeSoftHighTail = RelativeSoftHighTail;
+            _Blob.SegMode = Blob.ModeToString(Blob.ThresholdMode.VALUE_MAPPING);
+            _Blob.Polar_PixelMapping = Polar_PixelMapping;
+            _Blob.MapLowThreshold = MapLowThreshold;
+            _Blob.MapHighThreshold = MapHighThreshold;
+            _Blob.SegMode = Blob.ModeToString(Blob.ThresholdMode.SUBSTRACT_IMAGE);
+            _Blob.Polar_SubtractImage = Polar_SubtractImage;
+            _Blob.SubtractThreshold = SubtractThreshold;
+            _Blob.StandardImage = StandardImage;
+            _Blob.SegMode = segMode;
             _Blob.Shape = Shape;
             if (Shape == 1)
             {
                 _Blob.RectRoi = RectRoi;
             }
+            if (RRectRoi != null) _Blob.RRectRoi = RRectRoi;
+            if (PolygonRoi != null) _Blob.PolygonRoi = PolygonRoi;
+            if (CircleRoi != null) _Blob.CircleRoi = CircleRoi;
+            if (EllipseRoi1 != null) _Blob.EllipseRoi1 = EllipseRoi1;
+            if (EllipseRoi2 != null) _Blob.EllipseRoi2 = EllipseRoi2;
+            if (Angle2f != null) _Blob.Angle2f = Angle2f;
 
             Results = new List<BlobResult>();
             FilterResults = new List<BlobResult>();

@@ -261,4 +261,41 @@ public class BlobToolTests
             Directory.Delete(dir, true);
         }
     }
+
+    [Fact]
+    public void SavedProjectKeepsItsRoiShapeAndTheOtherModesSettings()
+    {
+        var dir = Directory.CreateTempSubdirectory("bravilio").FullName;
+        try
+        {
+            var tool = Tool();
+            tool.SegMode = "PixelMappingThresholding";
+            tool.Polar_PixelMapping = false;
+            tool.MapLowThreshold = 90;
+            tool.MapHighThreshold = 110;
+            tool.SegMode = "HardThresholding";
+            tool.Shape = 4;
+            tool.CircleRoi = new Circle2d(new Point2d(75, 30), 25);
+            var path = Path.Combine(dir, "blob.visionproj");
+            Project.CreateProject(path);
+            var block = new ToolBlock("Block");
+            block.AddTool(tool);
+            Project.SaveProject(block);
+            Project.CloseProject();
+
+            var opened = (BlobTool)Project.OpenProject(path).Tools[0];
+            Run(opened, ThreeRects());
+            Assert.Equal(new[] { 600 }, Areas(opened.FilterResults));
+
+            opened.SegMode = "PixelMappingThresholding";
+            opened.Shape = 0;
+            Run(opened, Grades());
+            Assert.Equal(new[] { 100, 100 }, Areas(opened.FilterResults));
+        }
+        finally
+        {
+            Project.CloseProject();
+            Directory.Delete(dir, true);
+        }
+    }
 }
