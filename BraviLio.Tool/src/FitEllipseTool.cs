@@ -21,6 +21,7 @@ namespace BraviLio.Tool
         public FitEllipseTool()
         {
             InputPins.Add(new ToolPin("InputImage", "InputImage"));
+            OutputPins.Add(new ToolPin("ResultEllipse", "ResultEllipse"));
             points = new List<Point2d>();
             ResultEllipse = new Ellipse2d();
         }

@@ -210,6 +210,8 @@ public class Geometry2dTests
         var axes = new[] { ellipse.ResultEllipse.Size.Width, ellipse.ResultEllipse.Size.Height }.Order().ToArray();
         Assert.Equal(4, axes[0], 3);
         Assert.Equal(8, axes[1], 3);
+        var pin = Assert.Single(ellipse.OutputPins);   // the pin the studio offers for links
+        Assert.Same(ellipse.ResultEllipse, new PropertyHolder(ellipse, pin.Path).Value);
     }
 
     [Fact]
