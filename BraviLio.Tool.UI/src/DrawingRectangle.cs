@@ -251,10 +251,10 @@ namespace BraviLio.Tool.UI
             e.Handled = true;
             if (DrawingFinishedCallback != null)
             {
-                float width = Convert.ToSingle(_roiRec.Width / ActualWidth * ImageWidth);
-                float height = Convert.ToSingle(_roiRec.Height / ActualHeight * ImageHeight);
-                float left = Convert.ToSingle(_roiLeft / ActualWidth * ImageWidth);
-                float top = Convert.ToSingle(_roiTop / ActualHeight * ImageHeight);
+                float width = Convert.ToSingle((IsAbleToDrawROI ? _roiRec : _safeRec).Width / ActualWidth * ImageWidth);
+                float height = Convert.ToSingle((IsAbleToDrawROI ? _roiRec : _safeRec).Height / ActualHeight * ImageHeight);
+                float left = Convert.ToSingle((IsAbleToDrawROI ? _roiLeft : _safeLeft) / ActualWidth * ImageWidth);
+                float top = Convert.ToSingle((IsAbleToDrawROI ? _roiTop : _safeTop) / ActualHeight * ImageHeight);
                 DrawingFinishedCallback.Invoke(left, top, width, height);
             }
         }
